@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// Blends a SpriteRenderer colour linearly per channel, alpha included, from From to To.
+/// </summary>
+public class TweenCurveSpriteColor : TweenCurve
+{
+    [SerializeField]
+    protected SpriteRenderer target;
+    public Color From = Color.white;
+    public Color To = Color.white;
+
+    private Color origin;
+
+    private void Awake()
+    {
+        if (target == null)
+        {
+            target = gameObject.GetComponent<SpriteRenderer>();
+        }
+    }
+
+    protected override void OnUpdate(float factor)
+    {
+        target.color = (From * (1f - factor) + To * factor);
+    }
+
+    protected override bool OnPlay()
+    {
+        if (target == null)
+            return false;
+
+        // The starting colour is only kept for Rollback, and the blend itself ignores it.
+        origin = target.color;
+        return true;
+    }
+
+    protected override void OnStop()
+    {
+    }
+    public override void Rollback()
+    {
+        target.color = origin;
+    }
+}

@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UISkillPart : MonoBehaviour
+{
+    [SerializeField]
+    private Text skillName;
+
+    [SerializeField]
+    private Text skillDesc;
+
+    [SerializeField]
+    private UIScrollView_Skill SkillScrollView;
+
+    [SerializeField]
+    private GameObject empty;
+
+    [SerializeField]
+    private GameObject buttonEquip;
+
+    int selectCharacterNo = 0;
+
+    public void Init()
+    {
+        SkillScrollView.InitList();
+    }
+
+    public void SetCurrentCharacter(int characterNo)
+    {
+        selectCharacterNo = characterNo;
+    }
+
+    public void OnSelectSkill()
+    {
+        // 선택 사운드
+        MonoBehaviourSingleton<SoundManager>.instance.PlayButtonClick2();
+
+        // The returned index is not used; EquipSkill works on the scroll view's own current
+        // selection.
+        var skill = SkillScrollView.GetCurrentSelectSkillIndex();
+
+        SkillScrollView.EquipSkill(selectCharacterNo);
+
+        // Hidden right after equipping because the skill now belongs to this character, which
+        // matches the rule in OnMessage.
+        buttonEquip.SetActive(false);
+    }
+
+    public void OnEnable()
+    {
+        empty.SetActive(false);
+    }
+
+    public void OnMessage(UIMessage message)
+    {
+        if(message.messageID == UIMessageDefine.SkillChange)
+        {
+            var skillNo = message.param1;
+
+            // Unknown skill numbers are ignored, which leaves the previous name, description and
+            // button state on screen.
+            if(MonoBehaviourSingleton<TableManager>.instance.SkillList.ContainsKey(skillNo))
+            {
+                List<TableSkillInfo> sinfo = MonoBehaviourSingleton<TableManager>.instance.SkillList[skillNo];
+
+                // Name and description come from the level-0 row, and the font size follows the
+                // localized entry.
+                var t1 = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(sinfo[0].Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+                if(t1 != null)
+                {
+                    skillName.text = t1.Text;
+                    skillName.fontSize = t1.FontSize;
+                }
+                else
+                {
+                    skillName.text = "no data";
+                }
+
+                var t2 = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(sinfo[0].Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+                if (t2 != null)
+                {
+                    skillDesc.text = t2.Text;
+                    skillDesc.fontSize = t2.FontSize;
+                }
+                else
+                {
+                    skillDesc.text = "no data";
+                }
+
+                // 소유 체크
+                if(Immortal<UserDataManager>.instance.GetSkillInfo(skillNo) != null)
+                {
+                    if (Immortal<UserDataManager>.instance.GetSkillAttachCharacter(skillNo) == selectCharacterNo)
+                    {
+                        buttonEquip.SetActive(false);
+                    }
+                    else
+                    {
+                        buttonEquip.SetActive(true);
+                    }
+                }
+                else
+                {
+                    buttonEquip.SetActive(false);
+                }
+            }
+        }
+    }
+
+}
