@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Pelvira;
 using UnityEngine.UI;
 using System.Numerics;
 

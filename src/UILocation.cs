@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pelvira;
 using UnityEngine.UI;
 
 public class UILocation : MonoBehaviour

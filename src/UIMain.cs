@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pelvira;
 
 public class UIMain : MonoBehaviour
 {

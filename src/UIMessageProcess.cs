@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Pelvira;
 
 public class UIMessageProcess : Immortal<UIMessageProcess>
 {

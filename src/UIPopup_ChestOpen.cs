@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
-using ClientCommon;
-using LOHSharedClasses;
-using SubjectNerd.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
-using ClientCommon;
-using LOHSharedClasses;
-using SubjectNerd.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,12 @@
+public enum AdsType
+{
+    openChest,
+    shopChest,
+    shopCard,
+    gameEndReward,
+    gameEndSkip,
+    rotateReward,
+    gameReviveBattle,
+    gameReviveTag,
+    gameReviveWorldTour,
+}

@@ -1,0 +1,7 @@
+public enum DailyMissionType
+{
+    battleWin = 1,
+    doBattle = 2,
+    openChest = 3,
+    upgrade = 4,
+}

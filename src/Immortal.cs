@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Singleton that makes its own object on first use and keeps it for the whole run.
+/// </summary>
+public class Immortal<T> : MonoBehaviour where T : MonoBehaviour
+{
+    static T _instance;
+
+    public static T instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                GameObject obj = new GameObject(typeof(T).Name);
+                DontDestroyOnLoad(obj);
+                _instance = obj.AddComponent<T>();
+            }
+            return _instance;
+        }
+    }
+
+    /// <summary>
+    /// Only reports whether the instance exists; never creates it.
+    /// </summary>
+    public static bool CheckInstance()
+    {
+        return _instance != null;
+    }
+}

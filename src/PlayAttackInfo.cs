@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PlayAttackInfo
+{
+    public GameObject hitObject;
+    public PlayHitInfo hitInfo;
+}

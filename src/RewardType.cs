@@ -1,0 +1,5 @@
+public enum RewardType
+{
+    gold = GameObjectType.gold,
+    gem = GameObjectType.gem,
+}

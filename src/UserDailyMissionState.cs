@@ -1,0 +1,4 @@
+public enum UserDailyMissionState
+{
+    complet = MissionState.Completed,
+}

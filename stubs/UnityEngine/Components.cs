@@ -1,0 +1,370 @@
+// Stand-in for the Unity engine's built-in components (not the engine): rendering is blank, audio is silent,
+// Animation runs clips on game time, and Physics2D is a plain stand-in, not a physics engine.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+
+        float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, p.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 p)
+        {
+            return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
+        }
+
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            return new Ray(ScreenToWorldPoint(p), new Vector3(0, 0, 1));
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public int sortingOrder;
+        public int sortingLayerID;
+        public Material material = new Material();
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Color color = Color.white;
+        public Vector2 size = new Vector2(1, 1);
+        public Sprite sprite;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class TrailRenderer : Renderer
+    {
+        public void Clear() { }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public void Play() { }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public void PlayOneShot(AudioClip clip) { }
+        public void Play() { }
+    }
+
+    public static class AudioListener
+    {
+        public static bool pause;
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length;
+        public WrapMode wrapMode;
+    }
+
+    public class AnimationState
+    {
+        public AnimationClip clip;
+        public string name;
+        public float time;
+        public float speed = 1f;
+        internal bool playing;
+
+        public float length { get { return clip == null ? 0f : clip.length; } }
+    }
+
+    /// <summary>
+    /// Legacy Animation: clips by name with their length; Play, Stop, isPlaying and the states run on game time.
+    /// A clip played by a name it doesn't hold (missing art) is made blank, with length 0.
+    /// </summary>
+    public class Animation : Behaviour, IEnumerable
+    {
+        public AnimationClip clip;
+        public List<AnimationState> states = new List<AnimationState>();
+
+        public AnimationState this[string name] { get { return State(name); } }
+
+        public bool isPlaying { get { return states.Any(s => s.playing); } }
+
+        AnimationState State(string name)
+        {
+            AnimationState state = states.FirstOrDefault(s => s.name == name);
+            if (state == null)
+            {
+                state = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+                states.Add(state);
+            }
+            return state;
+        }
+
+        public void AddClip(AnimationClip newClip, string newName)
+        {
+            states.RemoveAll(s => s.name == newName);
+            states.Add(new AnimationState { name = newName, clip = newClip });
+            if (clip == null) clip = newClip;
+        }
+
+        public void RemoveClip(AnimationClip oldClip) { states.RemoveAll(s => s.clip == oldClip); }
+
+        public bool Play() { return clip != null && Play(clip.name); }
+
+        public bool Play(string name)
+        {
+            AnimationState state = State(name);
+            foreach (AnimationState s in states) s.playing = false;
+            state.playing = true;
+            state.time = 0f;
+            return true;
+        }
+
+        public void Stop()
+        {
+            foreach (AnimationState s in states) s.playing = false;
+        }
+
+        public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
+
+        static readonly List<Animation> live = new List<Animation>();
+
+        void Awake() { live.Add(this); }
+
+        internal static void StepAll(float dt)
+        {
+            live.RemoveAll(a => a.destroyed);
+            foreach (Animation a in live.ToArray())
+            {
+                if (!a.enabled || !a.gameObject.activeInHierarchy) continue;
+                foreach (AnimationState s in a.states)
+                {
+                    if (!s.playing) continue;
+                    s.time += dt * s.speed;
+                    if (s.time >= s.length && s.clip.wrapMode != WrapMode.Loop) s.playing = false;
+                }
+            }
+        }
+    }
+
+    // ---- Physics2D
+
+    [Flags]
+    public enum RigidbodyConstraints2D
+    {
+        None = 0,
+        FreezePositionX = 1,
+        FreezePositionY = 2,
+        FreezePosition = 3,
+        FreezeRotation = 4,
+        FreezeAll = 7,
+    }
+
+    public enum RigidbodyType2D
+    {
+        Dynamic,
+        Kinematic,
+        Static,
+    }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float angularVelocity;
+        public float gravityScale = 1f;
+        public float mass = 1f;
+        public float drag;
+        public bool simulated = true;
+        public RigidbodyType2D bodyType;
+        public RigidbodyConstraints2D constraints;
+
+        public void AddForce(Vector2 force) { velocity += force * (1f / Math.Max(mass, 0.0001f)); }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+
+        internal virtual Vector2 HalfSize { get { return Vector2.zero; } }
+
+        internal Vector2 Center
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
+            }
+        }
+
+        internal Vector2 Extents
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Vector2(Math.Abs(HalfSize.x * s.x), Math.Abs(HalfSize.y * s.y));
+            }
+        }
+
+        internal bool Overlaps(Collider2D other)
+        {
+            Vector2 d = Center - other.Center;
+            Vector2 a = Extents, b = other.Extents;
+            return Math.Abs(d.x) <= a.x + b.x && Math.Abs(d.y) <= a.y + b.y;
+        }
+
+        internal bool Contains(Vector2 p)
+        {
+            Vector2 d = p - Center;
+            return Math.Abs(d.x) <= Extents.x && Math.Abs(d.y) <= Extents.y;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = new Vector2(1, 1);
+        internal override Vector2 HalfSize { get { return size * 0.5f; } }
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+        internal override Vector2 HalfSize { get { return new Vector2(radius, radius); } }
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point;
+    }
+
+    public class Collision2D
+    {
+        internal Collider2D other;
+        internal Vector2 point;
+
+        public GameObject gameObject { get { return other.gameObject; } }
+        public Collider2D collider { get { return other; } }
+        public ContactPoint2D GetContact(int index) { return new ContactPoint2D { point = point }; }
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider;
+        public Vector2 point;
+    }
+
+    /// <summary>
+    /// Plain stand-in, not a physics engine: bodies move by velocity and gravity and honour their constraints;
+    /// colliders are boxes tested for overlap each frame, calling OnTriggerEnter2D (either is a trigger) or
+    /// OnCollisionEnter2D on entry; a non-trigger collision stops a body's motion into static colliders.
+    /// </summary>
+    public static class Physics2D
+    {
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+        static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static void Clear() { touching.Clear(); }
+
+        static Rigidbody2D Body(Collider2D c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                Rigidbody2D rb = t.gameObject.components.OfType<Rigidbody2D>().FirstOrDefault();
+                if (rb != null) return rb;
+            }
+            return null;
+        }
+
+        internal static void Step(float dt)
+        {
+            if (dt <= 0f) return;
+            List<Collider2D> colliders = Engine.Find<Collider2D>().Where(c => c.enabled).ToList();
+            foreach (Rigidbody2D rb in Engine.Find<Rigidbody2D>())
+            {
+                if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static) continue;
+                if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += gravity * (rb.gravityScale * dt);
+                if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) rb.velocity.x = 0;
+                if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) rb.velocity.y = 0;
+                Vector3 move = rb.velocity * dt;
+                rb.transform.position += move;
+                if (rb.bodyType != RigidbodyType2D.Dynamic) continue;
+                foreach (Collider2D mine in colliders.Where(c => !c.isTrigger && Body(c) == rb))
+                    foreach (Collider2D wall in colliders.Where(c => !c.isTrigger && Body(c) == null))
+                        if (mine.Overlaps(wall)) PushOut(rb, mine, wall);
+            }
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; ++i)
+                for (int j = i + 1; j < colliders.Count; ++j)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    Rigidbody2D ra = Body(a), rbb = Body(b);
+                    if (ra == null && rbb == null || ra == rbb || !a.Overlaps(b)) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
+                    Vector2 point = (a.Center + b.Center) * 0.5f;
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        Send(a, "OnTriggerEnter2D", b);
+                        Send(b, "OnTriggerEnter2D", a);
+                    }
+                    else
+                    {
+                        Send(a, "OnCollisionEnter2D", new Collision2D { other = b, point = point });
+                        Send(b, "OnCollisionEnter2D", new Collision2D { other = a, point = point });
+                    }
+                }
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static void PushOut(Rigidbody2D rb, Collider2D mine, Collider2D wall)
+        {
+            Vector2 d = mine.Center - wall.Center;
+            Vector2 overlap = mine.Extents + wall.Extents - new Vector2(Math.Abs(d.x), Math.Abs(d.y));
+            if (overlap.x < overlap.y)
+            {
+                rb.transform.position += new Vector3(Math.Sign(d.x) * overlap.x, 0, 0);
+                rb.velocity.x = 0;
+            }
+            else
+            {
+                rb.transform.position += new Vector3(0, Math.Sign(d.y) * overlap.y, 0);
+                rb.velocity.y = 0;
+            }
+        }
+
+        static void Send(Collider2D to, string message, object arg)
+        {
+            if (to.destroyed || !to.gameObject.activeInHierarchy) return;
+            Rigidbody2D body = Body(to);
+            GameObject target = body != null ? body.gameObject : to.gameObject;
+            foreach (Component c in to.gameObject.components.ToArray())
+                if (c is MonoBehaviour) Messages.Call(c, message, arg);
+            if (target != to.gameObject)
+                foreach (Component c in target.components.ToArray())
+                    if (c is MonoBehaviour) Messages.Call(c, message, arg);
+        }
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            foreach (Collider2D c in Engine.Find<Collider2D>())
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Contains(origin))
+                    return new RaycastHit2D { collider = c, point = origin };
+            return new RaycastHit2D();
+        }
+    }
+}
