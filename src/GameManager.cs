@@ -28,6 +28,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         Mode_WorldTour,
         Mode_TagMatch,
         Mode_MultiBattle,
+        Mode_TimeAttack,
     }
 
     public void SetGameMode(GameMode mode)

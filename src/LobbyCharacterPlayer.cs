@@ -163,7 +163,7 @@ public class LobbyCharacterPlayer : Character
 		attackInfo.hitObject.GetComponent<Character> ().Attacked (gameObject, rt, attackInfo.hitInfo);
 	}
 
-	public void Attacked(GameObject attackPlayer, float damage, PlayHitInfo hitInfo)
+	public override void Attacked(GameObject attackPlayer, float damage, PlayHitInfo hitInfo)
 	{
 	}
 	#endregion

@@ -98,9 +98,7 @@ public class SkillManager : MonoBehaviourSingleton<SkillManager> {
 	}
 	public void FreeAllocList()
 	{
-		// ReturnSkillItem also removes from allocList, which shifts the items down while i still
-		// rises, so the Clear afterwards is what empties the list.
-		for(int i = 0; i < allocList.Count; i++)
+		for(int i = allocList.Count - 1; i >= 0; i--)
 		{
 			ReturnSkillItem(allocList[i]);
 		}

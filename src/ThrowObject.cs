@@ -98,7 +98,7 @@ public class ThrowObject : MonoBehaviour , IWeaponCollider
             gameObject.transform.rotation = Quaternion.Euler(rotTemp);
         }
         // No sound in the lobby; the object needs a WeaponSound component.
-        if (UIManager.instance.GetCurrentPage != GameManager.GameState.LOBBY && GetComponent<WeaponSound>().ActiveSND != null)
+        if (UIManager.instance.GetCurrentPage != UIMain.UIPage.page_Main && GetComponent<WeaponSound>().ActiveSND != null)
         {
             SoundManager.instance.PlayEffectSound(GetComponent<WeaponSound>().ActiveSND);
         }
@@ -243,7 +243,7 @@ public class ThrowObject : MonoBehaviour , IWeaponCollider
                         gameObject.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition;
                     }
 
-                    if (UIManager.instance.GetCurrentPage != GameManager.GameState.LOBBY)
+                    if (UIManager.instance.GetCurrentPage != UIMain.UIPage.page_Main)
                     {
                         SoundManager.instance.PlayEffectSound(GetComponent<WeaponSound>().HitSND);
                     }

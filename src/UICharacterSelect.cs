@@ -82,7 +82,7 @@ public class UICharacterSelect : MonoBehaviour
         CharacterScrollView.gameObject.SetActive( true );
 		ChangeSelectState( true );
 
-        if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_Normal )
+        if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_Battle )
         {
             ButtonSelect.SetActive( true );
             ButtonSelectVS.SetActive( false );
@@ -191,7 +191,7 @@ public class UICharacterSelect : MonoBehaviour
 			return;
 		}
 
-		if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_Normal )
+		if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_Battle )
 		{
 			if( isSelectState )
 			{
@@ -469,9 +469,9 @@ public class UICharacterSelect : MonoBehaviour
 			return;
 		}
 
-		if( message.messageID == UIMessageDefine.CharacterSelect )
+		if( message.messageID == UIMessageDefine.CharacterInfo )
 		{
-            // For CharacterSelect, param1 is the character number and param2 is its slot.
+            // For CharacterInfo, param1 is the character number and param2 is its slot.
             currentSelectCharacterIndex = message.param1;
             currentSelectCharacterSlot = message.param2;
             SetSelectCharacterInfo( currentSelectCharacterIndex, currentSelectCharacterSlot );
@@ -511,7 +511,7 @@ public class UICharacterSelect : MonoBehaviour
 		// 선택버튼 갱신.
 		if( isCharacterSelectEnable )
         {
-            if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_Normal || GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_TagMatch )
+            if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_Battle || GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_TagMatch )
             {
 			    ButtonSelect.SetActive( true );
                 ButtonSelectVS.SetActive( false );
@@ -551,7 +551,7 @@ public class UICharacterSelect : MonoBehaviour
 			}
 		}
 
-		if( GameManager.instance.GetGameMode() != GameManager.GameMode.Mode_Normal && GameManager.instance.GetGameMode() != GameManager.GameMode.Mode_1on1 )
+		if( GameManager.instance.GetGameMode() != GameManager.GameMode.Mode_Battle && GameManager.instance.GetGameMode() != GameManager.GameMode.Mode_1on1 )
 		{
 			if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_TagMatch )
 			{

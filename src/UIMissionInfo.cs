@@ -88,7 +88,7 @@ public class UIMissionInfo : MonoBehaviour
         RewardAmount.text = info.Amount.ToString();
 
 
-        LanguageInfo langInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Desc, (LanguageManager.LanguageType)MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+        LanguageInfo langInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
         if (langInfo != null)
         {
             Desc.text = langInfo.Text;

@@ -309,7 +309,7 @@ public class UIPopupManager : MonoBehaviour
 
 		// In the lobby the stage list is hidden while any popup is open; ClosePopup brings it back
 		// when the stack empties.
-		if (MonoBehaviourSingleton<UIManager>.instance.GetCurrentPage == UIManager.PageState.Lobby)
+		if (MonoBehaviourSingleton<UIManager>.instance.GetCurrentPage == UIMain.UIPage.page_Main)
 		{
 			MonoBehaviourSingleton<GameManager>.instance.SetLobbyStage(0);
 			MonoBehaviourSingleton<UIManager>.instance.GetMainUI.GetStageList.gameObject.SetActive(false);
@@ -377,7 +377,7 @@ public class UIPopupManager : MonoBehaviour
 			MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(true, true, true);
 			MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(true);
 
-			if (MonoBehaviourSingleton<UIManager>.instance.GetCurrentPage == UIManager.PageState.Lobby)
+			if (MonoBehaviourSingleton<UIManager>.instance.GetCurrentPage == UIMain.UIPage.page_Main)
 			{
 				if (MonoBehaviourSingleton<BannerManager>.IsInstance())
 				{

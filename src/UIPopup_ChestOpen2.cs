@@ -96,8 +96,8 @@ public class UIPopup_ChestOpen2 : UIPopup
 		createGoods.transform.localPosition = Vector3.zero;
 		createGoods.transform.localScale = Vector3.one;
 		createGoods.GetComponent<Animation>().Play("UI_Goods_Chest_Free_Open_01");
-		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(show: false, goldShow: true, gemShow: true);
-		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(value: false);
+		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(rank: false, gold: true, gem: true);
+		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(flag: false);
 		// In the tutorial, the reward pick is handed to the tutorial manager once the chest-open
 		// animation has finished.
 		if (MonoBehaviourSingleton<GameManager>.instance.IsTutorialState)
@@ -152,7 +152,7 @@ public class UIPopup_ChestOpen2 : UIPopup
 				buttonSkip.SetActive(value: true);
 				for (int i = 0; i < itemList.Count; i++)
 				{
-					itemList[i].ShowSelect(show: false);
+					itemList[i].ShowSelect(enable: false);
 				}
 			}
 		}
@@ -167,10 +167,10 @@ public class UIPopup_ChestOpen2 : UIPopup
 			return;
 		}
 		MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Ads_OpenChestMore");
-		MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(show: true);
+		MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(enable: true);
 		MonoBehaviourSingleton<AdManager>.instance.ShowRewardVideo(AdsType.shopChest, delegate(int adsResult)
 		{
-			MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(show: false);
+			MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(enable: false);
 			// A result of 1 means the ad finished. It switches to bonus mode: highlights come back
 			// and the next SelectItem closes the popup. On any other result the button stays
 			// available for a retry.
@@ -183,7 +183,7 @@ public class UIPopup_ChestOpen2 : UIPopup
 				buttonSkip.SetActive(value: false);
 				for (int i = 0; i < itemList.Count; i++)
 				{
-					itemList[i].ShowSelect(show: true);
+					itemList[i].ShowSelect(enable: true);
 				}
 				showAdsMode = true;
 			}

@@ -159,7 +159,7 @@ public class UIPopup_ChestShop : UIPopup
 		int minute = ((int)waitTimesecond % 3600) / 60;
 		int second = (int)waitTimesecond % 60;
 		string remainTimeStr = "";
-		LanguageInfo table = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord((int)LanguageType.RemainRefresh, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+		LanguageInfo table = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord((int)Language_Type.RemainRefresh, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
 		if(table != null)
         {
 			remainTimeStr = table.Text;

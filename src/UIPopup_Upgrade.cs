@@ -148,7 +148,7 @@ public class UIPopup_Upgrade : UIPopup
 			// The sprite model is scaled by 150 on x and y to match the UI canvas units.
 			createNinja.transform.localScale = new Vector3(150f, 150f, 1f);
 			createNinja.GetComponent<Animation>().enabled = true;
-			createNinja.GetComponent<NinjaAnimation>().Play();
+			createNinja.GetComponent<NinjaAnimation>().Play(0);
 			// Moving every sprite to the UI layer and "ui" sorting layer, 10 orders higher, draws
 			// the model over the popup instead of behind it.
 			foreach (SpriteRenderer sprite in createNinja.GetComponentsInChildren<SpriteRenderer>())

@@ -994,7 +994,7 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
             MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_ChestOpen2(cList, createGoods, () =>
             {
                 // 상점.
-                MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_ChestShop();
+                MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_ChestShop(0);
             });
         }
 

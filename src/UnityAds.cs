@@ -36,7 +36,7 @@ public class UnityAds : MonoBehaviourSingleton<UnityAds>
         string placement = "";
         switch (placementId)
         {
-        case AdsType.openChest:
+        case AdsType.shopChest:
             placement = "ShopChest";
             break;
         case AdsType.shopCard:
@@ -76,7 +76,7 @@ public class UnityAds : MonoBehaviourSingleton<UnityAds>
         string placement = "";
         switch (placementId)
         {
-        case AdsType.openChest:
+        case AdsType.shopChest:
             placement = "ShopChest";
             break;
         case AdsType.shopCard:

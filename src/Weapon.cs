@@ -94,7 +94,7 @@ public class Weapon : MonoBehaviour , IWeaponCollider {
                         attackInfo
                         
                     );
-                    if (UIManager.instance.GetCurrentPage != GameManager.GameState.LOBBY)
+                    if (UIManager.instance.GetCurrentPage != UIMain.UIPage.page_Main)
                     {
                         SoundManager.instance.PlayEffectSound(GetComponent<WeaponSound>().HitSND);
                     }
@@ -128,7 +128,7 @@ public class Weapon : MonoBehaviour , IWeaponCollider {
 
     public void PlayStartSound()
     {
-        if (UIManager.instance.GetCurrentPage != GameManager.GameState.LOBBY && GetComponent<WeaponSound>().ActiveSND != null)
+        if (UIManager.instance.GetCurrentPage != UIMain.UIPage.page_Main && GetComponent<WeaponSound>().ActiveSND != null)
         {
             SoundManager.instance.PlayEffectSound(GetComponent<WeaponSound>().ActiveSND);
         }

@@ -40,7 +40,7 @@ public class WeaponExplosion : MonoBehaviour {
             StartCoroutine(HitDisable(hitEnableTime));
         // Reset after the coroutines start; the explosion hits one player at most.
         destroyed = false;
-        if(UIManager.instance.GetCurrentPage != GameManager.GameState.LOBBY && sound != null)
+        if(UIManager.instance.GetCurrentPage != UIMain.UIPage.page_Main && sound != null)
         {
             SoundManager.instance.PlayEffectSound(sound);
         }

@@ -24,6 +24,9 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
 
+        /// <summary>Called with each blank placeholder made for a field, so the host can give it what scene data would.</summary>
+        public static Action<GameObject> PlaceholderMade;
+
         /// <summary>Makes Application.internetReachability report NotReachable.</summary>
         public static bool Offline;
 
@@ -34,11 +37,14 @@ namespace UnityEngine
             return objects.Where(o => !o.destroyed).ToArray();
         }
 
-        internal static void Report(Exception e)
+        internal static void Report(Exception e, Component on = null)
         {
             Errors.Add(e);
-            Debug.LogError(e.ToString());
+            Debug.LogError(e.GetType().Name + ": " + e.Message + (on == null ? "" : " (on " + Path(on.transform) + ")")
+                + "\n" + string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection")).Take(8)));
         }
+
+        static string Path(Transform t) { return t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name; }
 
         /// <summary>Destroys every object and starts time, input and PlayerPrefs afresh (for tests).</summary>
         public static void Reset()
@@ -202,6 +208,13 @@ namespace UnityEngine
             foreach (GameObject p in made) Activate(p);
         }
 
+        /// <summary>A new component wakes at once on an active object; on an inactive placeholder it gets its own placeholders now.</summary>
+        internal static void Added(Component c)
+        {
+            if (c.gameObject.activeInHierarchy) Wake(c);
+            else if (c.gameObject.isPlaceholder) FillPlaceholders(c);
+        }
+
         internal static void Enable(Behaviour b) { Messages.Call(b, "OnEnable"); }
         internal static void Disable(Behaviour b) { Messages.Call(b, "OnDisable"); }
 
@@ -249,10 +262,11 @@ namespace UnityEngine
                     if (IsSerialized(f)) yield return f;
         }
 
-        static bool InPlaceholderChain(GameObject go, Type type)
+        /// <summary>A placeholder of a type that the owner or one of its parents already carries is left null (no endless nesting).</summary>
+        static bool InChain(GameObject go, Type type)
         {
-            for (; go != null && go.isPlaceholder; go = go.transform.parent == null ? null : go.transform.parent.gameObject)
-                if (go.components.Any(c => c.GetType() == type)) return true;
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (t.gameObject.components.Any(c => c.GetType() == type)) return true;
             return false;
         }
 
@@ -264,14 +278,17 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
                 Type ft = f.FieldType;
+                if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                 if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
-                if ((f.GetValue(c) as Object) != null || InPlaceholderChain(c.gameObject, ft)) continue;
+                if ((f.GetValue(c) as Object) != null || InChain(c.gameObject, ft)) continue;
                 GameObject go = new GameObject(f.Name);
                 go.isPlaceholder = true;
                 go.placeholderDepth = depth;
                 go.transform.parentTransform = c.transform;
                 c.transform.children.Add(go.transform);
                 made.Add(go);
+                PlaceholderMade?.Invoke(go);
                 object value = go;
                 if (ft == typeof(Transform) || ft == typeof(RectTransform)) value = go.transform;
                 else if (ft != typeof(GameObject))
@@ -308,6 +325,8 @@ namespace UnityEngine
             GameObject dst = new GameObject(src.name);
             dst.activeSelfFlag = src.activeSelfFlag;
             dst.tag = src.tag;
+            dst.isPlaceholder = src.isPlaceholder;
+            dst.placeholderDepth = src.placeholderDepth;
             dst.layer = src.layer;
             map[src] = dst;
             map[src.transform] = dst.transform;
@@ -340,7 +359,13 @@ namespace UnityEngine
                 {
                     bool engineField = f.DeclaringType.Assembly == typeof(Object).Assembly;
                     if (f.IsInitOnly || f.IsLiteral || !engineField && !Engine.IsSerialized(f)) continue;
-                    f.SetValue(dst, Remap(f.GetValue(src), map));
+                    object value = f.GetValue(src);
+                    // Listeners added at run time and animation play states are not copied.
+                    if (value is Events.UnityEvent || value is AnimationState) value = Activator.CreateInstance(value.GetType());
+                    else if (value is List<AnimationState> states)
+                        value = states.Select(a => new AnimationState { name = a.name, clip = a.clip, speed = a.speed }).ToList();
+                    else value = Remap(value, map);
+                    f.SetValue(dst, value);
                 }
         }
 

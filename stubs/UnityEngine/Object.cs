@@ -252,7 +252,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type);
             c.owner = this;
             components.Add(c);
-            if (activeInHierarchy) Engine.Wake(c);
+            Engine.Added(c);
             return c;
         }
 
@@ -375,11 +375,12 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public Transform Find(string childName)
+        public Transform Find(string path)
         {
-            foreach (Transform c in children)
-                if (c.gameObject.name == childName) return c;
-            return null;
+            Transform t = this;
+            foreach (string childName in path.Split('/'))
+                t = t?.children.FirstOrDefault(c => c.gameObject.name == childName);
+            return t;
         }
     }
 
@@ -443,7 +444,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    Engine.Report(e);
+                    Engine.Report(e, owner);
                     more = false;
                     stack.Clear();
                 }
@@ -509,7 +510,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Engine.Report(e.InnerException ?? e);
+                Engine.Report(e.InnerException ?? e, c);
             }
         }
     }
