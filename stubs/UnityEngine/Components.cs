@@ -73,10 +73,17 @@ namespace UnityEngine
         public static bool pause;
     }
 
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
     public class AnimationClip : Object
     {
         public float length;
         public WrapMode wrapMode;
+        public AnimationEvent[] events = new AnimationEvent[0];
     }
 
     public class AnimationState
@@ -91,7 +98,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Legacy Animation: clips by name with their length; Play, Stop, isPlaying and the states run on game time.
+    /// Legacy Animation: clips by name with their length; Play, Stop, isPlaying and the states run on game time,
+    /// and a clip's events call their methods on the object as time passes them.
     /// A clip played by a name it doesn't hold (missing art) is made blank, with length 0.
     /// </summary>
     public class Animation : Behaviour, IEnumerable
@@ -151,11 +159,15 @@ namespace UnityEngine
             foreach (Animation a in live.ToArray())
             {
                 if (!a.enabled || !a.gameObject.activeInHierarchy) continue;
-                foreach (AnimationState s in a.states)
+                foreach (AnimationState s in a.states.ToArray())
                 {
                     if (!s.playing) continue;
+                    float from = s.time;
                     s.time += dt * s.speed;
                     if (s.time >= s.length && s.clip.wrapMode != WrapMode.Loop) s.playing = false;
+                    foreach (AnimationEvent e in s.clip.events)
+                        if (e.time >= from && e.time < s.time || e.time >= from && !s.playing)
+                            a.gameObject.SendMessage(e.functionName);
                 }
             }
         }
@@ -192,7 +204,8 @@ namespace UnityEngine
         public RigidbodyType2D bodyType;
         public RigidbodyConstraints2D constraints;
 
-        public void AddForce(Vector2 force) { velocity += force * (1f / Math.Max(mass, 0.0001f)); }
+        /// <summary>Unity's default force mode: the force acts for one physics step of 0.02 s.</summary>
+        public void AddForce(Vector2 force) { velocity += force * (0.02f / Math.Max(mass, 0.0001f)); }
     }
 
     public class Collider2D : Behaviour

@@ -87,13 +87,13 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance();
-            Physics2D.Step(Time.deltaTime);
             foreach (Behaviour b in LiveBehaviours())
             {
                 if (started.Contains(b) || !b.enabled || !b.gameObject.activeInHierarchy || b.destroyed) continue;
                 started.Add(b);
                 Messages.Call(b, "Start");
             }
+            Physics2D.Step(Time.deltaTime);
             foreach (Behaviour b in LiveBehaviours())
                 if (b.enabled && started.Contains(b) && b.gameObject.activeInHierarchy && !b.destroyed)
                     Messages.Call(b, "Update");
