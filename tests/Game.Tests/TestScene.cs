@@ -11,7 +11,7 @@ public static class TestScene
 {
     public static void Reset()
     {
-        PlayerPrefs.Folder = Path.Combine(Path.GetTempPath(), "game-tests-prefs");
+        PlayerPrefs.Folder = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + System.Environment.ProcessId);
         Engine.Reset();
     }
 
