@@ -20,13 +20,18 @@ public static class Scene
         typeof(GameManager),
     };
 
-    /// <summary>Builds and wakes the scene; GameManager.Start runs on the first frame.</summary>
-    public static List<GameObject> Build()
+    /// <summary>
+    /// Builds and wakes the scene; GameManager.Start runs on the first frame. Given a play test's settings (the
+    /// serialized fields of PlayTestGameManager as JSON), that manager takes the GameManager's place.
+    /// </summary>
+    public static List<GameObject> Build(string playTest = null)
     {
         // Level star rows hold five stars.
         Engine.PlaceholderMade = go =>
         {
-            if (go.name.EndsWith("Lv") || go.name == "StarTurnOn") Many<Transform>(go.transform, "Star", 5);
+            if (go.name.EndsWith("Lv") || go.name == "StarTurnOn") Many<UnityEngine.UI.Image>(go.transform, "Star", 5);
+            // Nothing asks the rate popup for its script, so the placeholder would lack it.
+            if (go.name == "Popup_Rate") go.AddComponent<UIPopup_Rate>();
         };
         List<GameObject> roots = new List<GameObject>();
         Dictionary<Type, Component> made = new Dictionary<Type, Component>();
@@ -34,17 +39,30 @@ public static class Scene
         {
             GameObject go = new GameObject(type.Name);
             go.SetActive(false);
-            made[type] = go.AddComponent(type);
+            made[type] = go.AddComponent(playTest != null && type == typeof(GameManager) ? typeof(PlayTestGameManager) : type);
             roots.Add(go);
         }
+        if (playTest != null) JsonUtility.FromJsonOverwrite(playTest, made[typeof(GameManager)]);
 
-        // Each team base holds one PlayCharacter child; GamePlayManager lists them in its Awake.
+        // Each team base holds two PlayCharacter children (multi-battle uses both), hidden until a match
+        // readies them; GamePlayManager lists them in its Awake.
+        GamePlayManager play = (GamePlayManager)made[typeof(GamePlayManager)];
         foreach (string teamBase in new[] { "PlayerBlueBase", "PlayerRedBase" })
         {
-            GameObject baseObject = Child(made[typeof(GamePlayManager)].transform, teamBase);
-            Fighter<PlayCharacter>(baseObject.transform, teamBase + "_Character");
-            Set(made[typeof(GamePlayManager)], teamBase, baseObject);
+            GameObject baseObject = Child(play.transform, teamBase);
+            foreach (PlayCharacter fighter in Enumerable.Range(1, 2).Select(i => Fighter<PlayCharacter>(baseObject.transform, teamBase + "_Character" + i)))
+                fighter.gameObject.AddComponent<BoxCollider2D>().gameObject.SetActive(false);
+            Set(play, teamBase, baseObject);
         }
+        // The match: countdown sound, start speed and places (blue on the left), pickups and stages.
+        play.gameObject.AddComponent<AudioSource>();
+        Set(play, "startSpeed", 3f);
+        Set(play, "PlayerBluePos", new Vector3(-3f, 0f, 0f));
+        Set(play, "PlayerRedPos", new Vector3(3f, 0f, 0f));
+        play.Items = Prefabs("Prefab/Item/Item");
+        SC_StageManager stages = (SC_StageManager)made[typeof(SC_StageManager)];
+        stages.Stage = stages.StageMultiBattle = Prefabs("Prefab/Stage/Stage").Select(UnityEngine.Object.Instantiate).ToArray();
+        foreach (GameObject stage in stages.Stage) stage.transform.SetParent(stages.transform);
 
         // The lobby pages UIMain hands each page change to.
         UIManager ui = (UIManager)made[typeof(UIManager)];
@@ -65,6 +83,12 @@ public static class Scene
         // The lists of parts the lobby panels lay out: world tour enemies and level stars.
         Set(Part<UILeftWorldTour>(left, "Side4"), "characterList", Many<UIWorldTourCharacter>(left.transform, "Enemy", 3));
         Set(Part<UICharacterInfo>(left, "CharacterInfo"), "StartTurnOn", Many<Transform>(left.transform, "Star", 5).Select(t => t.gameObject).ToArray());
+
+        // The lobby training slots, away from the match stage.
+        LobbyCharacterStageList slots = Part<LobbyCharacterStageList>(made[typeof(GameManager)], "LobbyStage");
+        slots.transform.position = new Vector3(0f, 100f, 0f);
+        Set(slots, "CharacterStage", Resources.Load<GameObject>("Prefab/Lobby/CharacterStage"));
+        Set(slots, "height", 10f);
 
         // The lobby's display ninjas, one a character the tables hold.
         Set(made[typeof(GameManager)], "LobbyCharacter", Enumerable.Range(1, 3).Select(i => Fighter<LobbyCharacter>(made[typeof(GameManager)].transform, "LobbyCharacter" + i)).ToArray());

@@ -48,6 +48,7 @@ public class UIScrollView_Skill : UIScrollViewBase
             Immortal<UserDataManager>.instance.GetCharacterInfo(prevCharacterNo).skill01 = 0;
         }
         Immortal<UserDataManager>.instance.GetCharacterInfo(characterNo).skill01 = skillNo;
+        Immortal<UserDataManager>.instance.Save();
     }
 
     protected override GameObject GetSelectItem(int index)

@@ -68,13 +68,13 @@ public class UserDataManager : Immortal<UserDataManager>
     {
         UserData newData = new UserData();
         newData.rotateAdInfo = new UserRotateAdInfo();
-        newData.dailyMissionInfo = new UserDailyMissionInfo();
+        newData.dailyMissionInfo = new UserDailyMissionInfo { missionInfo = new UserMissionRecord[0] };
         newData.achieveRecord = new UserAchieveRecord();
         newData.characterList.Add(new UserCharacterInfo { characterNo = 1, lv = 1, weaponLv = 1 });
         return newData;
     }
 
-    void Save()
+    public void Save()
     {
         PlayerPrefs.SetString(userDataKey, JsonUtility.ToJson(data));
         PlayerPrefs.SetString(etcInfoKey, JsonUtility.ToJson(etcInfo));

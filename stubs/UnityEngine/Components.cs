@@ -208,10 +208,16 @@ namespace UnityEngine
         public void AddForce(Vector2 force) { velocity += force * (0.02f / Math.Max(mass, 0.0001f)); }
     }
 
+    public class PhysicsMaterial2D : Object
+    {
+        public float bounciness;
+    }
+
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
         public Vector2 offset;
+        public PhysicsMaterial2D sharedMaterial;
 
         internal virtual Vector2 HalfSize { get { return Vector2.zero; } }
 
@@ -283,7 +289,7 @@ namespace UnityEngine
     /// <summary>
     /// Plain stand-in, not a physics engine: bodies move by velocity and gravity and honour their constraints;
     /// colliders are boxes tested for overlap each frame, calling OnTriggerEnter2D (either is a trigger) or
-    /// OnCollisionEnter2D on entry; a non-trigger collision stops a body's motion into static colliders.
+    /// OnCollisionEnter2D on entry; a non-trigger collision stops a body's motion into static colliders and into other bodies.
     /// </summary>
     public static class Physics2D
     {
@@ -326,6 +332,7 @@ namespace UnityEngine
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = Body(a), rbb = Body(b);
                     if (ra == null && rbb == null || ra == rbb || !a.Overlaps(b)) continue;
+                    if (!a.isTrigger && !b.isTrigger && ra != null && rbb != null) Separate(ra, rbb, a, b);
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     Vector2 point = (a.Center + b.Center) * 0.5f;
@@ -348,16 +355,42 @@ namespace UnityEngine
         {
             Vector2 d = mine.Center - wall.Center;
             Vector2 overlap = mine.Extents + wall.Extents - new Vector2(Math.Abs(d.x), Math.Abs(d.y));
+            // Motion into the wall stops, or turns back as far as the bouncier of the two materials says.
+            float b = Math.Max(mine.sharedMaterial?.bounciness ?? 0f, wall.sharedMaterial?.bounciness ?? 0f);
             if (overlap.x < overlap.y)
             {
                 rb.transform.position += new Vector3(Math.Sign(d.x) * overlap.x, 0, 0);
-                rb.velocity.x = 0;
+                if (rb.velocity.x * d.x <= 0) rb.velocity.x *= -b;
             }
             else
             {
                 rb.transform.position += new Vector3(0, Math.Sign(d.y) * overlap.y, 0);
-                rb.velocity.y = 0;
+                if (rb.velocity.y * d.y <= 0) rb.velocity.y *= -b;
             }
+        }
+
+        /// <summary>
+        /// Two bodies don't pass through each other: they are pushed apart along the shallower axis, and if they were
+        /// closing they go on together along it (no bounciness, as with the default material); a frozen axis doesn't move.
+        /// </summary>
+        static void Separate(Rigidbody2D ra, Rigidbody2D rb, Collider2D a, Collider2D b)
+        {
+            if (!ra.simulated || !rb.simulated || ra.bodyType != RigidbodyType2D.Dynamic || rb.bodyType != RigidbodyType2D.Dynamic) return;
+            Vector2 d = a.Center - b.Center;
+            Vector2 overlap = a.Extents + b.Extents - new Vector2(Math.Abs(d.x), Math.Abs(d.y));
+            bool x = overlap.x < overlap.y;
+            RigidbodyConstraints2D axis = x ? RigidbodyConstraints2D.FreezePositionX : RigidbodyConstraints2D.FreezePositionY;
+            bool fa = (ra.constraints & axis) != 0, fb = (rb.constraints & axis) != 0;
+            if (fa && fb) return;
+            float sign = (x ? d.x : d.y) < 0 ? -1f : 1f;
+            Vector3 push = (x ? new Vector3(sign, 0, 0) : new Vector3(0, sign, 0)) * ((x ? overlap.x : overlap.y) / (fa || fb ? 1f : 2f));
+            if (!fa) ra.transform.position += push;
+            if (!fb) rb.transform.position -= push;
+            float va = x ? ra.velocity.x : ra.velocity.y, vb = x ? rb.velocity.x : rb.velocity.y;
+            if ((va - vb) * sign >= 0) return;
+            float v = fa || fb ? 0f : (va * ra.mass + vb * rb.mass) / (ra.mass + rb.mass);
+            if (x) ra.velocity.x = rb.velocity.x = v;
+            else ra.velocity.y = rb.velocity.y = v;
         }
 
         static void Send(Collider2D to, string message, object arg)

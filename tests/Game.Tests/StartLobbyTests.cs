@@ -1,0 +1,284 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The world tour map, buying and upgrading characters, weapon upgrade, skill equip and lobby training,
+/// run from a returning player's lobby.
+/// </summary>
+public class StartLobbyTests
+{
+    static UserDataManager User { get { return UserDataManager.instance; } }
+
+    static bool IsOpen<T>() where T : Component { return Engine.Find<T>().Any(); }
+
+    static string Text<T>(string name) where T : Component
+    {
+        return Engine.Find<T>()[0].GetComponentsInChildren<Text>().First(t => t.gameObject.name == name).text;
+    }
+
+    /// <summary>Character select with character 2 (1000 gold) in the middle.</summary>
+    static void SelectCharacter2()
+    {
+        TestScene.Do("click UILobbyRight OnGameModeBattle");
+        TestScene.Do("click UIScrollView_Character OnSelectRight");
+        TestScene.Do("wait 1");
+    }
+
+    /// <summary>The upgrade page for character 1, reached from character select.</summary>
+    static void OpenUpgradePage()
+    {
+        TestScene.Do("click UILobbyRight OnGameModeBattle");
+        TestScene.Do("click UICharacterSelect OnUpgrade");
+    }
+
+    /// <summary>The returning player's lobby with the new-season and daily-mission popups closed.</summary>
+    static void Lobby()
+    {
+        TestScene.Start(true);
+        TestScene.Do("key Escape");
+        TestScene.Do("key Escape");
+    }
+
+    /// <summary>Slot 0 training character 1 with 300 gold stored, and its harvest popup open.</summary>
+    static void LobbyWithStoredGold()
+    {
+        Lobby();
+        User.SetLobbyTrainingCharacter(0, 1);
+        User.AddLobbyTrainingSaveAmount(0, RewardType.gold, 300, 1000);
+        TestScene.Do("click UIStageSlotInfo OnHarvest");
+    }
+
+    [Fact]
+    public void WorldTourMapShowsTheRoundsRewardEnemiesAndPlace()
+    {
+        TestScene.Start(true);
+
+        TestScene.Do("click UILobbyRight OnGameModeWorldTour");
+        TestScene.Do("click UIScrollView_WorldTourRound OnSelectRight");
+        TestScene.Do("click UIScrollView_WorldTourRound OnSelectRight");
+        TestScene.Do("wait 1");
+
+        Assert.Equal("Castle Town", Text<UILeftWorldTour>("SelectLocationText"));
+        Assert.Equal("10", Text<UILeftWorldTour>("RewardAmount"));
+        Assert.Equal(3, Engine.Find<UIWorldTourCharacter>().Count);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ClearThatChangesCityShowsTheCityClearBanner()
+    {
+        TestScene.Start(true);
+        User.SetCurrentWorldTourRoundNo(2);
+        TestScene.Do("click UILobbyRight OnGameModeWorldTour");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UIScrollItem_WorldTourRound#1 OnSelectRound");
+        TestScene.Do("click UICharacterSelect OnSelectCharacter");
+        TestScene.Do("click UILobbyLeft OnStartPlay");
+        TestScene.Do("wait 5");
+        // Round 2 is won by attacking; round 3 is in the next city.
+        for (int i = 0; i < 150 && !IsOpen<UIPopup_GameResult>(); ++i)
+        {
+            TestScene.Do("click UIPlay OnAttack 0");
+            TestScene.Do("wait 0.4");
+        }
+        TestScene.Do("wait 3");
+
+        TestScene.Do("click UIPopup_GameResult OnExit");
+
+        Assert.Equal(3, User.GetCurrentWorldTourRoundNo());
+        Assert.True(Engine.Find<UILobbyRight>()[0].transform.Find("CityClear").gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PastTheLastRoundTheEnemySlotsAreHidden()
+    {
+        TestScene.Start(true);
+        User.SetCurrentWorldTourRoundNo(4);
+
+        TestScene.Do("click UILobbyRight OnGameModeWorldTour");
+        TestScene.Do("wait 1");
+
+        Assert.Empty(Engine.Find<UIWorldTourCharacter>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BuyingACharacterWithGoldUnlocksIt()
+    {
+        TestScene.Start(true);
+        User.AddGold(1000);
+        SelectCharacter2();
+
+        TestScene.Do("click UICharacterSelect OnBuy");
+
+        Assert.True(User.IsCharacterUnlock(2));
+        Assert.Equal(0, User.GetGold());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TooLittleGoldForACharacterOpensTheShop()
+    {
+        TestScene.Start(true);
+        SelectCharacter2();
+
+        TestScene.Do("click UICharacterSelect OnBuy");
+
+        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.False(User.IsCharacterUnlock(2));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void UpgradingACharacterSpendsCardsAndGold()
+    {
+        TestScene.Start(true);
+        User.AddCharacterAmount(1, 2);
+        User.AddGold(100);
+        OpenUpgradePage();
+
+        TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
+
+        Assert.Equal(2, User.GetCharacterInfo(1).lv);
+        Assert.Equal(0, User.GetCharacterInfo(1).amount);
+        Assert.Equal(0, User.GetGold());
+        Assert.True(IsOpen<UIPopup_Upgrade>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TooLittleGoldForACharacterUpgradeOpensTheShop()
+    {
+        TestScene.Start(true);
+        User.AddCharacterAmount(1, 2);
+        OpenUpgradePage();
+
+        TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
+
+        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.Equal(1, User.GetCharacterInfo(1).lv);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void UpgradingAWeaponSpendsCardsAndGold()
+    {
+        TestScene.Start(true);
+        User.AddWeaponAmount(1, 2);
+        User.AddGold(100);
+        OpenUpgradePage();
+
+        TestScene.Do("click UIWeaponUpgradePart OnUpgrade");
+
+        Assert.Equal(2, User.GetCharacterInfo(1).weaponLv);
+        Assert.Equal(0, User.GetCharacterInfo(1).weaponAmount);
+        Assert.Equal(0, User.GetGold());
+        Assert.True(IsOpen<UIPopup_Upgrade>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TooLittleGoldForAWeaponUpgradeOpensTheShop()
+    {
+        TestScene.Start(true);
+        User.AddWeaponAmount(1, 2);
+        OpenUpgradePage();
+
+        TestScene.Do("click UIWeaponUpgradePart OnUpgrade");
+
+        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.Equal(1, User.GetCharacterInfo(1).weaponLv);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void EquippingASkillIsSaved()
+    {
+        TestScene.Start(true);
+        User.AddSkillAmount(2, 1);
+        OpenUpgradePage();
+        TestScene.Do("click UIScrollView_Skill OnSelectRight");
+        TestScene.Do("wait 1");
+
+        TestScene.Do("click UISkillPart OnSelectSkill");
+        User.Load();
+
+        Assert.Equal(2, User.GetCharacterInfo(1).skill01);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AssigningACharacterToATrainingSlot()
+    {
+        Lobby();
+        TestScene.Do("click UIStageSlotInfo OnEquip");
+        TestScene.Do("wait 1");
+
+        TestScene.Do("click UIPopup_TrainingCharacterSelect OnSelect");
+
+        Assert.Equal(1, User.GetLobbyTrainingCharacterInfo(0).characterNo);
+        Assert.False(IsOpen<UIPopup_TrainingCharacterSelect>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BuyingACharacterWithGemsInTheTrainingPopup()
+    {
+        Lobby();
+        User.AddGem(100);
+        TestScene.Do("click UIStageSlotInfo OnEquip");
+        TestScene.Do("click UIScrollView_Character OnSelectRight");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UIScrollView_Character OnSelectRight");
+        TestScene.Do("wait 1");
+
+        TestScene.Do("click UIPopup_TrainingCharacterSelect OnBuy");
+
+        Assert.True(User.IsCharacterUnlock(3));
+        Assert.Equal(0, User.GetGem());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TrainingEarnsFromDummyKills()
+    {
+        Lobby();
+        TestScene.Do("click UIStageSlotInfo OnEquip");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UIPopup_TrainingCharacterSelect OnSelect");
+
+        TestScene.Do("wait 30");
+
+        UserLobbyTrainingInfo slot = User.GetLobbyTrainingCharacterInfo(0);
+        Assert.True(slot.saveGoldAmount + slot.saveGemAmount > 0);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void HarvestingPaysTheStoredGold()
+    {
+        LobbyWithStoredGold();
+
+        TestScene.Do("click UIPopup_IdleRewardInfo OnGetReward");
+        TestScene.Do("wait 3");
+
+        Assert.Equal(300, User.GetGold());
+        Assert.Equal(0, User.GetLobbyTrainingCharacterInfo(0).saveGoldAmount);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void HarvestingAfterAnAdPaysDouble()
+    {
+        LobbyWithStoredGold();
+
+        TestScene.Do("click UIPopup_IdleRewardInfo OnGetRewardDouble");
+        TestScene.Do("wait 3");
+
+        Assert.Equal(600, User.GetGold());
+        Assert.Empty(Engine.Errors);
+    }
+}

@@ -1,0 +1,252 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The chest and card shop, the gold/gem shop, remove ads and restore, run from a returning player's lobby.
+/// </summary>
+public class StartShopTests
+{
+    static UserDataManager User { get { return UserDataManager.instance; } }
+
+    static bool IsOpen<T>() where T : Component { return Engine.Find<T>().Any(); }
+
+    static string Notice() { return Engine.Find<UIPopup_Notice>()[0].transform.Find("notice").GetComponent<Text>().text; }
+
+    static int Picked() { return Engine.Find<UIItem_ChestReward>().Count(r => r.transform.Find("selectComplete").gameObject.activeSelf); }
+
+    /// <summary>The returning player's lobby with the chest shop open (on its card tab if asked).</summary>
+    static void OpenChestShop(bool cards = false)
+    {
+        TestScene.Start(true);
+        TestScene.Do("click UILobbyLeft OpenChestShop");
+        if (cards) TestScene.Do("click UIPopup_ChestShop OnCard");
+    }
+
+    [Fact]
+    public void BuyingChestsWithGemsAddsThemToStock()
+    {
+        OpenChestShop();
+        User.AddGem(100);
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyChest 2");
+
+        Assert.Equal(3, User.GetUserChestInfo(2).amount);
+        Assert.Equal(40, User.GetGem());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TooLittleGoldForAChestOpensTheShop()
+    {
+        OpenChestShop();
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyChest 1");
+
+        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.Null(User.GetUserChestInfo(2));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void OwnedChestOpensForItsPicksAndOneMoreByAd()
+    {
+        OpenChestShop();
+        User.AddChestAmount(2, 1);
+        TestScene.Do("click UIPopup_ChestShop OnChest");
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnOpenChest");
+        TestScene.Do("click UIItem_ChestReward#0 OnSelect");
+        TestScene.Do("click UIItem_ChestReward#1 OnSelect");
+        TestScene.Do("click UIItem_ChestReward#2 OnSelect");
+        Assert.Equal(2, Picked());
+        string before = User.GetUserInfoSaveData();
+        TestScene.Do("click UIPopup_ChestOpen2 OnShowAds");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UIItem_ChestReward#2 OnSelect");
+
+        Assert.Equal(3, Picked());
+        Assert.NotEqual(before, User.GetUserInfoSaveData());
+        Assert.Equal(0, User.GetUserChestInfo(2).amount);
+        TestScene.Do("wait 2");
+        Assert.False(IsOpen<UIPopup_ChestOpen2>());
+        Assert.True(IsOpen<UIPopup_ChestShop>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void FreeChestOpensOnceThenTheAdChestWhileItsTimerRuns()
+    {
+        OpenChestShop();
+        int now = TimeManager.instance.GetCurrentTime();
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChest");
+        Assert.True(IsOpen<UIPopup_ChestOpen2>());
+        Assert.InRange(User.ShopChestRefreshTime, now, TimeManager.instance.GetCurrentTime());
+        TestScene.Do("click UIPopup_ChestOpen2 OnClose");
+        TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChest");
+        Assert.False(IsOpen<UIPopup_ChestOpen2>());
+        TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChestAds");
+        TestScene.Do("wait 1");
+
+        Assert.True(IsOpen<UIPopup_ChestOpen2>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void AdChestOfflineShowsNotice430()
+    {
+        OpenChestShop();
+        TestScene.Do("offline");
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChestAds");
+
+        Assert.Equal("No network connection.", Notice());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BuyingACardPaysItsPriceAndMarksItBought()
+    {
+        OpenChestShop(true);
+        User.AddGold(1000);
+        User.AddGem(100);
+        int product = Engine.Find<UIScrollItem_ChestShopItem>()[4].GetProductNo();
+        TableChestShopInfo card = TableManager.instance.ChestShopProductList[product];
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#4 OnBuyCard");
+
+        Assert.Equal(1, User.GetShopCardState(product));
+        Assert.Equal(1100 - card.Price1, User.GetGold() + User.GetGem());
+        Assert.True(IsOpen<UIPopup_BuyCardItem>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TooLittleCurrencyForACardOpensTheShop()
+    {
+        OpenChestShop(true);
+        int product = Engine.Find<UIScrollItem_ChestShopItem>()[4].GetProductNo();
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#4 OnBuyCard");
+
+        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.Equal(0, User.GetShopCardState(product));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void FreeCardComesAfterAnAd()
+    {
+        OpenChestShop(true);
+        int product = Engine.Find<UIScrollItem_ChestShopItem>()[3].GetProductNo();
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#3 OnOpenFreeChestAds");
+        TestScene.Do("wait 1");
+
+        Assert.Equal(1, User.GetShopCardState(product));
+        Assert.True(IsOpen<UIPopup_BuyCardItem>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void CardRefreshSpendsGemsForANewOffer()
+    {
+        OpenChestShop(true);
+        User.AddGem(100);
+        User.SetShopCardState(User.GetShopCardList()[1].cardNo, 1);
+
+        TestScene.Do("click UIPopup_ChestShop OnRefershCard");
+        TestScene.Do("click UIPopup_CardRefresh OnRefreshNow");
+
+        Assert.Equal(100 - GameConfig.instance.GetCardRefershGemAmount, User.GetGem());
+        Assert.All(User.GetShopCardList(), c => Assert.Equal(0, c.state));
+        Assert.False(IsOpen<UIPopup_CardRefresh>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TooFewGemsForACardRefreshOpensTheShop()
+    {
+        OpenChestShop(true);
+
+        TestScene.Do("click UIPopup_ChestShop OnRefershCard");
+        TestScene.Do("click UIPopup_CardRefresh OnRefreshNow");
+
+        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.True(IsOpen<UIPopup_CardRefresh>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ProbabilitiesPopupOpensAndTheBackKeyClosesIt()
+    {
+        TestScene.Start(true);
+        GameObject popup = Engine.Find<UIPopupManager>()[0].transform.Find("Pop_Probabilities").gameObject;
+
+        TestScene.Do("click UIPopupManager OpenPopup_Probabilities");
+        Assert.True(popup.activeSelf);
+        TestScene.Do("key Escape");
+
+        Assert.False(popup.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void GoldShopFromTheHeaderSellsGoldForGems()
+    {
+        TestScene.Start(true);
+        User.AddGem(100);
+        TestScene.Do("key Escape");
+        TestScene.Do("key Escape");
+
+        TestScene.Do("click UIGoldGem OnOpenGoldPopup");
+        Assert.Equal(2, Engine.Find<UIScrollItem_ShopItem>().Count);
+        TestScene.Do("click UIScrollItem_ShopItem#0 OnBuy");
+
+        Assert.Equal(1000, User.GetGold());
+        Assert.Equal(80, User.GetGem());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void RemoveAdsAnsweredUnpaidChangesNothing()
+    {
+        OpenChestShop();
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#2 OnBuyNonConsume");
+        TestScene.Do("click UIPopupManager OpenPopup_NoAds");
+        TestScene.Do("click UIPopup_NoAds OnBuy");
+
+        Assert.Equal(0, User.GetBuyRemoveAdsState());
+        Assert.Equal(0, User.GetGem());
+        Assert.True(IsOpen<UIScrollItem_ChestShopItem>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void RemoveAdsOfflineShowsNotice430()
+    {
+        OpenChestShop();
+        TestScene.Do("offline");
+
+        TestScene.Do("click UIScrollItem_ChestShopItem#2 OnBuyNonConsume");
+
+        Assert.Equal("No network connection.", Notice());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void RestoreShowsNotice51()
+    {
+        TestScene.Start(true);
+        TestScene.Do("click UIPopupManager OpenPopup_Setting");
+
+        TestScene.Do("click UIPopup_Setting OnInAppRestore");
+
+        Assert.Equal("Purchases restored.", Notice());
+        Assert.Equal(0, User.GetBuyRemoveAdsState());
+        Assert.Empty(Engine.Errors);
+    }
+}
