@@ -8,9 +8,10 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-    public static void Main()
+    /// <summary>The one argument it takes is a play test's settings (see Scene.Build).</summary>
+    public static void Main(string[] args)
     {
-        Scene.Build();
+        Scene.Build(args.Length > 0 ? args[0] : null);
         Engine.Run(2f);
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
