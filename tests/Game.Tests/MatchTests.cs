@@ -15,16 +15,10 @@ public class MatchTests
         foreach (string command in commands) TestScene.Do(command);
     }
 
-    static bool Open<T>() where T : Component
-    {
-        return Engine.Find<T>().Count > 0;
-    }
-
     /// <summary>A returning player in the lobby, the new-season and daily-mission popups closed; the dice seeded.</summary>
     static void Lobby()
     {
-        TestScene.Start(true);
-        Do("key Escape", "key Escape");
+        TestScene.Lobby();
         Random.InitState(1);
     }
 
@@ -38,7 +32,7 @@ public class MatchTests
     /// <summary>Runs the match, with the given command every half second, until the result or a revive offer shows.</summary>
     static void PlayOn(string command = null)
     {
-        for (int i = 0; i < 400 && !Open<UIPopup_GameResult>() && !Open<UIPopup_Revive>(); ++i)
+        for (int i = 0; i < 400 && !TestScene.IsOpen<UIPopup_GameResult>() && !TestScene.IsOpen<UIPopup_Revive>(); ++i)
         {
             if (command != null) TestScene.Do(command);
             Engine.Run(0.5f);
@@ -75,7 +69,7 @@ public class MatchTests
         Lobby();
         Do("click UILobbyRight OnGameModeBattle", "wait 1", "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
         PlayOn("click UIPlay OnAttack 0");
-        Assert.True(Open<UIPopup_GameResult>());
+        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
         Assert.Equal(100, Data.GetGold());
         Assert.Equal(10, RankDataManager.instance.GetMyScore);
         Assert.Empty(Engine.Errors);
@@ -88,7 +82,7 @@ public class MatchTests
         Do("click UILobbyRight OnGameMode1on1", "wait 1", "click UICharacterSelect OnSelectCharacterP1", "click UIScrollView_Character OnSelectRight", "wait 1",
             "click UICharacterSelect OnSelectCharacterP2", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
         PlayOn("click UIPlay OnAttack 1");
-        Assert.True(Open<UIPopup_GameResult>());
+        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
         Assert.Equal("2", UIManager.instance.GetPlayUI.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "RedScore").text);
         Assert.Equal(10, Data.GetGold());
         Assert.Empty(Engine.Errors);
@@ -102,7 +96,7 @@ public class MatchTests
         Do("click UILobbyRight OnGameModeTagMatch", "wait 1", "click UICharacterSelect OnSelectCharacter", "click UIScrollView_Character OnSelectRight", "wait 1",
             "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
         PlayOn("click UIPlay OnAttack 0");
-        Assert.True(Open<UIPopup_GameResult>());
+        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
         TableTagMatchRewardInfo reward = TableManager.instance.TagMatchRewardList[2];
         Assert.Equal(reward.RewardGold, Data.GetGold());
         Assert.Equal(reward.RewardChestAmount, Data.GetUserChestInfo(reward.RewardChestNo).amount);
@@ -117,7 +111,7 @@ public class MatchTests
         PlayOn("click UIPlay OnAttack 0");
         Assert.Equal(2, Data.GetCurrentWorldTourRoundNo());
         Do("click UIPopup_GameResult OnClaimChest");
-        Assert.True(Open<UIPopup_BuyCardItem>());
+        Assert.True(TestScene.IsOpen<UIPopup_BuyCardItem>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -128,7 +122,7 @@ public class MatchTests
         Data.SetCurrentWorldTourRoundNo(2);
         WorldTour();
         PlayOn("click UIPlay OnAttack 0");
-        Assert.True(Open<UIPopup_GameResult>());
+        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
         Assert.Equal(2, Data.GetCurrentWorldTourRoundNo());
     }
 
@@ -169,8 +163,8 @@ public class MatchTests
         Do("click UIPopup_Revive OnRevive", "wait 1");
         PlayOn();
         Do("click UIPopup_Revive OnRevive");
-        Assert.True(Open<UIPopup_Shop>());
-        Assert.True(Open<UIPopup_Revive>());
+        Assert.True(TestScene.IsOpen<UIPopup_Shop>());
+        Assert.True(TestScene.IsOpen<UIPopup_Revive>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -185,7 +179,7 @@ public class MatchTests
         Do("click UIPopup_GameResult OnShareGIF", "click UIPopup_GameResult OnOpenChest", "wait 1");
         System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
         Assert.Contains("Megacool Share", output.ToString());
-        Assert.True(Open<UIPopup_ChestOpen2>());
+        Assert.True(TestScene.IsOpen<UIPopup_ChestOpen2>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -207,7 +201,7 @@ public class MatchTests
         Random.InitState(1);
         Engine.Run(2f);
         PlayOn();
-        Assert.True(Open<UIPopup_GameResult>());
+        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
         Assert.Empty(Engine.Errors);
     }
 

@@ -11,7 +11,6 @@ public class StartLobbyTests
 {
     static UserDataManager User { get { return UserDataManager.instance; } }
 
-    static bool IsOpen<T>() where T : Component { return Engine.Find<T>().Any(); }
 
     static string Text<T>(string name) where T : Component
     {
@@ -33,18 +32,10 @@ public class StartLobbyTests
         TestScene.Do("click UICharacterSelect OnUpgrade");
     }
 
-    /// <summary>The returning player's lobby with the new-season and daily-mission popups closed.</summary>
-    static void Lobby()
-    {
-        TestScene.Start(true);
-        TestScene.Do("key Escape");
-        TestScene.Do("key Escape");
-    }
-
     /// <summary>Slot 0 training character 1 with 300 gold stored, and its harvest popup open.</summary>
     static void LobbyWithStoredGold()
     {
-        Lobby();
+        TestScene.Lobby();
         User.SetLobbyTrainingCharacter(0, 1);
         User.AddLobbyTrainingSaveAmount(0, RewardType.gold, 300, 1000);
         TestScene.Do("click UIStageSlotInfo OnHarvest");
@@ -78,7 +69,7 @@ public class StartLobbyTests
         TestScene.Do("click UILobbyLeft OnStartPlay");
         TestScene.Do("wait 5");
         // Round 2 is won by attacking; round 3 is in the next city.
-        for (int i = 0; i < 150 && !IsOpen<UIPopup_GameResult>(); ++i)
+        for (int i = 0; i < 150 && !TestScene.IsOpen<UIPopup_GameResult>(); ++i)
         {
             TestScene.Do("click UIPlay OnAttack 0");
             TestScene.Do("wait 0.4");
@@ -127,7 +118,7 @@ public class StartLobbyTests
 
         TestScene.Do("click UICharacterSelect OnBuy");
 
-        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.True(TestScene.IsOpen<UIPopup_Shop>());
         Assert.False(User.IsCharacterUnlock(2));
         Assert.Empty(Engine.Errors);
     }
@@ -145,7 +136,7 @@ public class StartLobbyTests
         Assert.Equal(2, User.GetCharacterInfo(1).lv);
         Assert.Equal(0, User.GetCharacterInfo(1).amount);
         Assert.Equal(0, User.GetGold());
-        Assert.True(IsOpen<UIPopup_Upgrade>());
+        Assert.True(TestScene.IsOpen<UIPopup_Upgrade>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -158,7 +149,7 @@ public class StartLobbyTests
 
         TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
 
-        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.True(TestScene.IsOpen<UIPopup_Shop>());
         Assert.Equal(1, User.GetCharacterInfo(1).lv);
         Assert.Empty(Engine.Errors);
     }
@@ -176,7 +167,7 @@ public class StartLobbyTests
         Assert.Equal(2, User.GetCharacterInfo(1).weaponLv);
         Assert.Equal(0, User.GetCharacterInfo(1).weaponAmount);
         Assert.Equal(0, User.GetGold());
-        Assert.True(IsOpen<UIPopup_Upgrade>());
+        Assert.True(TestScene.IsOpen<UIPopup_Upgrade>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -189,7 +180,7 @@ public class StartLobbyTests
 
         TestScene.Do("click UIWeaponUpgradePart OnUpgrade");
 
-        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.True(TestScene.IsOpen<UIPopup_Shop>());
         Assert.Equal(1, User.GetCharacterInfo(1).weaponLv);
         Assert.Empty(Engine.Errors);
     }
@@ -213,21 +204,21 @@ public class StartLobbyTests
     [Fact]
     public void AssigningACharacterToATrainingSlot()
     {
-        Lobby();
+        TestScene.Lobby();
         TestScene.Do("click UIStageSlotInfo OnEquip");
         TestScene.Do("wait 1");
 
         TestScene.Do("click UIPopup_TrainingCharacterSelect OnSelect");
 
         Assert.Equal(1, User.GetLobbyTrainingCharacterInfo(0).characterNo);
-        Assert.False(IsOpen<UIPopup_TrainingCharacterSelect>());
+        Assert.False(TestScene.IsOpen<UIPopup_TrainingCharacterSelect>());
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void BuyingACharacterWithGemsInTheTrainingPopup()
     {
-        Lobby();
+        TestScene.Lobby();
         User.AddGem(100);
         TestScene.Do("click UIStageSlotInfo OnEquip");
         TestScene.Do("click UIScrollView_Character OnSelectRight");
@@ -245,7 +236,7 @@ public class StartLobbyTests
     [Fact]
     public void TrainingEarnsFromDummyKills()
     {
-        Lobby();
+        TestScene.Lobby();
         TestScene.Do("click UIStageSlotInfo OnEquip");
         TestScene.Do("wait 1");
         TestScene.Do("click UIPopup_TrainingCharacterSelect OnSelect");

@@ -13,19 +13,6 @@ public class StartSessionTests
 {
     static UserDataManager Data { get { return UserDataManager.instance; } }
 
-    static string Shown<T>() where T : Component
-    {
-        return string.Join("|", Engine.Find<T>().Single().GetComponentsInChildren<Text>().Select(t => t.gameObject.name + "=" + t.text));
-    }
-
-    /// <summary>A returning player in the lobby with the daily mission and new season popups closed.</summary>
-    static void Lobby()
-    {
-        TestScene.Start(true);
-        TestScene.Do("key Escape");
-        TestScene.Do("key Escape");
-    }
-
     [Fact]
     public void ReturningPlayerWithoutAKeyIsRegisteredAndNamed()
     {
@@ -33,7 +20,7 @@ public class StartSessionTests
 
         Assert.NotEqual("", Data.GetUserKey());
         Assert.Equal("Player1", Data.GetNickName());
-        Assert.Contains("NickNameText=Player1", Shown<UILobbyLeft>());
+        Assert.Contains("NickNameText=Player1", TestScene.Shown("UILobbyLeft"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -55,7 +42,7 @@ public class StartSessionTests
     {
         TestScene.Start(true);
         TestScene.Do("key Escape");
-        Assert.Equal("TxtRank=-", Shown<UIPopup_NewSeason>());
+        Assert.Equal("TxtRank=-", TestScene.Shown("UIPopup_NewSeason"));
         TestScene.Do("click UIPopup_NewSeason OnOK");
         Assert.Empty(Engine.Find<UIPopup_NewSeason>());
 
@@ -73,7 +60,7 @@ public class StartSessionTests
     [Fact]
     public void PauseKeepsTheTimeAndResumePaysTheTrainingSlots()
     {
-        Lobby();
+        TestScene.Lobby();
         Data.SetLobbyTrainingCharacter(0, 1);
         TestScene.Do("pause");
         Assert.InRange(TimeManager.instance.GetCurrentTime() - Data.GetLogoutTime(), 0, 2);
@@ -89,7 +76,7 @@ public class StartSessionTests
     [Fact]
     public void PauseSchedulesRemindersAndResumeCancelsThem()
     {
-        Lobby();
+        TestScene.Lobby();
         StringWriter log = new StringWriter();
         Console.SetOut(log);
 
@@ -105,7 +92,7 @@ public class StartSessionTests
     [Fact]
     public void NoRemindersWhenNotificationsAreOff()
     {
-        Lobby();
+        TestScene.Lobby();
         TestScene.Do("click UIPopupManager OpenPopup_Setting");
         TestScene.Do("click UIPopup_Setting OnNotification");
         StringWriter log = new StringWriter();
@@ -137,7 +124,7 @@ public class StartSessionTests
     [Fact]
     public void BackKeyWithNothingToCloseAsksAndYesQuitsHalfASecondLater()
     {
-        Lobby();
+        TestScene.Lobby();
         TestScene.Do("key Escape");
         TestScene.Do("answer no");
         TestScene.Do("key Escape");
@@ -153,39 +140,39 @@ public class StartSessionTests
     [Fact]
     public void RankingShowsMyRowAndTheList()
     {
-        Lobby();
+        TestScene.Lobby();
         RankDataManager.instance.RequestSendScore(Data.GetFullUserKey(), 30, r => { });
 
         TestScene.Do("click UILobbyLeft OpenRanking");
 
         // My row, then the list's first row.
-        Assert.Equal(3, Shown<UIPopup_Ranking>().Split("RankText=#1|NameText=Player1|").Length);
+        Assert.Equal(3, TestScene.Shown("UIPopup_Ranking").Split("RankText=#1|NameText=Player1|").Length);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void RankingOfflineShowsNotice430()
     {
-        Lobby();
+        TestScene.Lobby();
         TestScene.Do("offline");
 
         TestScene.Do("click UILobbyLeft OpenRanking");
 
-        Assert.Equal("notice=" + TableManager.instance.GetLanguageWord(430, LanguageType.English).Text, Shown<UIPopup_Notice>());
+        Assert.Equal("notice=" + TableManager.instance.GetLanguageWord(430, LanguageType.English).Text, TestScene.Shown("UIPopup_Notice"));
         Assert.Empty(Engine.Find<UIPopup_Ranking>());
     }
 
     [Fact]
     public void NicknameChangesOnceAndSymbolsAreNotTyped()
     {
-        Lobby();
+        TestScene.Lobby();
         TestScene.Do("click UILobbyLeft OpenChangeNickName");
         TestScene.Do("click InputField Type N!ew");
 
         TestScene.Do("click UIPopup_ChangeNickName OnOK");
 
         Assert.Equal("Player1New", Data.GetNickName());
-        Assert.Contains("NickNameText=Player1New", Shown<UILobbyLeft>());
+        Assert.Contains("NickNameText=Player1New", TestScene.Shown("UILobbyLeft"));
         Assert.False(Data.ChangeNickNameEnable());
         Assert.Empty(Engine.Errors);
     }
@@ -193,7 +180,7 @@ public class StartSessionTests
     [Fact]
     public void TooLongNicknameIsRefusedAndThePopupStaysOpen()
     {
-        Lobby();
+        TestScene.Lobby();
         TestScene.Do("click UILobbyLeft OpenChangeNickName");
         TestScene.Do("click InputField Type ABCDEFGH");
 
@@ -206,7 +193,7 @@ public class StartSessionTests
     [Fact]
     public void ResetDataStartsOverAsANewPlayer()
     {
-        Lobby();
+        TestScene.Lobby();
         Data.AddGold(500);
         TestScene.Do("click UIPopupManager OpenPopup_Setting");
 

@@ -13,12 +13,6 @@ public class StartSettingsTests
 {
     static UserDataManager User { get { return UserDataManager.instance; } }
 
-    static string Shown(string component)
-    {
-        Component c = Engine.Find<Component>().First(x => x.GetType().Name == component);
-        return string.Join("|", c.GetComponentsInChildren<Text>().Select(t => t.gameObject.name + "=" + t.text));
-    }
-
     static string Word(int id)
     {
         return TableManager.instance.GetLanguageWord(id, LanguageType.English).Text;
@@ -35,7 +29,7 @@ public class StartSettingsTests
     public void DailyMissionPopupOpensAndPaysAFinishedMission()
     {
         TestScene.Start(true);
-        Assert.Contains("ProgressText=0/3", Shown("UIPopup_DailyMission"));
+        Assert.Contains("ProgressText=0/3", TestScene.Shown("UIPopup_DailyMission"));
         UserMissionRecord first = User.GetDailyMissionInfo().missionInfo[0];
         TableDailyMissionInfo table = TableManager.instance.DailyStepMissionList[first.MissionNo];
         User.UpdateDailyMissionRecord(first.MissionType, table.SuccessCondition);
@@ -45,7 +39,7 @@ public class StartSettingsTests
 
         Assert.Equal((int)MissionState.Completed, first.State);
         Assert.Equal(table.Amount, User.GetGold() + User.GetGem());
-        Assert.Contains("ProgressText=1/3", Shown("UIPopup_DailyMission"));
+        Assert.Contains("ProgressText=1/3", TestScene.Shown("UIPopup_DailyMission"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -90,7 +84,7 @@ public class StartSettingsTests
 
         Assert.Equal(200, User.GetGold());
         Assert.Equal(2, User.GetRotateAdInfo().rewardNo);
-        Assert.Contains("Amount=x10", Shown("UIRotationAd"));
+        Assert.Contains("Amount=x10", TestScene.Shown("UIRotationAd"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -102,7 +96,7 @@ public class StartSettingsTests
 
         TestScene.Do("click UIRotationAd OnGetItem");
 
-        Assert.Contains("notice=" + Word(430), Shown("UIPopup_Notice"));
+        Assert.Contains("notice=" + Word(430), TestScene.Shown("UIPopup_Notice"));
         Assert.Equal(1, User.GetRotateAdInfo().rewardNo);
     }
 
@@ -118,7 +112,7 @@ public class StartSettingsTests
         Assert.Equal((int)SoundState.sound_off, User.GetSoundState());
         Assert.True(AudioListener.pause);
         Assert.Equal((int)SoundState.sound_off, User.GetNotificationState());
-        Assert.Contains("Sound=" + Word((int)Language_Type.Sound) + "OFF|Notification=" + Word((int)Language_Type.Notification) + "OFF", Shown("UIPopup_Setting"));
+        Assert.Contains("Sound=" + Word((int)Language_Type.Sound) + "OFF|Notification=" + Word((int)Language_Type.Notification) + "OFF", TestScene.Shown("UIPopup_Setting"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -130,7 +124,7 @@ public class StartSettingsTests
 
         TestScene.Do("click UIPopup_Setting OnLanguage");
         Assert.Equal(LanguageType.Korean, User.GetLanguageType());
-        Assert.Contains("Language=" + TableManager.instance.GetLanguageWord((int)Language_Type.Language, LanguageType.Korean).Text, Shown("UIPopup_Setting"));
+        Assert.Contains("Language=" + TableManager.instance.GetLanguageWord((int)Language_Type.Language, LanguageType.Korean).Text, TestScene.Shown("UIPopup_Setting"));
 
         TestScene.Do("click UIPopup_Setting OnLanguage");
         Assert.Equal(LanguageType.English, User.GetLanguageType());
@@ -160,7 +154,7 @@ public class StartSettingsTests
 
         TestScene.Do("click UIPopup_Setting OnGooglePlay");
         Assert.True(GooglePlayGame.instance.IsLogin());
-        Assert.Contains("GooglePlay=" + Word((int)Language_Type.GooglePlay) + "ON", Shown("UIPopup_Setting"));
+        Assert.Contains("GooglePlay=" + Word((int)Language_Type.GooglePlay) + "ON", TestScene.Shown("UIPopup_Setting"));
 
         TestScene.Do("click UIPopup_Setting OnGooglePlay");
         Assert.False(GooglePlayGame.instance.IsLogin());
@@ -175,7 +169,7 @@ public class StartSettingsTests
         TestScene.Do("click UIPopupManager OpenPopup_Setting");
         TestScene.Do("click UIPopup_Setting OnGooglePlay");
         TestScene.Do("click UIPopup_Setting OnSave");
-        Assert.Contains("notice=" + Word(445), Shown("UIPopup_Notice"));
+        Assert.Contains("notice=" + Word(445), TestScene.Shown("UIPopup_Notice"));
         TestScene.Do("click UIPopup_Notice OnOK");
         TestScene.Do("click UIPopup_Setting OnReset");
         Assert.Equal(0, User.GetGold());
@@ -184,12 +178,12 @@ public class StartSettingsTests
         TestScene.Do("click UIPopup_Notice OnCancel");
         Assert.Equal(0, User.GetGold());
         TestScene.Do("click UIPopup_Setting OnLoad");
-        Assert.Contains("notice=" + Word(446), Shown("UIPopup_Notice"));
+        Assert.Contains("notice=" + Word(446), TestScene.Shown("UIPopup_Notice"));
         TestScene.Do("click UIPopup_Notice OnOK");
 
         Assert.Equal(1234, User.GetGold());
         Assert.True(User.GetTutorialFinish());
-        Assert.Contains("notice=" + Word(447), Shown("UIPopup_Notice"));
+        Assert.Contains("notice=" + Word(447), TestScene.Shown("UIPopup_Notice"));
         Assert.Empty(Engine.Errors);
     }
 

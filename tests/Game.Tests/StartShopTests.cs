@@ -10,7 +10,6 @@ public class StartShopTests
 {
     static UserDataManager User { get { return UserDataManager.instance; } }
 
-    static bool IsOpen<T>() where T : Component { return Engine.Find<T>().Any(); }
 
     static string Notice() { return Engine.Find<UIPopup_Notice>()[0].transform.Find("notice").GetComponent<Text>().text; }
 
@@ -44,7 +43,7 @@ public class StartShopTests
 
         TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyChest 1");
 
-        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.True(TestScene.IsOpen<UIPopup_Shop>());
         Assert.Null(User.GetUserChestInfo(2));
         Assert.Empty(Engine.Errors);
     }
@@ -70,8 +69,8 @@ public class StartShopTests
         Assert.NotEqual(before, User.GetUserInfoSaveData());
         Assert.Equal(0, User.GetUserChestInfo(2).amount);
         TestScene.Do("wait 2");
-        Assert.False(IsOpen<UIPopup_ChestOpen2>());
-        Assert.True(IsOpen<UIPopup_ChestShop>());
+        Assert.False(TestScene.IsOpen<UIPopup_ChestOpen2>());
+        Assert.True(TestScene.IsOpen<UIPopup_ChestShop>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -82,15 +81,15 @@ public class StartShopTests
         int now = TimeManager.instance.GetCurrentTime();
 
         TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChest");
-        Assert.True(IsOpen<UIPopup_ChestOpen2>());
+        Assert.True(TestScene.IsOpen<UIPopup_ChestOpen2>());
         Assert.InRange(User.ShopChestRefreshTime, now, TimeManager.instance.GetCurrentTime());
         TestScene.Do("click UIPopup_ChestOpen2 OnClose");
         TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChest");
-        Assert.False(IsOpen<UIPopup_ChestOpen2>());
+        Assert.False(TestScene.IsOpen<UIPopup_ChestOpen2>());
         TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChestAds");
         TestScene.Do("wait 1");
 
-        Assert.True(IsOpen<UIPopup_ChestOpen2>());
+        Assert.True(TestScene.IsOpen<UIPopup_ChestOpen2>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -119,7 +118,7 @@ public class StartShopTests
 
         Assert.Equal(1, User.GetShopCardState(product));
         Assert.Equal(1100 - card.Price1, User.GetGold() + User.GetGem());
-        Assert.True(IsOpen<UIPopup_BuyCardItem>());
+        Assert.True(TestScene.IsOpen<UIPopup_BuyCardItem>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -131,7 +130,7 @@ public class StartShopTests
 
         TestScene.Do("click UIScrollItem_ChestShopItem#4 OnBuyCard");
 
-        Assert.True(IsOpen<UIPopup_Shop>());
+        Assert.True(TestScene.IsOpen<UIPopup_Shop>());
         Assert.Equal(0, User.GetShopCardState(product));
         Assert.Empty(Engine.Errors);
     }
@@ -146,7 +145,7 @@ public class StartShopTests
         TestScene.Do("wait 1");
 
         Assert.Equal(1, User.GetShopCardState(product));
-        Assert.True(IsOpen<UIPopup_BuyCardItem>());
+        Assert.True(TestScene.IsOpen<UIPopup_BuyCardItem>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -162,7 +161,7 @@ public class StartShopTests
 
         Assert.Equal(100 - GameConfig.instance.GetCardRefershGemAmount, User.GetGem());
         Assert.All(User.GetShopCardList(), c => Assert.Equal(0, c.state));
-        Assert.False(IsOpen<UIPopup_CardRefresh>());
+        Assert.False(TestScene.IsOpen<UIPopup_CardRefresh>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -174,8 +173,8 @@ public class StartShopTests
         TestScene.Do("click UIPopup_ChestShop OnRefershCard");
         TestScene.Do("click UIPopup_CardRefresh OnRefreshNow");
 
-        Assert.True(IsOpen<UIPopup_Shop>());
-        Assert.True(IsOpen<UIPopup_CardRefresh>());
+        Assert.True(TestScene.IsOpen<UIPopup_Shop>());
+        Assert.True(TestScene.IsOpen<UIPopup_CardRefresh>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -221,7 +220,7 @@ public class StartShopTests
 
         Assert.Equal(0, User.GetBuyRemoveAdsState());
         Assert.Equal(0, User.GetGem());
-        Assert.True(IsOpen<UIScrollItem_ChestShopItem>());
+        Assert.True(TestScene.IsOpen<UIScrollItem_ChestShopItem>());
         Assert.Empty(Engine.Errors);
     }
 

@@ -5,18 +5,12 @@ using Xunit;
 
 public class StartTests
 {
-    static string Shown(string component)
-    {
-        Component c = Engine.Find<Component>().First(x => x.GetType().Name == component);
-        return string.Join("|", c.GetComponentsInChildren<Text>().Select(t => t.gameObject.name + "=" + t.text));
-    }
-
     [Fact]
     public void NewPlayerStartsInTheTutorial()
     {
         TestScene.Start(false);
 
-        Assert.Contains("DescText=Tap World Tour to start your journey.", Shown("UITutorialManager"));
+        Assert.Contains("DescText=Tap World Tour to start your journey.", TestScene.Shown("UITutorialManager"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -30,7 +24,7 @@ public class StartTests
         Scene.Build();
         Engine.Run(2f);
 
-        string bar = Shown("UIGoldGem");
+        string bar = TestScene.Shown("UIGoldGem");
         Assert.Contains("1234", bar);
         Assert.Contains("56", bar);
         Assert.False(Engine.Find<UITutorialManager>().Any(t => t.gameObject.activeInHierarchy && t.transform.Find("Description").gameObject.activeSelf));

@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,4 +34,21 @@ public static class TestScene
         Program.Run(command);
         Engine.RunFrame();
     }
+
+    /// <summary>A returning player in the lobby, the new-season and daily-mission popups closed.</summary>
+    public static void Lobby()
+    {
+        Start(true);
+        Do("key Escape");
+        Do("key Escape");
+    }
+
+    /// <summary>The texts shown under the first live active component of that type, as name=text.</summary>
+    public static string Shown(string component)
+    {
+        Component c = Engine.Find<Component>().First(x => x.GetType().Name == component);
+        return string.Join("|", c.GetComponentsInChildren<Text>().Select(t => t.gameObject.name + "=" + t.text));
+    }
+
+    public static bool IsOpen<T>() where T : Component { return Engine.Find<T>().Any(); }
 }
