@@ -183,14 +183,6 @@ namespace UnityEngine
                 if (IsUnder(co.owner.transform, go.transform)) co.done = true;
         }
 
-        internal static void DeactivateAfterMove(GameObject go)
-        {
-            go.activeSelfFlag = !go.activeSelfFlag;
-            bool parentActive = go.transform.parent == null || go.transform.parent.gameObject.activeInHierarchy;
-            go.activeSelfFlag = !go.activeSelfFlag;
-            if (!parentActive) Deactivate(go);
-        }
-
         static bool IsUnder(Transform t, Transform root)
         {
             for (; t != null; t = t.parent)

@@ -350,6 +350,8 @@ namespace UnityEngine
             Vector3 pos = position;
             Quaternion rot = rotation;
             bool wasActive = gameObject.activeInHierarchy;
+            bool willBeActive = gameObject.activeSelfFlag && (newParent == null || newParent.gameObject.activeInHierarchy);
+            if (wasActive && !willBeActive) Engine.Deactivate(gameObject);
             if (parentTransform != null) parentTransform.children.Remove(this);
             parentTransform = newParent;
             if (newParent != null) newParent.children.Add(this);
@@ -358,9 +360,7 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
             }
-            bool isActive = gameObject.activeInHierarchy;
-            if (!wasActive && isActive) Engine.Activate(gameObject);
-            else if (wasActive && !isActive) Engine.DeactivateAfterMove(gameObject);
+            if (!wasActive && willBeActive) Engine.Activate(gameObject);
         }
 
         public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
