@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly List<GameObject> pendingDestroy = new List<GameObject>();
         static readonly HashSet<Component> started = new HashSet<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Action> frameHooks = new List<Action>();
 
         /// <summary>Exceptions the scripts threw (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -58,7 +57,6 @@ namespace UnityEngine
             pendingDestroy.Clear();
             started.Clear();
             coroutines.Clear();
-            frameHooks.Clear();
             Errors.Clear();
             QuitRequested = false;
             Offline = false;
@@ -97,7 +95,6 @@ namespace UnityEngine
             foreach (Behaviour b in LiveBehaviours())
                 if (b.enabled && started.Contains(b) && b.gameObject.activeInHierarchy && !b.destroyed)
                     Messages.Call(b, "Update");
-            foreach (Action hook in frameHooks.ToArray()) hook();
             Animation.StepAll(Time.deltaTime);
             RunCoroutines(false);
             RunCoroutines(true);
