@@ -27,7 +27,7 @@ public class StartTests
         string bar = TestScene.Shown("UIGoldGem");
         Assert.Contains("1234", bar);
         Assert.Contains("56", bar);
-        Assert.False(Engine.Find<UITutorialManager>().Any(t => t.gameObject.activeInHierarchy && t.transform.Find("Description").gameObject.activeSelf));
+        Assert.DoesNotContain(Engine.Find<UITutorialManager>(), t => t.transform.Find("Description").gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 }
