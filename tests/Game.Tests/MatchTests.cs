@@ -29,6 +29,12 @@ public class MatchTests
             "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
     }
 
+    /// <summary>From the lobby into a Battle with the first character; the match has started.</summary>
+    static void Battle()
+    {
+        Do("click UILobbyRight OnGameModeBattle", "wait 1", "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
+    }
+
     /// <summary>Runs the match, with the given command every half second, until the result or a revive offer shows.</summary>
     static void PlayOn(string command = null)
     {
@@ -67,7 +73,7 @@ public class MatchTests
     public void ABattleWonPaysGoldAndRankScore()
     {
         Lobby();
-        Do("click UILobbyRight OnGameModeBattle", "wait 1", "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
+        Battle();
         PlayOn("click UIPlay OnAttack 0");
         Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
         Assert.Equal(100, Data.GetGold());
@@ -172,7 +178,7 @@ public class MatchTests
     public void TheResultScreenSharesTheGifAndOpensAChestByAd()
     {
         Lobby();
-        Do("click UILobbyRight OnGameModeBattle", "wait 1", "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
+        Battle();
         PlayOn("click UIPlay OnAttack 0");
         StringWriter output = new StringWriter();
         System.Console.SetOut(output);
@@ -225,7 +231,7 @@ public class MatchTests
     public void ADefeatEndsTheRound()
     {
         Lobby();
-        Do("click UILobbyRight OnGameModeBattle", "wait 1", "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
+        Battle();
         PlayCharacter red = Fighter("PlayerRed");
         red.Attacked(null, red.InitHP, new PlayHitInfo());
         Do("wait 7");
