@@ -312,6 +312,7 @@ namespace UnityEngine
         {
             if (dt <= 0f) return;
             List<Collider2D> colliders = Engine.Find<Collider2D>().Where(c => c.enabled).ToList();
+            List<Action> contacts = new List<Action>();
             foreach (Rigidbody2D rb in Engine.Find<Rigidbody2D>())
             {
                 if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static) continue;
@@ -323,7 +324,7 @@ namespace UnityEngine
                 if (rb.bodyType != RigidbodyType2D.Dynamic) continue;
                 foreach (Collider2D mine in colliders.Where(c => !c.isTrigger && Body(c) == rb))
                     foreach (Collider2D wall in colliders.Where(c => !c.isTrigger && Body(c) == null))
-                        if (mine.Overlaps(wall)) PushOut(rb, mine, wall);
+                        if (mine.Overlaps(wall)) contacts.Add(PushOut(rb, mine, wall));
             }
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; ++i)
@@ -332,7 +333,7 @@ namespace UnityEngine
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = Body(a), rbb = Body(b);
                     if (ra == null && rbb == null || ra == rbb || !a.Overlaps(b)) continue;
-                    if (!a.isTrigger && !b.isTrigger && ra != null && rbb != null) Separate(ra, rbb, a, b);
+                    if (!a.isTrigger && !b.isTrigger && ra != null && rbb != null) contacts.Add(Separate(ra, rbb, a, b));
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     Vector2 point = (a.Center + b.Center) * 0.5f;
@@ -349,48 +350,61 @@ namespace UnityEngine
                 }
             touching.Clear();
             touching.UnionWith(now);
+            // As Box2D's solver does, the contacts' speeds are solved in turns a few times, so that a wall's bounce
+            // reaches the body pressing against the one it pushed, and a pair pushed off a wall moves off it.
+            for (int pass = 1; pass < 8; ++pass)
+                foreach (Action solve in contacts) solve?.Invoke();
         }
 
-        static void PushOut(Rigidbody2D rb, Collider2D mine, Collider2D wall)
+        /// <summary>Pushes the body out of the wall and returns the contact's speed rule, applied once here.</summary>
+        static Action PushOut(Rigidbody2D rb, Collider2D mine, Collider2D wall)
         {
             Vector2 d = mine.Center - wall.Center;
             Vector2 overlap = mine.Extents + wall.Extents - new Vector2(Math.Abs(d.x), Math.Abs(d.y));
+            bool x = overlap.x < overlap.y;
+            float sign = Math.Sign(x ? d.x : d.y);
+            rb.transform.position += x ? new Vector3(sign * overlap.x, 0, 0) : new Vector3(0, sign * overlap.y, 0);
             // Motion into the wall stops, or turns back as far as the bouncier of the two materials says.
             float b = Math.Max(mine.sharedMaterial?.bounciness ?? 0f, wall.sharedMaterial?.bounciness ?? 0f);
-            if (overlap.x < overlap.y)
+            float into = Math.Min((x ? rb.velocity.x : rb.velocity.y) * sign, 0f);
+            Action solve = () =>
             {
-                rb.transform.position += new Vector3(Math.Sign(d.x) * overlap.x, 0, 0);
-                if (rb.velocity.x * d.x <= 0) rb.velocity.x *= -b;
-            }
-            else
-            {
-                rb.transform.position += new Vector3(0, Math.Sign(d.y) * overlap.y, 0);
-                if (rb.velocity.y * d.y <= 0) rb.velocity.y *= -b;
-            }
+                if ((x ? rb.velocity.x : rb.velocity.y) * sign >= -into * b) return;
+                if (x) rb.velocity.x = -into * b * sign;
+                else rb.velocity.y = -into * b * sign;
+            };
+            solve();
+            return solve;
         }
 
         /// <summary>
         /// Two bodies don't pass through each other: they are pushed apart along the shallower axis, and if they were
         /// closing they go on together along it (no bounciness, as with the default material); a frozen axis doesn't move.
+        /// Returns the contact's speed rule, applied once here.
         /// </summary>
-        static void Separate(Rigidbody2D ra, Rigidbody2D rb, Collider2D a, Collider2D b)
+        static Action Separate(Rigidbody2D ra, Rigidbody2D rb, Collider2D a, Collider2D b)
         {
-            if (!ra.simulated || !rb.simulated || ra.bodyType != RigidbodyType2D.Dynamic || rb.bodyType != RigidbodyType2D.Dynamic) return;
+            if (!ra.simulated || !rb.simulated || ra.bodyType != RigidbodyType2D.Dynamic || rb.bodyType != RigidbodyType2D.Dynamic) return null;
             Vector2 d = a.Center - b.Center;
             Vector2 overlap = a.Extents + b.Extents - new Vector2(Math.Abs(d.x), Math.Abs(d.y));
             bool x = overlap.x < overlap.y;
             RigidbodyConstraints2D axis = x ? RigidbodyConstraints2D.FreezePositionX : RigidbodyConstraints2D.FreezePositionY;
             bool fa = (ra.constraints & axis) != 0, fb = (rb.constraints & axis) != 0;
-            if (fa && fb) return;
+            if (fa && fb) return null;
             float sign = (x ? d.x : d.y) < 0 ? -1f : 1f;
             Vector3 push = (x ? new Vector3(sign, 0, 0) : new Vector3(0, sign, 0)) * ((x ? overlap.x : overlap.y) / (fa || fb ? 1f : 2f));
             if (!fa) ra.transform.position += push;
             if (!fb) rb.transform.position -= push;
-            float va = x ? ra.velocity.x : ra.velocity.y, vb = x ? rb.velocity.x : rb.velocity.y;
-            if ((va - vb) * sign >= 0) return;
-            float v = fa || fb ? 0f : (va * ra.mass + vb * rb.mass) / (ra.mass + rb.mass);
-            if (x) ra.velocity.x = rb.velocity.x = v;
-            else ra.velocity.y = rb.velocity.y = v;
+            Action solve = () =>
+            {
+                float va = x ? ra.velocity.x : ra.velocity.y, vb = x ? rb.velocity.x : rb.velocity.y;
+                if ((va - vb) * sign >= 0) return;
+                float v = fa || fb ? 0f : (va * ra.mass + vb * rb.mass) / (ra.mass + rb.mass);
+                if (x) ra.velocity.x = rb.velocity.x = v;
+                else ra.velocity.y = rb.velocity.y = v;
+            };
+            solve();
+            return solve;
         }
 
         static void Send(Collider2D to, string message, object arg)
