@@ -168,11 +168,13 @@ namespace UnityEngine
                 if (!child.destroyed && child.gameObject.activeSelfFlag) Activate(child.gameObject);
         }
 
-        internal static void Deactivate(GameObject go)
+        /// <summary>Disables what was active under go; a change given (SetActive(false)) is made first, as OnDisable sees it made.</summary>
+        internal static void Deactivate(GameObject go, Action change = null)
         {
-            foreach (GameObject g in Tree(go).ToArray())
+            GameObject[] active = Tree(go).Where(g => g.activeInHierarchy).ToArray();
+            change?.Invoke();
+            foreach (GameObject g in active)
             {
-                if (!g.activeInHierarchy) continue;
                 foreach (Component c in g.components.ToArray())
                     if (c is Behaviour b && c.awoken && b.enabled) Disable(b);
             }

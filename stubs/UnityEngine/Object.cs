@@ -200,12 +200,7 @@ namespace UnityEngine
                 activeSelfFlag = true;
                 if (activeInHierarchy) Engine.Activate(this);
             }
-            else
-            {
-                bool was = activeInHierarchy;
-                if (was) Engine.Deactivate(this);
-                activeSelfFlag = false;
-            }
+            else Engine.Deactivate(this, () => activeSelfFlag = false);
         }
 
         public T GetComponent<T>()
@@ -325,15 +320,16 @@ namespace UnityEngine
             set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
 
+        /// <summary>Through every parent in turn, so a parent's scale (a fighter turned by -1) carries its children.</summary>
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 s = Vector3.Scale(localScale, p);
-            return position + rotation * s;
+            Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
+            return parentTransform == null ? local : parentTransform.TransformPoint(local);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 d = Quaternion.Inverse(rotation) * (p - position);
+            Vector3 d = Quaternion.Inverse(localRotation) * ((parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPosition);
             return new Vector3(Div(d.x, localScale.x), Div(d.y, localScale.y), Div(d.z, localScale.z));
         }
 
