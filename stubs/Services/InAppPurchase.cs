@@ -12,9 +12,9 @@ namespace UnityInApp
         bool paid;
 
         /// <summary>
-        /// For tests only: the store answers paid from now on.
+        /// For tests only (Game.csproj names them a friend): the store answers paid from now on.
         /// </summary>
-        public void SetPaid()
+        internal void SetPaid()
         {
             paid = true;
         }
