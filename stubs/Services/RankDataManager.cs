@@ -1,5 +1,5 @@
 // Stand-in for the game's ranking server: keeps its users and their scores in memory. A season is
-// a calendar week (Monday to Sunday, UTC).
+// a calendar week (Monday to Sunday, UTC). While offline every request fails.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,8 +89,23 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
         GetMyScore = ScoreOf(user, Season);
     }
 
+    /// <summary>
+    /// While the network is unreachable the request fails: it calls back with what its callers take
+    /// as a failure.
+    /// </summary>
+    static bool Offline(string request, Action fail)
+    {
+        if (Application.internetReachability != NetworkReachability.NotReachable)
+            return false;
+        Debug.Log("Ranking " + request + ": network error, offline");
+        fail();
+        return true;
+    }
+
     public void RequestCheckUserKey(string userKey, Action<int, int> result)
     {
+        if (Offline("CheckUserKey", () => result(0, 0)))
+            return;
         int number = users.IndexOf(Register(userKey)) + 1;
         Debug.Log("Ranking CheckUserKey " + userKey + ": user " + number);
         result(1, number);
@@ -98,6 +113,8 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 
     public void RequestSendScore(string userKey, int score, Action<int> result)
     {
+        if (Offline("SendScore", () => result(0)))
+            return;
         HighscoreRankUserInfo user = Register(userKey);
         Scores(Season)[user] = ScoreOf(user, Season) + score;
         SetMyRank(user);
@@ -107,6 +124,8 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 
     public void RequestGetMyRank(string userKey, Action<int> result)
     {
+        if (Offline("GetMyRank", () => result(0)))
+            return;
         SetMyRank(Find(userKey));
         Debug.Log("Ranking GetMyRank " + userKey + ": rank " + GetMyRank + ", score " + GetMyScore);
         result(1);
@@ -114,6 +133,8 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 
     public void RequestGetRankList(string userKey, int page, Action<HighscoreRankInfo> result)
     {
+        if (Offline("GetRankList", () => result(null)))
+            return;
         List<HighscoreRankUserInfo> ranking = Ranking(Season);
         HighscoreRankInfo info = new HighscoreRankInfo();
         info.pageCurrent = page;
@@ -128,12 +149,16 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
 
     public void RequestGetSeasonInfo(Action<int> result)
     {
+        if (Offline("GetSeasonInfo", () => result(-1)))
+            return;
         Debug.Log("Ranking GetSeasonInfo: season " + Season);
         result(Season);
     }
 
     public void RequestGetPrevSeason(string userKey, Action<int, int> result)
     {
+        if (Offline("GetPrevSeason", () => result(0, 0)))
+            return;
         HighscoreRankUserInfo user = Find(userKey);
         int rank = Ranking(Season - 1).IndexOf(user) + 1;
         Debug.Log("Ranking GetPrevSeason " + userKey + ": rank " + rank);
@@ -145,6 +170,8 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
     /// </summary>
     public void RequestChangeNickName(string prevUserKey, string newUserKey, Action<int> result)
     {
+        if (Offline("ChangeNickName", () => result(0)))
+            return;
         HighscoreRankUserInfo user = Register(prevUserKey);
         string name = newUserKey.Split('_', 2).Last();
         bool taken = users.Exists(u => u != user && u.UserName == name);

@@ -78,6 +78,11 @@ public class MatchTests
         Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
         Assert.Equal(100, Data.GetGold());
         Assert.Equal(10, RankDataManager.instance.GetMyScore);
+        Do("click UIPopup_GameResult OnExit", "wait 4", "offline");
+        Battle();
+        PlayOn("click UIPlay OnAttack 0");
+        Assert.Equal(200, Data.GetGold());
+        Assert.Equal(10, RankDataManager.instance.GetMyScore);
         Assert.Empty(Engine.Errors);
     }
 
