@@ -1,5 +1,5 @@
-// Stand-in for the Unity Ads SDK (legacy API): after Initialize any non-empty placement is ready;
-// Show prints the placement and reports Finished on the next frame.
+// Stand-in for the Unity Ads SDK (legacy API): after Initialize any non-empty placement is ready
+// while online; Show prints the placement and reports Finished on the next frame (Failed offline).
 using System.Collections;
 
 namespace UnityEngine.Advertisements
@@ -23,7 +23,7 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady(string placementId)
         {
-            return runner != null && !string.IsNullOrEmpty(placementId);
+            return runner != null && !string.IsNullOrEmpty(placementId) && Application.internetReachability != NetworkReachability.NotReachable;
         }
 
         public static void Show(string placementId, ShowOptions options)
@@ -35,7 +35,7 @@ namespace UnityEngine.Advertisements
         static IEnumerator Finish(ShowOptions options)
         {
             yield return null;
-            options.resultCallback(ShowResult.Finished);
+            options.resultCallback(Application.internetReachability != NetworkReachability.NotReachable ? ShowResult.Finished : ShowResult.Failed);
         }
     }
 }
