@@ -19,7 +19,7 @@ public class NinjaProperty : MonoBehaviour
 	{
 		if (lv < 1 || lv > HPLv.Length)
 			lv = 1;
-		return DefaultHP * (HPLv[lv - 1] * 0.01f);
+		return DefaultHP * HPLv[lv - 1] / 100f;
 	}
 
 	public void SetTrailEnable(bool enable)

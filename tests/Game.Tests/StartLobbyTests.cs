@@ -127,16 +127,19 @@ public class StartLobbyTests
     public void UpgradingACharacterSpendsCardsAndGold()
     {
         TestScene.Start(true);
-        User.AddCharacterAmount(1, 2);
-        User.AddGold(100);
+        User.AddCharacterAmount(1, 2 + 5);
+        User.AddGold(100 + 300);
         OpenUpgradePage();
 
         TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
+        TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
 
-        Assert.Equal(2, User.GetCharacterInfo(1).lv);
+        Assert.Equal(3, User.GetCharacterInfo(1).lv);
         Assert.Equal(0, User.GetCharacterInfo(1).amount);
         Assert.Equal(0, User.GetGold());
         Assert.True(TestScene.IsOpen<UIPopup_Upgrade>());
+        // Ninja01's prefab: 100 HP at 120 % for level 3.
+        Assert.Contains("CharacterHP=HP : 120", TestScene.Shown("UICharacterInfo"));
         Assert.Empty(Engine.Errors);
     }
 
