@@ -171,8 +171,8 @@ public class UIPopup_Ranking : UIPopup
     }
 
     /// <summary>
-    /// Renames the player's entry in the cached list, but only while that list is younger than 20
-    /// seconds; older lists are reloaded anyway.
+    /// Renames the player's entry in the cached list and redraws it, but only while that list is
+    /// younger than 20 seconds; older lists are reloaded anyway.
     /// </summary>
     public void UpdateMyInfo(string userKey)
     {
@@ -185,6 +185,7 @@ public class UIPopup_Ranking : UIPopup
                     if (string.Compare(itemList[i].UserKey, userKey) == 0)
                     {
                         itemList[i].UserName = Immortal<UserDataManager>.instance.GetNickName();
+                        scrollViewRank.UpdateRankInfo();
                         return;
                     }
                 }
