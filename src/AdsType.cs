@@ -1,6 +1,5 @@
 public enum AdsType
 {
-    openChest,
     shopChest,
     shopCard,
     gameEndReward,
