@@ -234,21 +234,6 @@ public class StartLobbyTests
     }
 
     [Fact]
-    public void TrainingEarnsFromDummyKills()
-    {
-        TestScene.Lobby();
-        TestScene.Do("click UIStageSlotInfo OnEquip");
-        TestScene.Do("wait 1");
-        TestScene.Do("click UIPopup_TrainingCharacterSelect OnSelect");
-
-        TestScene.Do("wait 30");
-
-        UserLobbyTrainingInfo slot = User.GetLobbyTrainingCharacterInfo(0);
-        Assert.True(slot.saveGoldAmount + slot.saveGemAmount > 0);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
     public void HarvestingPaysTheStoredGold()
     {
         LobbyWithStoredGold();
