@@ -30,20 +30,6 @@ public class ServiceTests
     }
 
     [Fact]
-    public void UnpaidRemoveAdsPurchaseFromTheShopChangesNothing()
-    {
-        Lobby();
-        int gem = Data.GetGem(), gold = Data.GetGold();
-        UIScrollItem_ChestShopItem item = new GameObject("RemoveAds").AddComponent<UIScrollItem_ChestShopItem>();
-        typeof(UIScrollItem_ChestShopItem).GetField("info", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(item, new TableChestShopInfo { ItemType = GameObjectType.removeAds });
-
-        item.OnBuyNonConsume();
-
-        Assert.Equal(new[] { 0, gem, gold }, new[] { Data.GetBuyRemoveAdsState(), Data.GetGem(), Data.GetGold() });
-    }
-
-    [Fact]
     public void PaidRemoveAdsPurchaseFlagsNoAdsAndGrantsGemsAndGold()
     {
         Lobby();

@@ -220,6 +220,7 @@ public class StartShopTests
 
         Assert.Equal(0, User.GetBuyRemoveAdsState());
         Assert.Equal(0, User.GetGem());
+        Assert.Equal(0, User.GetGold());
         Assert.True(TestScene.IsOpen<UIScrollItem_ChestShopItem>());
         Assert.Empty(Engine.Errors);
     }
