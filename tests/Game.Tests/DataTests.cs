@@ -67,22 +67,6 @@ public class DataTests
         Assert.Equal(1000, Data.GetGold());
     }
 
-    [Fact]
-    public void BuyingAChestWithTooLittleGoldIsRefused()
-    {
-        UIScrollItem_ChestShopItem ninjaChest = ChestShopItem(2);
-        Data.AddGold(799);
-
-        ninjaChest.OnBuyChest(1);
-        Assert.Null(Data.GetUserChestInfo(2));
-        Assert.Equal(799, Data.GetGold());
-
-        Data.AddGold(1);
-        ninjaChest.OnBuyChest(1);
-        Assert.Equal(1, Data.GetUserChestInfo(2).amount);
-        Assert.Equal(0, Data.GetGold());
-    }
-
     /// <summary>
     /// What a chest reward card shows: Gold, Gem, Character, Weapon or Skill, and how many.
     /// </summary>

@@ -40,11 +40,18 @@ public class StartShopTests
     public void TooLittleGoldForAChestOpensTheShop()
     {
         OpenChestShop();
+        User.AddGold(799);
 
         TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyChest 1");
 
         Assert.True(TestScene.IsOpen<UIPopup_Shop>());
         Assert.Null(User.GetUserChestInfo(2));
+        Assert.Equal(799, User.GetGold());
+        // At exactly its price of 800 the chest is bought.
+        User.AddGold(1);
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyChest 1");
+        Assert.Equal(1, User.GetUserChestInfo(2).amount);
+        Assert.Equal(0, User.GetGold());
         Assert.Empty(Engine.Errors);
     }
 
