@@ -119,31 +119,6 @@ public class DataTests
     }
 
     [Fact]
-    public void DailyMissionIsClaimableAtItsConditionAndClaimedOnce()
-    {
-        UIPopup_DailyMission popup = Make<UIPopup_DailyMission>();
-        UserMissionRecord mission = Data.GetDailyMissionInfo().missionInfo[0];
-        TableDailyMissionInfo table = TableManager.instance.DailyStepMissionList[mission.MissionNo];
-        UIMissionInfo row = Child(popup, "Mission01").GetComponent<UIMissionInfo>();
-
-        Data.UpdateDailyMissionRecord(mission.MissionType, table.SuccessCondition - 1);
-        popup.SetInfo();
-        Assert.False(Child(row, "ButtonClaim").activeSelf);
-
-        Data.UpdateDailyMissionRecord(mission.MissionType, 1);
-        popup.SetInfo();
-        Assert.True(Child(row, "ButtonClaim").activeSelf);
-        Assert.True(Data.IsClaimEnableMission());
-
-        row.OnClaim();
-        popup.SetInfo();
-        Assert.False(Child(row, "Enable").activeSelf);
-        Assert.True(Child(row, "Disable").activeSelf);
-        Assert.Equal(table.Amount, table.ItemType == GameObjectType.gold ? Data.GetGold() : Data.GetGem());
-        Assert.Equal("1/3", Child(popup, "ProgressText").GetComponent<Text>().text);
-    }
-
-    [Fact]
     public void NewDayReplacesTheMissions()
     {
         UIPopup_DailyMission popup = Make<UIPopup_DailyMission>();

@@ -32,12 +32,19 @@ public class StartSettingsTests
         Assert.Contains("ProgressText=0/3", TestScene.Shown("UIPopup_DailyMission"));
         UserMissionRecord first = User.GetDailyMissionInfo().missionInfo[0];
         TableDailyMissionInfo table = TableManager.instance.DailyStepMissionList[first.MissionNo];
-        User.UpdateDailyMissionRecord(first.MissionType, table.SuccessCondition);
+        Transform row = Engine.Find<UIMissionInfo>()[0].transform;
+        User.UpdateDailyMissionRecord(first.MissionType, table.SuccessCondition - 1);
         ReopenMissions();
+        Assert.False(row.Find("ButtonClaim").gameObject.activeSelf);
+        User.UpdateDailyMissionRecord(first.MissionType, 1);
+        ReopenMissions();
+        Assert.True(row.Find("ButtonClaim").gameObject.activeSelf);
+        Assert.True(User.IsClaimEnableMission());
 
         TestScene.Do("click UIMissionInfo OnClaim");
 
         Assert.Equal((int)MissionState.Completed, first.State);
+        Assert.True(row.Find("Disable").gameObject.activeSelf);
         Assert.Equal(table.Amount, User.GetGold() + User.GetGem());
         Assert.Contains("ProgressText=1/3", TestScene.Shown("UIPopup_DailyMission"));
         Assert.Empty(Engine.Errors);
