@@ -102,9 +102,13 @@ public class StartLobbyTests
         TestScene.Start(true);
         User.AddGold(1000);
         SelectCharacter2();
+        GameObject buy = Engine.Find<UICharacterSelect>()[0].transform.Find("ButtonBuy").gameObject;
+        Assert.True(buy.activeSelf);
+        Assert.Equal("1000", Text<UICharacterSelect>("Text_Price"));
 
         TestScene.Do("click UICharacterSelect OnBuy");
 
+        Assert.False(buy.activeSelf);
         Assert.True(User.IsCharacterUnlock(2));
         Assert.Equal(0, User.GetGold());
         Assert.Empty(Engine.Errors);

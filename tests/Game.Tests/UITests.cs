@@ -55,31 +55,6 @@ public class UITests
     }
 
     [Fact]
-    public void CentredCharacterReachesTheLobbyPanelAndItsCharacterSelect()
-    {
-        UserDataManager.instance.Load();
-        Make<TableManager>().LoadGameTable(() => { });
-        Make<GameManager>().enabled = false;
-        Make<UIConfig>();
-        UILobbyRight lobby = Make<UILobbyRight>();
-        UICharacterSelect select = Get<UICharacterSelect>(lobby, "Side1_CharacterSelect");
-        UIScrollView_Character list = Get<UIScrollView_Character>(select, "CharacterScrollView");
-        select.Init();
-        UIMessageProcess.instance.AddListener(lobby.OnMessage);
-        lobby.ChangePage(UIMain.UIPage.page_CharacterSelect);
-        Engine.RunFrame();
-        GameObject buy = Get<GameObject>(select, "ButtonBuy");
-        Assert.False(buy.activeSelf);
-
-        // Character 2, next in the list, is not owned yet.
-        list.OnSelectRight();
-        Engine.Run(1f);
-
-        Assert.True(buy.activeSelf);
-        Assert.Equal("1000", Get<Text>(select, "Text_Price").text);
-    }
-
-    [Fact]
     public void TagMatchLineUpNeedsTwoPicks()
     {
         UserDataManager.instance.Load();
