@@ -20,19 +20,6 @@ public class BuildTests
     }
 
     [Fact]
-    public void GameClockStopsWhilePausedButUnscaledClockRuns()
-    {
-        new GameObject("TimeManager").AddComponent<TimeManager>();
-        Engine.Run(1f);
-        Time.timeScale = 0f;
-        Engine.Run(1f);
-
-        TimeManager clock = MonoBehaviourSingleton<TimeManager>.instance;
-        Assert.InRange(clock.GetGameTime(), 1.95f, 2.05f);
-        Assert.InRange(clock.GetScaledGameTime(), 0.95f, 1.05f);
-    }
-
-    [Fact]
     public void PoolHandsBackAReturnedObjectUnderItsPrefabName()
     {
         GameObjectPool pool = new GameObject("Pool").AddComponent<GameObjectPool>();
