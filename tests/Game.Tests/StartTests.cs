@@ -21,12 +21,18 @@ public class StartTests
         UserDataManager.instance.SetTutorialFinish();
         UserDataManager.instance.AddGold(1234);
         UserDataManager.instance.AddGem(56);
+        UserDataManager.instance.SetUserKey("12345KR");
         Scene.Build();
+        // The ranking server knows the player second of two this season.
+        RankDataManager.instance.RequestSendScore("99999US_Rival", 50, r => { });
+        RankDataManager.instance.RequestSendScore(UserDataManager.instance.GetFullUserKey(), 30, r => { });
         Engine.Run(2f);
 
         string bar = TestScene.Shown("UIGoldGem");
         Assert.Contains("1234", bar);
         Assert.Contains("56", bar);
+        Assert.Contains("Text_RankPoint=30", bar);
+        Assert.Contains("MyRankText=#2", TestScene.Shown("UILobbyLeft"));
         Assert.DoesNotContain(Engine.Find<UITutorialManager>(), t => t.transform.Find("Description").gameObject.activeSelf);
         Assert.Empty(Engine.Errors);
     }
