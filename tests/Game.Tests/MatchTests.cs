@@ -128,7 +128,8 @@ public class MatchTests
         Data.SetCurrentWorldTourRoundNo(2);
         WorldTour();
         PlayOn("click UIPlay OnAttack 0");
-        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
+        Assert.True(Engine.Find<UIPopup_GameResult>()[0].transform.Find("win").gameObject.activeSelf);
+        Assert.Equal(TableManager.instance.GetWorldTourInfo(1).RewardAmount, Data.GetGold());
         Assert.Equal(2, Data.GetCurrentWorldTourRoundNo());
     }
 
