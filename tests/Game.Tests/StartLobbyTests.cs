@@ -92,6 +92,7 @@ public class StartLobbyTests
         TestScene.Do("click UILobbyRight OnGameModeWorldTour");
         TestScene.Do("wait 1");
 
+        Assert.True(TestScene.IsOpen<UILeftWorldTour>());
         Assert.Empty(Engine.Find<UIWorldTourCharacter>());
         Assert.Empty(Engine.Errors);
     }
