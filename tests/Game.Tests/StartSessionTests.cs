@@ -9,9 +9,13 @@ using Xunit;
 /// Session jobs from the start, by typed commands: ranking identity, new season, pause and exit,
 /// reminders, back key, ranking, nickname, reset.
 /// </summary>
-public class StartSessionTests
+public class StartSessionTests : IDisposable
 {
     static UserDataManager Data { get { return UserDataManager.instance; } }
+
+    readonly TextWriter console = Console.Out;
+
+    public void Dispose() { Console.SetOut(console); }
 
     [Fact]
     public void ReturningPlayerWithoutAKeyIsRegisteredAndNamed()
