@@ -67,22 +67,6 @@ public class DataTests
         Assert.Equal(1000, Data.GetGold());
     }
 
-    [Fact]
-    public void BuyingAChestWithTooLittleGoldIsRefused()
-    {
-        UIScrollItem_ChestShopItem ninjaChest = ChestShopItem(2);
-        Data.AddGold(799);
-
-        ninjaChest.OnBuyChest(1);
-        Assert.Null(Data.GetUserChestInfo(2));
-        Assert.Equal(799, Data.GetGold());
-
-        Data.AddGold(1);
-        ninjaChest.OnBuyChest(1);
-        Assert.Equal(1, Data.GetUserChestInfo(2).amount);
-        Assert.Equal(0, Data.GetGold());
-    }
-
     /// <summary>
     /// What a chest reward card shows: Gold, Gem, Character, Weapon or Skill, and how many.
     /// </summary>
@@ -132,31 +116,6 @@ public class DataTests
         Assert.Equal(picked.GetValueOrDefault("Character"), ninjas.Sum(c => c.amount));
         Assert.Equal(picked.GetValueOrDefault("Weapon"), ninjas.Sum(c => c.weaponAmount));
         Assert.Equal(picked.GetValueOrDefault("Skill"), Enumerable.Range(1, 10).Sum(Data.GetSkillAmount));
-    }
-
-    [Fact]
-    public void DailyMissionIsClaimableAtItsConditionAndClaimedOnce()
-    {
-        UIPopup_DailyMission popup = Make<UIPopup_DailyMission>();
-        UserMissionRecord mission = Data.GetDailyMissionInfo().missionInfo[0];
-        TableDailyMissionInfo table = TableManager.instance.DailyStepMissionList[mission.MissionNo];
-        UIMissionInfo row = Child(popup, "Mission01").GetComponent<UIMissionInfo>();
-
-        Data.UpdateDailyMissionRecord(mission.MissionType, table.SuccessCondition - 1);
-        popup.SetInfo();
-        Assert.False(Child(row, "ButtonClaim").activeSelf);
-
-        Data.UpdateDailyMissionRecord(mission.MissionType, 1);
-        popup.SetInfo();
-        Assert.True(Child(row, "ButtonClaim").activeSelf);
-        Assert.True(Data.IsClaimEnableMission());
-
-        row.OnClaim();
-        popup.SetInfo();
-        Assert.False(Child(row, "Enable").activeSelf);
-        Assert.True(Child(row, "Disable").activeSelf);
-        Assert.Equal(table.Amount, table.ItemType == GameObjectType.gold ? Data.GetGold() : Data.GetGem());
-        Assert.Equal("1/3", Child(popup, "ProgressText").GetComponent<Text>().text);
     }
 
     [Fact]

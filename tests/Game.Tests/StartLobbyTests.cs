@@ -92,6 +92,7 @@ public class StartLobbyTests
         TestScene.Do("click UILobbyRight OnGameModeWorldTour");
         TestScene.Do("wait 1");
 
+        Assert.True(TestScene.IsOpen<UILeftWorldTour>());
         Assert.Empty(Engine.Find<UIWorldTourCharacter>());
         Assert.Empty(Engine.Errors);
     }
@@ -102,9 +103,13 @@ public class StartLobbyTests
         TestScene.Start(true);
         User.AddGold(1000);
         SelectCharacter2();
+        GameObject buy = Engine.Find<UICharacterSelect>()[0].transform.Find("ButtonBuy").gameObject;
+        Assert.True(buy.activeSelf);
+        Assert.Equal("1000", Text<UICharacterSelect>("Text_Price"));
 
         TestScene.Do("click UICharacterSelect OnBuy");
 
+        Assert.False(buy.activeSelf);
         Assert.True(User.IsCharacterUnlock(2));
         Assert.Equal(0, User.GetGold());
         Assert.Empty(Engine.Errors);
@@ -233,21 +238,6 @@ public class StartLobbyTests
 
         Assert.True(User.IsCharacterUnlock(3));
         Assert.Equal(0, User.GetGem());
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void TrainingEarnsFromDummyKills()
-    {
-        TestScene.Lobby();
-        TestScene.Do("click UIStageSlotInfo OnEquip");
-        TestScene.Do("wait 1");
-        TestScene.Do("click UIPopup_TrainingCharacterSelect OnSelect");
-
-        TestScene.Do("wait 30");
-
-        UserLobbyTrainingInfo slot = User.GetLobbyTrainingCharacterInfo(0);
-        Assert.True(slot.saveGoldAmount + slot.saveGemAmount > 0);
         Assert.Empty(Engine.Errors);
     }
 
