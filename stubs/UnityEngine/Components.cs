@@ -100,11 +100,13 @@ namespace UnityEngine
     /// <summary>
     /// Legacy Animation: clips by name with their length; Play, Stop, isPlaying and the states run on game time,
     /// and a clip's events call their methods on the object as time passes them.
-    /// A clip played by a name it doesn't hold (missing art) is made blank, with length 0.
+    /// A clip played by a name it doesn't hold (missing art) is made blank, with length 0. As in Unity, the default
+    /// clip plays when the component is enabled, unless playAutomatically is off.
     /// </summary>
     public class Animation : Behaviour, IEnumerable
     {
         public AnimationClip clip;
+        public bool playAutomatically = true;
         public List<AnimationState> states = new List<AnimationState>();
 
         public AnimationState this[string name] { get { return State(name); } }
@@ -152,6 +154,11 @@ namespace UnityEngine
         static readonly List<Animation> live = new List<Animation>();
 
         void Awake() { live.Add(this); }
+
+        void OnEnable()
+        {
+            if (playAutomatically && clip != null) Play(clip.name);
+        }
 
         internal static void StepAll(float dt)
         {

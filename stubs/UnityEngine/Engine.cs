@@ -165,7 +165,7 @@ namespace UnityEngine
                 else if (c is Behaviour b && b.enabled) Enable(b);
             }
             foreach (Transform child in kids)
-                if (!child.destroyed && child.gameObject.activeSelfFlag) Activate(child.gameObject);
+                if (!child.destroyed && child.gameObject.activeSelfFlag && child.parent == g.transform) Activate(child.gameObject);
         }
 
         /// <summary>Disables what was active under go; a change given (SetActive(false)) is made first, as OnDisable sees it made.</summary>
@@ -196,7 +196,8 @@ namespace UnityEngine
             c.awoken = true;
             Messages.Call(c, "Awake");
             if (c is Behaviour b && b.enabled && !c.destroyed && c.gameObject.activeInHierarchy) Enable(b);
-            foreach (GameObject p in made) Activate(p);
+            foreach (GameObject p in made)
+                if (p.transform.parent == c.transform) Activate(p);
         }
 
         /// <summary>A new component wakes at once on an active object; on an inactive placeholder it gets its own placeholders now.</summary>
