@@ -21,6 +21,63 @@ public static class Scene
     };
 
     /// <summary>
+    /// Parts that the code shows and hides through a parent are built under it. Each line names a parent (a path
+    /// below the owner), then the parts under it; a line holds for every owner that has them, outer lines first.
+    /// </summary>
+    static readonly string[] Nested =
+    {
+        "Main Main_Button_Mode1 Main_Button_Mode2 Main_Button_Mode3 Main_Button_Mode4 Main_Setting Main_DailyMission Main_RotationADS Main_TrainingDouble",
+        "Side1 Side1_CharacterSelect Side1_CharacterUpgrade Side1_Back Side1_ButtonCharacterUpgrade",
+        "Side4 Side4_WorldTourRound",
+        "Side3 TagMatchTitle TagMatchRewardInfo TagMatchCoolTimeInfo",
+        "Side3/TagMatchRewardInfo TagMatchReward TagMatchRewardChest TagMatchRewardChestAmount",
+        "Side3/TagMatchCoolTimeInfo TagMatchCoolTime",
+        "NickName NickNameText",
+        "CharacterSelectStage LobbyCharacter1 LobbyCharacter2 LobbyCharacter3",
+        "Enable ButtonClaim Progress Desc RewardType RewardAmount",
+        "Enable/Progress ProgressText ProgressGuage",
+        "Progress ProgressText ProgressGuage",
+        "Disable WaitTime RemainTime",
+        "Description DescText",
+        "RewardChest RewardChestGoods RewardChestAmount",
+        "GoldGem Goods GoldGemAmount",
+        "Character CharacterIcon CharacterAmount",
+        "Weapon WeaponIcon WeaponAmount",
+        "Skill SkillIcon SkillAmount skillLv",
+        "CardGauge currentAmount currentFillAmount",
+        "Level startTurnOn",
+        "characterPart character characterName characterHP characterHPUp characterLv",
+        "weaponPart weaponName weaponName2 weaponDamage weaponIcon weaponLv",
+        "skillPart skillName skillDamage skillIcon skillLv skillUpgradeAmount skillUpgradeGuage",
+        "Ranking RankPrev RankNew",
+        "ShareUI megacoolGifPreview",
+        "Main_ChestShop Main_ChestShopGoods",
+        "Lock LockLevel",
+        "AddAmountObject AddAmount AddResIcon",
+        "skill skill_Icon",
+        "upperSelectNo upperSelectNoText",
+        "Gold Text_Gold Icon_Gold",
+        "Gem Text_Gem Icon_Gem",
+        "Rank Text_RankPoint Icon_RankPoint",
+        "AddGold Text_AddGold",
+        "AddGem Text_AddGem",
+        "AddRankPoint Text_AddRankPoint",
+        "UpgradeEnable UpgradePrice",
+        "UpgradeDisable NeedAmount CurrentGauge",
+        "chestList contentsParent",
+        "cardList contentsParent2",
+        "cardRefreshInfo cardRefreshRemainTime",
+        "ButtonBuy Text_Price Price_Icon",
+        "ButtonSelect Text_Select",
+        "buttomGem price",
+        "freeItem freeTimeRemain freeChest freeItemAmount freebuttonEnable freebuttonEnableAds freebuttonDisable freebuttonAlready",
+        "nonconsumableItem nonconsumableItemDesc nonconsumableItemPrice",
+        "inventory inventoryItem inventoryBuy inventoryOpenEnable inventoryAmount inventoryType inventoryOpenAlready inventoryBuyPrice inventoryBuyPriceIcon " +
+            "inventoryBuyAmount01 inventoryChest01 inventoryBuyPrice01 inventoryBuyPriceIcon01 inventoryBuyAmount02 inventoryChest02 inventoryBuyPrice02 inventoryBuyPriceIcon02",
+        "inventory/inventoryBuy inventoryBuyOne inventoryBuyTwo",
+    };
+
+    /// <summary>
     /// Builds and wakes the scene; GameManager.Start runs on the first frame. Given a play test's settings (the
     /// serialized fields of PlayTestGameManager as JSON), that manager takes the GameManager's place.
     /// </summary>
@@ -29,9 +86,36 @@ public static class Scene
         // Level star rows hold five stars.
         Engine.PlaceholderMade = go =>
         {
+            foreach (string[] line in Nested.Select(l => l.Split(' ')))
+            {
+                Transform parent = go.transform.parent.Find(line[0]);
+                if (parent != null)
+                    foreach (string part in line.Skip(1)) go.transform.parent.Find(part)?.SetParent(parent, false);
+            }
             if (go.name.EndsWith("Lv") || go.name == "StarTurnOn") Many<UnityEngine.UI.Image>(go.transform, "Star", 5);
             // Nothing asks the rate popup for its script, so the placeholder would lack it.
             if (go.name == "Popup_Rate") go.AddComponent<UIPopup_Rate>();
+            // The clips that the scripts play, with the events that they wait for. The reveal and star clips
+            // reach their popup's OnStartAttach through UIAnimEvent.
+            if (go.name == "Popup_GameResult")
+            {
+                Clips(go, new[] { (0.5f, "AccuireItem"), (1f, "OnAnimTutorialOpen1") }, "UI_Result_Root_01");
+                Clips(go, new[] { (0.5f, "OnAnimTutorialOpen2") }, "UI_Result_Root_MoreChest_01");
+            }
+            if (go.name == "roullet" || go.name == "upgradeStarEffect")
+            {
+                go.AddComponent<UIAnimEvent>();
+                Clips(go, new[] { (0.5f, "OnStartAttach") }, "UI_Star_GetStar_01", "UI_CardBuy_Ninja_01", "UI_CardBuy_NewSkill_01",
+                    "UI_CardBuy_NewCharacter_01", "UI_CardBuy_OnlySkill_01", "UI_Chest_Roulette_Ninja_01", "UI_Chest_Roulette_NewCharacter_01",
+                    "UI_Chest_Roulette_NewSkill_01", "UI_Chest_Roulette_OnlySkill_01", "UI_Chest_Roulette_Gem_01", "UI_Chest_Roulette_Gold_01");
+            }
+            // The rank-point table's tag-match rows, one a team size the table holds: a label, then the score.
+            if (go.name == "TagMatchScore")
+                foreach (Transform row in Many<Transform>(go.transform, "TagMatch", System.Text.Json.Nodes.JsonNode.Parse(Resources.Load<TextAsset>("Table/TagMatchReward").text).AsArray().Count))
+                {
+                    Child(row, "Label");
+                    Child(row, "Score").AddComponent<UnityEngine.UI.Text>();
+                }
         };
         List<GameObject> roots = new List<GameObject>();
         Dictionary<Type, Component> made = new Dictionary<Type, Component>();
@@ -60,6 +144,8 @@ public static class Scene
         Set(play, "PlayerBluePos", new Vector3(-3f, 0f, 0f));
         Set(play, "PlayerRedPos", new Vector3(3f, 0f, 0f));
         play.Items = Prefabs("Prefab/Item/Item");
+        // A Battle win's chest (chest 2) has its picture, as the tag and world tour rewards have theirs.
+        ((GameConfig)made[typeof(GameConfig)]).battleWinReward.chestGoods = Resources.Load<GameObject>(@"Prefab\UI\Goods\Chest_Ninja");
         SC_StageManager stages = (SC_StageManager)made[typeof(SC_StageManager)];
         stages.Stage = stages.StageMultiBattle = Prefabs("Prefab/Stage/Stage").Select(UnityEngine.Object.Instantiate).ToArray();
         foreach (GameObject stage in stages.Stage) stage.transform.SetParent(stages.transform);
@@ -81,8 +167,10 @@ public static class Scene
         Set(tutorial, "WorldTourRound", rounds);
 
         // The lists of parts the lobby panels lay out: world tour enemies and level stars.
-        Set(Part<UILeftWorldTour>(left, "Side4"), "characterList", Many<UIWorldTourCharacter>(left.transform, "Enemy", 3));
-        Set(Part<UICharacterInfo>(left, "CharacterInfo"), "StartTurnOn", Many<Transform>(left.transform, "Star", 5).Select(t => t.gameObject).ToArray());
+        UILeftWorldTour worldTour = Part<UILeftWorldTour>(left, "Side4");
+        Set(worldTour, "characterList", Many<UIWorldTourCharacter>(worldTour.transform, "Enemy", 3));
+        UICharacterInfo characterInfo = Part<UICharacterInfo>(left, "CharacterInfo");
+        Set(characterInfo, "StartTurnOn", Many<Transform>(characterInfo.transform, "Star", 5).Select(t => t.gameObject).ToArray());
 
         // The lobby training slots, away from the match stage.
         LobbyCharacterStageList slots = Part<LobbyCharacterStageList>(made[typeof(GameManager)], "LobbyStage");
@@ -118,6 +206,18 @@ public static class Scene
         GameObject go = Child(parent, name);
         go.AddComponent<Rigidbody2D>();
         return go.AddComponent<T>();
+    }
+
+    /// <summary>Gives the object these clips, a second long each, firing the events at their times.</summary>
+    static void Clips(GameObject go, (float time, string function)[] events, params string[] names)
+    {
+        foreach (string name in names)
+            go.GetComponent<Animation>().AddClip(new AnimationClip
+            {
+                name = name,
+                length = 1f,
+                events = events.Select(e => new AnimationEvent { time = e.time, functionName = e.function }).ToArray(),
+            }, name);
     }
 
     static T[] Many<T>(Transform parent, string name, int count) where T : Component

@@ -61,7 +61,7 @@ public class DataTests
         panel.OnUpgrade();
 
         UserCharacterInfo ninja = Data.GetCharacterInfo(1);
-        Assert.Equal("1 / 2", Child(panel, "NeedAmount").GetComponent<Text>().text);
+        Assert.Equal("1 / 2", Child(panel, "UpgradeDisable/NeedAmount").GetComponent<Text>().text);
         Assert.Equal(1, ninja.lv);
         Assert.Equal(1, ninja.amount);
         Assert.Equal(1000, Data.GetGold());
@@ -73,9 +73,9 @@ public class DataTests
     static string Shown(UIItem_ChestReward card, out int amount)
     {
         string kind = new[] { "GoldGem", "Character", "Weapon", "Skill" }.First(k => Child(card, "roullettItem/" + k).activeSelf);
-        amount = int.Parse(Child(card, "roullettItem/" + kind + "Amount").GetComponent<Text>().text.Substring(1));
+        amount = int.Parse(Child(card, "roullettItem/" + kind + "/" + kind + "Amount").GetComponent<Text>().text.Substring(1));
         if (kind == "GoldGem")
-            return Child(card, "roullettItem/Goods").transform.GetChild(0).name.StartsWith("Gold") ? "Gold" : "Gem";
+            return Child(card, "roullettItem/GoldGem/Goods").transform.GetChild(0).name.StartsWith("Gold") ? "Gold" : "Gem";
         return kind;
     }
 
@@ -135,7 +135,7 @@ public class DataTests
         Assert.Equal(today, missions.day);
         Assert.Equal(3, missions.missionInfo.Select(m => m.MissionType).Distinct().Count());
         Assert.All(missions.missionInfo, m => Assert.Equal(0, m.MissionRecord + m.State));
-        Assert.Equal("0/3", Child(popup, "ProgressText").GetComponent<Text>().text);
+        Assert.Equal("0/3", Child(popup, "Progress/ProgressText").GetComponent<Text>().text);
     }
 
     [Fact]

@@ -35,10 +35,10 @@ public class StartSettingsTests
         Transform row = Engine.Find<UIMissionInfo>()[0].transform;
         User.UpdateDailyMissionRecord(first.MissionType, table.SuccessCondition - 1);
         ReopenMissions();
-        Assert.False(row.Find("ButtonClaim").gameObject.activeSelf);
+        Assert.False(row.Find("Enable/ButtonClaim").gameObject.activeSelf);
         User.UpdateDailyMissionRecord(first.MissionType, 1);
         ReopenMissions();
-        Assert.True(row.Find("ButtonClaim").gameObject.activeSelf);
+        Assert.True(row.Find("Enable/ButtonClaim").gameObject.activeSelf);
         Assert.True(User.IsClaimEnableMission());
 
         TestScene.Do("click UIMissionInfo OnClaim");

@@ -15,12 +15,12 @@ public class StartShopTests
 
     static int Picked() { return Engine.Find<UIItem_ChestReward>().Count(r => r.transform.Find("selectComplete").gameObject.activeSelf); }
 
-    /// <summary>The returning player's lobby with the chest shop open (on its card tab if asked).</summary>
+    /// <summary>The returning player's lobby with the chest shop open on its chest tab, or its card tab if asked.</summary>
     static void OpenChestShop(bool cards = false)
     {
         TestScene.Start(true);
         TestScene.Do("click UILobbyLeft OpenChestShop");
-        if (cards) TestScene.Do("click UIPopup_ChestShop OnCard");
+        TestScene.Do(cards ? "click UIPopup_ChestShop OnCard" : "click UIPopup_ChestShop OnChest");
     }
 
     [Fact]
@@ -118,10 +118,10 @@ public class StartShopTests
         OpenChestShop(true);
         User.AddGold(1000);
         User.AddGem(100);
-        int product = Engine.Find<UIScrollItem_ChestShopItem>()[4].GetProductNo();
+        int product = Engine.Find<UIScrollItem_ChestShopItem>()[1].GetProductNo();
         TableChestShopInfo card = TableManager.instance.ChestShopProductList[product];
 
-        TestScene.Do("click UIScrollItem_ChestShopItem#4 OnBuyCard");
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyCard");
 
         Assert.Equal(1, User.GetShopCardState(product));
         Assert.Equal(1100 - card.Price1, User.GetGold() + User.GetGem());
@@ -133,9 +133,9 @@ public class StartShopTests
     public void TooLittleCurrencyForACardOpensTheShop()
     {
         OpenChestShop(true);
-        int product = Engine.Find<UIScrollItem_ChestShopItem>()[4].GetProductNo();
+        int product = Engine.Find<UIScrollItem_ChestShopItem>()[1].GetProductNo();
 
-        TestScene.Do("click UIScrollItem_ChestShopItem#4 OnBuyCard");
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyCard");
 
         Assert.True(TestScene.IsOpen<UIPopup_Shop>());
         Assert.Equal(0, User.GetShopCardState(product));
@@ -146,9 +146,9 @@ public class StartShopTests
     public void FreeCardComesAfterAnAd()
     {
         OpenChestShop(true);
-        int product = Engine.Find<UIScrollItem_ChestShopItem>()[3].GetProductNo();
+        int product = Engine.Find<UIScrollItem_ChestShopItem>()[0].GetProductNo();
 
-        TestScene.Do("click UIScrollItem_ChestShopItem#3 OnOpenFreeChestAds");
+        TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChestAds");
         TestScene.Do("wait 1");
 
         Assert.Equal(1, User.GetShopCardState(product));

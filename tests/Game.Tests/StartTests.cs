@@ -27,6 +27,9 @@ public class StartTests
         RankDataManager.instance.RequestSendScore("99999US_Rival", 50, r => { });
         RankDataManager.instance.RequestSendScore(UserDataManager.instance.GetFullUserKey(), 30, r => { });
         Engine.Run(2f);
+        // The new-season and daily-mission popups closed, the lobby's header shows the rank points too.
+        TestScene.Do("key Escape");
+        TestScene.Do("key Escape");
 
         string bar = TestScene.Shown("UIGoldGem");
         Assert.Contains("1234", bar);
