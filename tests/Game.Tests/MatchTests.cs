@@ -59,8 +59,9 @@ public class MatchTests
             "click UICharacterSelect OnSelectCharacter", "press ButtonCharacterSelect", "wait 2",
             "click UILobbyLeft OnStartPlay", "press ButtonPlay", "wait 7", "press ButtonAttack");
         PlayOn("click UIPlay OnAttack 0");
-        Do("click UIPopup_GameResult OnAnimTutorialOpen1", "wait 2", "click UIPopup_GameResult OnOpenChest", "press ButtonOpenChest(Clone)", "wait 2",
-            "click UIItem_ChestReward OnSelect", "press item(Clone)", "wait 3", "press item(Clone)(Clone)", "wait 2",
+        // The result's clips move the tutorial on: claim the card, then open the chest.
+        Do("wait 2", "click UIPopup_GameResult OnClaimChest", "press ButtonOpenChest(Clone)", "wait 2", "click UIPopup_BuyCardItem OnFinish", "wait 2",
+            "click UIPopup_GameResult OnOpenChest", "press ButtonOpenChest2(Clone)", "wait 2", "click UIItem_ChestReward OnSelect", "press item(Clone)", "wait 3", "press item(Clone)(Clone)", "wait 2",
             "click UICharacterSelect OnUpgrade", "press ButtonUpgrade", "wait 2", "click UISkillPart OnSelectSkill", "press ButtonSkillEquip", "wait 2",
             "click UILobbyLeft OnBack", "press ButtonBack", "wait 4");
         Assert.True(Data.GetTutorialFinish());
@@ -75,10 +76,13 @@ public class MatchTests
         Lobby();
         Battle();
         PlayOn("click UIPlay OnAttack 0");
-        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
+        Do("wait 2");
+        Assert.Contains("rewardChestAmount=x1", TestScene.Shown("UIPopup_GameResult"));
         Assert.Equal(100, Data.GetGold());
         Assert.Equal(10, RankDataManager.instance.GetMyScore);
-        Do("click UIPopup_GameResult OnExit", "wait 4", "offline");
+        Do("click UIPopup_GameResult OnExit", "wait 4");
+        Assert.Contains("Text_RankPoint=10|Text_Gold=100", TestScene.Shown("UIGoldGem"));
+        Do("offline");
         Battle();
         PlayOn("click UIPlay OnAttack 0");
         Assert.Equal(200, Data.GetGold());
@@ -155,14 +159,19 @@ public class MatchTests
     public void TheSecondRevivalCostsGems()
     {
         Lobby();
-        Data.AddGem(GameConfig.instance.GetReviveNeedGem);
+        int need = GameConfig.instance.GetReviveNeedGem;
+        Data.AddGem(3 * need);
         WorldTour();
         PlayOn();
         Do("click UIPopup_Revive OnRevive", "wait 1");
         PlayOn();
         Do("click UIPopup_Revive OnRevive");
-        Assert.Equal(0, Data.GetGem());
+        Assert.Equal(2 * need, Data.GetGem());
         Assert.Equal(GamePlayManager.GameState.play, GamePlayManager.instance.GetCurrentGameState);
+        PlayOn();
+        Do("wait 4");
+        Assert.True(TestScene.IsOpen<UIPopup_GameResult>());
+        Assert.Contains("Text_Gem=" + 2 * need, TestScene.Shown("UIGoldGem"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -201,6 +210,11 @@ public class MatchTests
         Lobby();
         Do("click UIStageSlotInfo OnEquip", "wait 1", "click UIPopup_TrainingCharacterSelect OnSelect", "wait 30");
         UserLobbyTrainingInfo info = Data.GetLobbyTrainingCharacterInfo(0);
+        Assert.True(info.saveGoldAmount + info.saveGemAmount > 0);
+        // Half an hour on, emptied as a harvest would, the slot still earns.
+        Engine.Run(1800f);
+        info.saveGoldAmount = info.saveGemAmount = 0;
+        Do("wait 60");
         Assert.True(info.saveGoldAmount + info.saveGemAmount > 0);
         Assert.Empty(Engine.Errors);
     }
@@ -244,6 +258,10 @@ public class MatchTests
         Assert.Equal("1", UIManager.instance.GetPlayUI.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "BlueScore").text);
         Assert.Equal(red.InitHP, red.CurrentHP);
         Assert.Equal(GamePlayManager.GameState.play, GamePlayManager.instance.GetCurrentGameState);
+        // Blue never attacks: the Red Ninja AI's swing, turned left, defeats it.
+        Assert.Contains("RedCharacter=Red Ninja", TestScene.Shown("UIPlay"));
+        PlayOn();
+        Assert.True(TestScene.IsOpen<UIPopup_Revive>());
     }
 
     [Fact]

@@ -213,12 +213,18 @@ public class StartLobbyTests
     public void AssigningACharacterToATrainingSlot()
     {
         TestScene.Lobby();
+        User.AddCharacterAmount(2, 0);
+        // A visit to character select leaves its character list behind, hidden.
+        TestScene.Do("click UILobbyRight OnGameModeBattle");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UILobbyLeft OnBack");
         TestScene.Do("click UIStageSlotInfo OnEquip");
+        TestScene.Do("click UIScrollView_Character OnSelectRight");
         TestScene.Do("wait 1");
 
         TestScene.Do("click UIPopup_TrainingCharacterSelect OnSelect");
 
-        Assert.Equal(1, User.GetLobbyTrainingCharacterInfo(0).characterNo);
+        Assert.Equal(2, User.GetLobbyTrainingCharacterInfo(0).characterNo);
         Assert.False(TestScene.IsOpen<UIPopup_TrainingCharacterSelect>());
         Assert.Empty(Engine.Errors);
     }

@@ -151,6 +151,8 @@ public class StartSessionTests : IDisposable
 
         // My row, then the list's first row.
         Assert.Equal(3, TestScene.Shown("UIPopup_Ranking").Split("RankText=#1|NameText=Player1|").Length);
+        // The rank points each mode gives, a tag match row a team size.
+        Assert.Contains("BattleModeScore=+10|WorldBattleModeScore=+20|Score=+20|Score=+30", TestScene.Shown("UIPopup_Ranking"));
         Assert.Empty(Engine.Errors);
     }
 

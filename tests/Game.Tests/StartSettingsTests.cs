@@ -45,6 +45,7 @@ public class StartSettingsTests
 
         Assert.Equal((int)MissionState.Completed, first.State);
         Assert.True(row.Find("Disable").gameObject.activeSelf);
+        Assert.False(row.Find("Enable/Progress/ProgressText").gameObject.activeInHierarchy);
         Assert.Equal(table.Amount, User.GetGold() + User.GetGem());
         Assert.Contains("ProgressText=1/3", TestScene.Shown("UIPopup_DailyMission"));
         Assert.Empty(Engine.Errors);
