@@ -109,6 +109,12 @@ public static class Scene
                     "UI_CardBuy_NewCharacter_01", "UI_CardBuy_OnlySkill_01", "UI_Chest_Roulette_Ninja_01", "UI_Chest_Roulette_NewCharacter_01",
                     "UI_Chest_Roulette_NewSkill_01", "UI_Chest_Roulette_OnlySkill_01", "UI_Chest_Roulette_Gem_01", "UI_Chest_Roulette_Gold_01");
             }
+            // The revealed card flies into its panel, a second a flight.
+            if (go.name == "resultItem")
+            {
+                UIRoulettItem card = go.AddComponent<UIRoulettItem>();
+                foreach (string speed in new[] { "cardCharacterSpeed", "cardWeaponSpeed", "cardSkillSpeed" }) Set(card, speed, 1f);
+            }
             // The rank-point table's tag-match rows, one a team size the table holds: a label, then the score.
             if (go.name == "TagMatchScore")
                 foreach (Transform row in Many<Transform>(go.transform, "TagMatch", System.Text.Json.Nodes.JsonNode.Parse(Resources.Load<TextAsset>("Table/TagMatchReward").text).AsArray().Count))

@@ -125,8 +125,9 @@ public class MatchTests
         WorldTour();
         PlayOn("click UIPlay OnAttack 0");
         Assert.Equal(2, Data.GetCurrentWorldTourRoundNo());
-        Do("click UIPopup_GameResult OnClaimChest");
-        Assert.True(TestScene.IsOpen<UIPopup_BuyCardItem>());
+        Do("click UIPopup_GameResult OnClaimChest", "wait 3");
+        // The reveal's clip flies the cards into the ninja's count.
+        Assert.Contains("characterUpgradeAmount=" + TableManager.instance.GetWorldTourInfo(1).RewardCardAmount + "/", TestScene.Shown("UIPopup_BuyCardItem"));
         Assert.Empty(Engine.Errors);
     }
 
