@@ -104,7 +104,9 @@ public static class Scene
             }
             if (go.name == "roullet" || go.name == "upgradeStarEffect")
             {
+                // Their scripts play these clips by name; none plays on its own.
                 go.AddComponent<UIAnimEvent>();
+                go.GetComponent<Animation>().playAutomatically = false;
                 Clips(go, new[] { (0.5f, "OnStartAttach") }, "UI_Star_GetStar_01", "UI_CardBuy_Ninja_01", "UI_CardBuy_NewSkill_01",
                     "UI_CardBuy_NewCharacter_01", "UI_CardBuy_OnlySkill_01", "UI_Chest_Roulette_Ninja_01", "UI_Chest_Roulette_NewCharacter_01",
                     "UI_Chest_Roulette_NewSkill_01", "UI_Chest_Roulette_OnlySkill_01", "UI_Chest_Roulette_Gem_01", "UI_Chest_Roulette_Gold_01");
