@@ -373,12 +373,12 @@ namespace UnityEngine
             rb.transform.position += x ? new Vector3(sign * overlap.x, 0, 0) : new Vector3(0, sign * overlap.y, 0);
             // Motion into the wall stops, or turns back as far as the bouncier of the two materials says.
             float b = Math.Max(mine.sharedMaterial?.bounciness ?? 0f, wall.sharedMaterial?.bounciness ?? 0f);
-            float into = Math.Min((x ? rb.velocity.x : rb.velocity.y) * sign, 0f);
+            float away = -Math.Min((x ? rb.velocity.x : rb.velocity.y) * sign, 0f) * b;
             Action solve = () =>
             {
-                if ((x ? rb.velocity.x : rb.velocity.y) * sign >= -into * b) return;
-                if (x) rb.velocity.x = -into * b * sign;
-                else rb.velocity.y = -into * b * sign;
+                if ((x ? rb.velocity.x : rb.velocity.y) * sign >= away) return;
+                if (x) rb.velocity.x = away * sign;
+                else rb.velocity.y = away * sign;
             };
             solve();
             return solve;
