@@ -462,18 +462,18 @@ public class UIPopup_BuyCardItem : UIPopup
 					}
 				}
 
-				// The saved amount is used here even though the card was just bought;
-				// currentAmount is used only on the three-part path.
-				skillAmount = skillInfo.amount;
+				// As on the three-part path, the count starts from the amount before the card was
+				// bought; AttachFinish adds the card.
+				skillAmount = ItemInfo.currentAmount;
 
 				if (skillLv >= tableSkillInfo.Count) {
-					onlySkillUpgradeAmount.text = skillInfo.amount + "/MAX";
+					onlySkillUpgradeAmount.text = skillAmount + "/MAX";
 					onlySkillUpgradeGuage.fillAmount = 1f;
 					skillAmountMax = "MAX";
 				} else {
 					int skill_amount = tableSkillInfo [skillLv].UpgradeAmount;
-					onlySkillUpgradeAmount.text = skillInfo.amount + "/" + skill_amount.ToString ();
-					onlySkillUpgradeGuage.fillAmount = (float)skillInfo.amount / (float)skill_amount;
+					onlySkillUpgradeAmount.text = skillAmount + "/" + skill_amount.ToString ();
+					onlySkillUpgradeGuage.fillAmount = (float)skillAmount / (float)skill_amount;
 					skillAmountMax = skill_amount.ToString ();
 				}
 			}
