@@ -72,9 +72,13 @@ public static class Scene
         "buttomGem price",
         "freeItem freeTimeRemain freeChest freeItemAmount freebuttonEnable freebuttonEnableAds freebuttonDisable freebuttonAlready",
         "nonconsumableItem nonconsumableItemDesc nonconsumableItemPrice",
-        "inventory inventoryItem inventoryBuy inventoryOpenEnable inventoryAmount inventoryType inventoryOpenAlready inventoryBuyPrice inventoryBuyPriceIcon " +
-            "inventoryBuyAmount01 inventoryChest01 inventoryBuyPrice01 inventoryBuyPriceIcon01 inventoryBuyAmount02 inventoryChest02 inventoryBuyPrice02 inventoryBuyPriceIcon02",
+        "inventory inventoryItem inventoryBuy inventoryOpenEnable inventoryAmount inventoryType inventoryOpenAlready",
         "inventory/inventoryBuy inventoryBuyOne inventoryBuyTwo",
+        "inventory/inventoryBuy/inventoryBuyOne inventoryBuyPrice inventoryBuyPriceIcon",
+        "inventory/inventoryBuy/inventoryBuyTwo inventoryBuyAmount01 inventoryChest01 inventoryBuyPrice01 inventoryBuyPriceIcon01 " +
+            "inventoryBuyAmount02 inventoryChest02 inventoryBuyPrice02 inventoryBuyPriceIcon02",
+        "WeaponAvailable WeaponIcon1 StarTurnOnAvailable UpgradePrice",
+        "WeaponUnable WeaponIcon2 StarTurnOnUnable CurrentFillAmount CurrentCount",
     };
 
     /// <summary>
@@ -92,7 +96,7 @@ public static class Scene
                 if (parent != null)
                     foreach (string part in line.Skip(1)) go.transform.parent.Find(part)?.SetParent(parent, false);
             }
-            if (go.name.EndsWith("Lv") || go.name == "StarTurnOn") Many<UnityEngine.UI.Image>(go.transform, "Star", 5);
+            if (go.name.EndsWith("Lv") || go.name.StartsWith("StarTurnOn")) Many<UnityEngine.UI.Image>(go.transform, "Star", 5);
             // Nothing asks the rate popup for its script, so the placeholder would lack it.
             if (go.name == "Popup_Rate") go.AddComponent<UIPopup_Rate>();
             // The clips that the scripts play, with the events that they wait for. The reveal and star clips
