@@ -176,6 +176,11 @@ public class StartLobbyTests
         Assert.Equal(0, User.GetCharacterInfo(1).weaponAmount);
         Assert.Equal(0, User.GetGold());
         Assert.True(TestScene.IsOpen<UIPopup_Upgrade>());
+        // Too few cards for level 3: the count shows without the price, and one star for level 2.
+        string shown = TestScene.Shown("UIWeaponUpgradePart");
+        Assert.Contains("CurrentCount=0/", shown);
+        Assert.DoesNotContain("UpgradePrice", shown);
+        Assert.Single(Engine.Find<UIWeaponUpgradePart>()[0].GetComponentsInChildren<Image>(), star => star.name.StartsWith("Star"));
         Assert.Empty(Engine.Errors);
     }
 

@@ -15,10 +15,11 @@ public class StartShopTests
 
     static int Picked() { return Engine.Find<UIItem_ChestReward>().Count(r => r.transform.Find("selectComplete").gameObject.activeSelf); }
 
-    /// <summary>The returning player's lobby with the chest shop open on its chest tab, or its card tab if asked.</summary>
+    /// <summary>The returning player's lobby with the chest shop open on its chest tab, or its card tab if asked; the dice seeded.</summary>
     static void OpenChestShop(bool cards = false)
     {
         TestScene.Start(true);
+        Random.InitState(3);
         TestScene.Do("click UILobbyLeft OpenChestShop");
         TestScene.Do(cards ? "click UIPopup_ChestShop OnCard" : "click UIPopup_ChestShop OnChest");
     }
@@ -126,6 +127,13 @@ public class StartShopTests
         Assert.Equal(1, User.GetShopCardState(product));
         Assert.Equal(1100 - card.Price1, User.GetGold() + User.GetGem());
         Assert.True(TestScene.IsOpen<UIPopup_BuyCardItem>());
+        // The dice offer a skill that no character holds: once its cards fly, the count shown is the saved one.
+        Assert.True(card.ItemType == GameObjectType.skill && User.GetSkillAttachCharacter(card.Item) == -1);
+        TestScene.Do("wait 3");
+        Assert.Contains("onlySkillUpgradeAmount=" + User.GetSkillAmount(card.Item) + "/", TestScene.Shown("UIPopup_BuyCardItem"));
+        // The bought card shows no price.
+        TestScene.Do("click UIPopup_BuyCardItem OnFinish");
+        Assert.DoesNotContain(Engine.Find<UIScrollItem_ChestShopItem>()[1].GetComponentsInChildren<Text>(), text => text.name.StartsWith("inventoryBuyPrice"));
         Assert.Empty(Engine.Errors);
     }
 
