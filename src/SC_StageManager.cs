@@ -57,12 +57,11 @@ public class SC_StageManager : MonoBehaviourSingleton<SC_StageManager>
     public void SelectStage(int stageNo)
     {
         ResetStage();
-        // stageNo is 1-based. A result of 0 or below becomes 1, and anything past the end becomes
-        // the last index. So stageNo 1 maps to Stage[1], and only the tutorial branch below
-        // reaches Stage[0].
+        // stageNo is 1-based. A result below 0 becomes 0, and anything past the end becomes the
+        // last index. So stageNo 1 maps to Stage[0].
         int stageIndex = stageNo - 1;
         if (stageIndex <= 0)
-            stageIndex = 1;
+            stageIndex = 0;
         else if (stageIndex >= Stage.Length)
             stageIndex = Stage.Length - 1;
 
