@@ -59,7 +59,7 @@ public class SkillChainHook : Skill
         float speed = ThrowSpeed;
         float degree = CommonFunc.GetDegree(distance);
         // Turns by the difference so the chain points along the caster-to-target vector.
-        float chk = degree - CommonFunc.GetDegree(transform.rotation.eulerAngles);
+        float chk = degree - transform.rotation.eulerAngles.z;
         transform.rotation = transform.rotation * Quaternion.Euler(0, 0, chk);
 
         Vector2 size = Vector2.zero;
