@@ -107,6 +107,8 @@ public class MatchTests
     public void ATagMatchWonPaysGoldAndAChest()
     {
         Lobby();
+        // Dice under which blue wins.
+        Random.InitState(2);
         Data.AddCharacterAmount(2, 0);
         Do("click UILobbyRight OnGameModeTagMatch", "wait 1", "click UICharacterSelect OnSelectCharacter", "click UIScrollView_Character OnSelectRight", "wait 1",
             "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
@@ -123,6 +125,8 @@ public class MatchTests
     {
         Lobby();
         WorldTour();
+        // Round 1 names stage 1, the first stage.
+        Assert.True(SC_StageManager.instance.Stage[0].activeSelf);
         PlayOn("click UIPlay OnAttack 0");
         Assert.Equal(2, Data.GetCurrentWorldTourRoundNo());
         Do("click UIPopup_GameResult OnClaimChest", "wait 3");
@@ -246,6 +250,25 @@ public class MatchTests
         red.GetComponent<Collider2D>().enabled = true;
         Do("wait 0.1");
         Assert.Equal(red.InitHP - 14f, red.CurrentHP);
+    }
+
+    [Fact]
+    public void AChainHookCastAgainPointsAtItsTarget()
+    {
+        Lobby();
+        WorldTour();
+        PlayCharacter blue = Fighter("PlayerBlue"), red = Fighter("PlayerRed");
+        // Red casts at blue, on its left, twice: the second cast reuses the pooled chain, turned by the first.
+        for (int i = 0; i < 2; ++i)
+        {
+            red.transform.position = blue.transform.position + new Vector3(3f, 0f, 0f);
+            GameObject chain = SkillManager.instance.CreateSkillItem(SkillType.CHAINHOOK);
+            chain.GetComponent<SkillChainHook>().RunSkill(1, red, blue);
+            Do("wait 0.1");
+            Assert.True((chain.transform.rotation * Vector3.right).x < -0.99f);
+            SkillManager.instance.FreeAllocList();
+        }
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
