@@ -475,7 +475,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
                 // level 6.
                 if(i < selectList.Count - 1)
                 {
-                    var RandomAILvIndex = UnityEngine.Random.Range(0, selectAILvList.Count - 1);
+                    var RandomAILvIndex = UnityEngine.Random.Range(0, selectAILvList.Count);
                     enemyLv.aiLv = selectAILvList[RandomAILvIndex];
                     selectAILvList.RemoveAt(RandomAILvIndex);
                 }
@@ -939,16 +939,16 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
                 if(LocationData.countryCode.Length == 2)
                 {
                     userKey += LocationData.countryCode;
-                    SetUserKey(userKey);
+                    SetUserKey(userKey, retry);
                 }
                 else
                 {
-                    SetUserKey(userKey + "HS");
+                    SetUserKey(userKey + "HS", retry);
                 }
             }
             else
             {
-                SetUserKey(userKey + "HS");
+                SetUserKey(userKey + "HS", retry);
             }
         });
     }
