@@ -81,6 +81,8 @@ public abstract class TweenCurve : MonoBehaviour
 
     private bool playing;
     private float time;
+    // Set once a Play has captured the target's origin; Rollback needs it.
+    private bool captured;
 
     /// <summary>
     /// Automatically play the animation if it has the animation option.
@@ -133,7 +135,8 @@ public abstract class TweenCurve : MonoBehaviour
             playing = true;
             // If the subclass has no target, the tween stops at once. The stop callback still
             // fires because playing was already set.
-            if(OnPlay() == false)
+            captured = OnPlay();
+            if(captured == false)
             {
                 Stop();
             }
@@ -145,7 +148,8 @@ public abstract class TweenCurve : MonoBehaviour
     /// </summary>
     public void Stop(bool rollback = false)
     {
-        // time is reset even when not playing, and the rollback below also runs when not playing.
+        // time is reset even when not playing, and the rollback below also runs when not playing,
+        // once a Play has captured an origin.
         time = 0;
         if (playing)
         {
@@ -156,7 +160,7 @@ public abstract class TweenCurve : MonoBehaviour
                 stopCallBack();
             }
         }
-        if (rollbackOrigin || rollback)
+        if ((rollbackOrigin || rollback) && captured)
             Rollback();
     }
 

@@ -23,10 +23,10 @@ public class TweenCurveUITextAlpha : TweenCurve
 
     protected override void OnUpdate(float factor)
     {
-        // origin is overwritten with each frame's alpha, so Rollback restores the last tweened
-        // alpha, not the alpha at play start.
-        origin.a = (From * (1f - factor) + To * factor);
-        target.color = origin;
+        // A copy of origin takes the frame's alpha, so Rollback restores the alpha at play start.
+        Color color = origin;
+        color.a = (From * (1f - factor) + To * factor);
+        target.color = color;
     }
 
     protected override bool OnPlay()
