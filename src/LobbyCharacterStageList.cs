@@ -52,6 +52,12 @@ public class LobbyCharacterStageList : MonoBehaviour
 	{
 		UISelectStageList = false;
 	}
+
+	void OnDestroy()
+	{
+		if (Immortal<UIMessageProcess>.CheckInstance())
+			Immortal<UIMessageProcess>.instance.RemoveListener(OnMessage);
+	}
 	#endregion
 
 	#region public

@@ -99,6 +99,12 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
             }
         }
     }
+
+    void OnDestroy()
+    {
+        if ( Immortal< UIMessageProcess >.CheckInstance() )
+            Immortal< UIMessageProcess >.instance.RemoveListener( OnMessage );
+    }
     #endregion
 
 
