@@ -15,9 +15,15 @@ public class NinjaAnimation : MonoBehaviour
     void Awake()
     {
         Animation anim = gameObject.GetComponent<Animation>();
+        // The clips are listed first, since removing while enumerating the states skips every other one.
+        animList.Clear();
         foreach (AnimationState state in anim)
         {
-            anim.RemoveClip(state.clip);
+            animList.Add(state.clip);
+        }
+        foreach (AnimationClip clip in animList)
+        {
+            anim.RemoveClip(clip);
         }
         anim.clip = null;
         animList.Clear();
