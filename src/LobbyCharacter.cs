@@ -63,7 +63,10 @@ public class LobbyCharacter : Character
 		if (ninjaIndex > ninjaList.Count)
 			return;
 
+		// The time is read from the model shown until now, before it is hidden.
+		float animTime = 0f;
 		if (PlayerPrefab != null) {
+			animTime = PlayerPrefab.GetComponent<NinjaAnimation> ().GetAnimCurrentTime (currentAnimIndex);
 			PlayerPrefab.SetActive (false);
 		}
 
@@ -75,7 +78,7 @@ public class LobbyCharacter : Character
 		PlayerPrefab.SetActive (true);
 		// The newly shown model continues the current animation at the same time point, so
 		// switching does not restart it.
-		PlayerPrefab.GetComponent<NinjaAnimation> ().ChangeAnimation (currentAnimIndex, PlayerPrefab.GetComponent<NinjaAnimation> ().GetAnimCurrentTime (currentAnimIndex));
+		PlayerPrefab.GetComponent<NinjaAnimation> ().ChangeAnimation (currentAnimIndex, animTime);
 	}
 
 	IEnumerator ShowWait(System.Action callback)
