@@ -44,5 +44,6 @@ public class GameInfoCollector : MonoBehaviourSingleton<GameInfoCollector>
         // path "sendState".
         UnityWebRequest www = UnityWebRequest.Post(ServerAddress + "sendState", www_Form);
         yield return www.SendWebRequest();
+        www.Dispose();
     }
 }

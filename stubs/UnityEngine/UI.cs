@@ -106,7 +106,7 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>Sends real HTTP through HttpClient; the operation is done when the answer (or an error) is in.</summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -142,5 +142,8 @@ namespace UnityEngine.Networking
             }
             return op;
         }
+
+        /// <summary>Holds no native handle here, so there is nothing to release.</summary>
+        public void Dispose() { }
     }
 }
