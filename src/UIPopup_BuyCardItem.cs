@@ -507,6 +507,7 @@ public class UIPopup_BuyCardItem : UIPopup
 		if ( createNinja != null )
 		{
 			MonoBehaviourSingleton<NinjaList>.instance.ReturnNinja (createNinja);
+			createNinja = null;
 		}
 
 		OnClosePopup ();

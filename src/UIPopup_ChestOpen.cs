@@ -624,6 +624,7 @@ public class UIPopup_ChestOpen : UIPopup
 		if (createNinja != null)
 		{
 			MonoBehaviourSingleton<NinjaList>.instance.ReturnNinja(createNinja);
+			createNinja = null;
 		}
 		if (chestGoods != null)
 		{

@@ -313,6 +313,7 @@ public class UIPopup_Upgrade : UIPopup
 		if (createNinja != null)
 		{
 			MonoBehaviourSingleton<NinjaList>.instance.ReturnNinja(createNinja);
+			createNinja = null;
 		}
 
 		OnClosePopup();

@@ -167,8 +167,11 @@ public class StartLobbyTests
     {
         TestScene.Start(true);
         User.AddWeaponAmount(1, 2);
-        User.AddGold(100);
+        User.AddCharacterAmount(1, 2);
+        User.AddGold(100 + 100);
         OpenUpgradePage();
+        TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
+        TestScene.Do("click UIPopup_Upgrade OnFinish");
 
         TestScene.Do("click UIWeaponUpgradePart OnUpgrade");
 
@@ -181,6 +184,9 @@ public class StartLobbyTests
         Assert.Contains("CurrentCount=0/", shown);
         Assert.DoesNotContain("UpgradePrice", shown);
         Assert.Single(Engine.Find<UIWeaponUpgradePart>()[0].GetComponentsInChildren<Image>(), star => star.name.StartsWith("Star"));
+        // After the character's popup the weapon's is finished too: the fighter went back to the pool once.
+        TestScene.Do("click UIPopup_Upgrade OnFinish");
+        Assert.NotSame(NinjaList.instance.GetNinja(1), NinjaList.instance.GetNinja(1));
         Assert.Empty(Engine.Errors);
     }
 

@@ -161,6 +161,12 @@ public class StartShopTests
 
         Assert.Equal(1, User.GetShopCardState(product));
         Assert.True(TestScene.IsOpen<UIPopup_BuyCardItem>());
+        // The free weapon card shows its fighter, the next card (a skill no one holds) none: the fighter goes back to the pool once.
+        User.AddGem(100);
+        TestScene.Do("click UIPopup_BuyCardItem OnFinish");
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnBuyCard");
+        TestScene.Do("click UIPopup_BuyCardItem OnFinish");
+        Assert.NotSame(NinjaList.instance.GetNinja(1), NinjaList.instance.GetNinja(1));
         Assert.Empty(Engine.Errors);
     }
 
