@@ -126,6 +126,7 @@ public class UIPopup_ChestOpen2 : UIPopup
 		}
 		else if (showAdsMode)
 		{
+			showAdsMode = false;
 			itemList[index].Select();
 			StartCoroutine(ShowWait(1.5f, delegate
 			{

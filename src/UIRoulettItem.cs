@@ -135,6 +135,9 @@ public class UIRoulettItem : MonoBehaviour
     {
         this.itemType = itemType;
         this.itemIndex = itemIndex;
+        isMaxLv = false;
+        myLv = 0;
+        myCount = 0;
 
         if (useLevelUI)
         {
@@ -413,7 +416,7 @@ public class UIRoulettItem : MonoBehaviour
 
         sTween.From = Copy.transform.localScale;
 
-        if (itemType == GameObjectType.character)
+        if (itemType == GameObjectType.character || itemType == GameObjectType.new_character)
         {
             sTween.To = cardCharactetScale;
             pTween.curveSpeed = cardCharacterSpeed;

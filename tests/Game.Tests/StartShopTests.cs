@@ -15,6 +15,8 @@ public class StartShopTests
 
     static int Picked() { return Engine.Find<UIItem_ChestReward>().Count(r => r.transform.Find("selectComplete").gameObject.activeSelf); }
 
+    static string Tile(int n) { return string.Join("|", Engine.Find<UIItem_ChestReward>()[n].GetComponentsInChildren<Text>().Select(t => t.name + "=" + t.text)); }
+
     /// <summary>The returning player's lobby with the chest shop open on its chest tab, or its card tab if asked; the dice seeded.</summary>
     static void OpenChestShop(bool cards = false)
     {
@@ -60,10 +62,15 @@ public class StartShopTests
     public void OwnedChestOpensForItsPicksAndOneMoreByAd()
     {
         OpenChestShop();
-        User.AddChestAmount(2, 1);
+        User.AddChestAmount(2, 2);
+        // Character 1 at its top level, 3, with 4 cards.
+        User.AddCharacterAmount(1, 2 + 5 + 4);
+        User.UpgradeCharacterLv(1, 2);
+        User.UpgradeCharacterLv(1, 5);
         TestScene.Do("click UIPopup_ChestShop OnChest");
 
         TestScene.Do("click UIScrollItem_ChestShopItem#1 OnOpenChest");
+        Assert.Equal("CharacterAmount=x3|currentAmount=4/MAX", Tile(7));
         TestScene.Do("click UIItem_ChestReward#0 OnSelect");
         TestScene.Do("click UIItem_ChestReward#1 OnSelect");
         TestScene.Do("click UIItem_ChestReward#2 OnSelect");
@@ -72,13 +79,18 @@ public class StartShopTests
         TestScene.Do("click UIPopup_ChestOpen2 OnShowAds");
         TestScene.Do("wait 1");
         TestScene.Do("click UIItem_ChestReward#2 OnSelect");
+        TestScene.Do("click UIItem_ChestReward#3 OnSelect");
 
         Assert.Equal(3, Picked());
         Assert.NotEqual(before, User.GetUserInfoSaveData());
-        Assert.Equal(0, User.GetUserChestInfo(2).amount);
+        Assert.Equal(1, User.GetUserChestInfo(2).amount);
         TestScene.Do("wait 2");
         Assert.False(TestScene.IsOpen<UIPopup_ChestOpen2>());
         Assert.True(TestScene.IsOpen<UIPopup_ChestShop>());
+        // The next chest, its dice set to put a new skill on that tile, shows it below MAX and counted from 0.
+        Random.InitState(7);
+        TestScene.Do("click UIScrollItem_ChestShopItem#1 OnOpenChest");
+        Assert.Equal("SkillAmount=x1|currentAmount=0 / 0", Tile(7));
         Assert.Empty(Engine.Errors);
     }
 
