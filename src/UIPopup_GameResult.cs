@@ -195,6 +195,7 @@ public class UIPopup_GameResult : UIPopup
 
         // A card reward takes precedence over a chest; the card icon is drawn at 0.7 scale and a
         // chest at full scale.
+        chestObject = null;
         if (resultInfo.cardType > 0)
         {
             goodsChest.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
@@ -493,13 +494,20 @@ public class UIPopup_GameResult : UIPopup
 	}
 
     /// <summary>
-    /// Cards go through the card popup; a chest instead flies into the chest shop icon.
+    /// Cards go through the card popup; a chest instead flies into the chest shop icon. With no
+    /// chest shown, the button simply leaves the screen.
     /// </summary>
     public void OnClaimChest()
     {
         if (resultInfo.cardType > 0)
         {
             GetCard();
+            return;
+        }
+
+        if (chestObject == null)
+        {
+            OnExit();
             return;
         }
 
@@ -532,7 +540,7 @@ public class UIPopup_GameResult : UIPopup
     /// </summary>
     private IEnumerator WaitClose()
     {
-        // Assumes SetInfo created chestObject. With no chest goods it stays null.
+        // OnClaimChest starts this only when SetInfo showed a chest in chestObject.
         GameObject Copy = Instantiate(chestObject) as GameObject;
         Copy.transform.SetParent(gameObject.transform.parent);
 

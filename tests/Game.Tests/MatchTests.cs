@@ -119,6 +119,20 @@ public class MatchTests
     }
 
     [Fact]
+    public void ATagMatchWonWithoutAChestIsClaimedAndLeft()
+    {
+        Lobby();
+        Data.AddCharacterAmount(2, 0);
+        TableManager.instance.TagMatchRewardList[2].RewardChestNo = 0;
+        Do("click UILobbyRight OnGameModeTagMatch", "wait 1", "click UICharacterSelect OnSelectCharacter", "click UIScrollView_Character OnSelectRight", "wait 1",
+            "click UICharacterSelect OnSelectCharacter", "wait 1", "click UILobbyLeft OnStartPlay", "wait 4");
+        PlayOn("click UIPlay OnAttack 0");
+        Do("wait 2", "click UIPopup_GameResult OnClaimChest", "wait 2");
+        Assert.False(TestScene.IsOpen<UIPopup_GameResult>());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void AFirstWorldTourClearUnlocksTheNextRoundAndItsCardIsClaimed()
     {
         Lobby();
