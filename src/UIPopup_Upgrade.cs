@@ -91,8 +91,8 @@ public class UIPopup_Upgrade : UIPopup
 				var weaponUpgradeInfo = MonoBehaviourSingleton<TableManager>.instance.WeaponList[characterInfo.WeaponNo];
 				var characterUpgradeInfo = MonoBehaviourSingleton<TableManager>.instance.CharacterUpgradeList[upgradeItem];
 
-				// lv is the level after the upgrade and is 1-based, so table rows and NinjaList
-				// are read with lv - 1; lv must be at least 1 or the row lookup goes out of range.
+				// lv is the level after the upgrade and is 1-based, so table rows are read with
+				// lv - 1 and NinjaList with lv; lv must be at least 1 or the row lookup goes out of range.
 				var lv = userInfo.lv;
 				var name = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(upgradeItem);
 				if (name != null)
@@ -105,7 +105,7 @@ public class UIPopup_Upgrade : UIPopup
 
 				// Weapon and character upgrade rows read above are not used in this branch; only
 				// the upgrade description row is shown.
-				characterHP.text = "HP : " + MonoBehaviourSingleton<NinjaList>.instance.GetNinjaHP(upgradeItem, lv - 1).ToString();
+				characterHP.text = "HP : " + MonoBehaviourSingleton<NinjaList>.instance.GetNinjaHP(upgradeItem, lv).ToString();
 
 				var info = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(characterUpgradeInfo[lv - 1].UpgradeDesc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
 				if (info != null)
@@ -176,7 +176,7 @@ public class UIPopup_Upgrade : UIPopup
 				// character number and the weapon comes from that character's WeaponNo.
 				var lv = userInfo.weaponLv;
 
-				var name = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName(upgradeItem);
+				var name = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName(characterInfo.WeaponNo);
 				if (name != null)
 				{
 					weaponName.text = name.Text;

@@ -143,8 +143,9 @@ public class StartLobbyTests
         Assert.Equal(0, User.GetCharacterInfo(1).amount);
         Assert.Equal(0, User.GetGold());
         Assert.True(TestScene.IsOpen<UIPopup_Upgrade>());
-        // Ninja01's prefab: 100 HP at 120 % for level 3.
+        // Ninja01's prefab: 100 HP at 120 % for level 3, on the page and in the upgrade popup.
         Assert.Contains("CharacterHP=HP : 120", TestScene.Shown("UICharacterInfo"));
+        Assert.Contains("characterHP=HP : 120", TestScene.Shown("UIPopup_Upgrade"));
         Assert.Empty(Engine.Errors);
     }
 
