@@ -124,6 +124,7 @@ public class MatchTests
     public void ATagMatchWonWithoutAChestIsClaimedAndLeft()
     {
         Lobby();
+        Random.InitState(2);
         Data.AddCharacterAmount(2, 0);
         TableManager.instance.TagMatchRewardList[2].RewardChestNo = 0;
         Do("click UILobbyRight OnGameModeTagMatch", "wait 1", "click UICharacterSelect OnSelectCharacter", "click UIScrollView_Character OnSelectRight", "wait 1",
