@@ -64,6 +64,14 @@ public class UIPopup_ChestOpen2 : UIPopup
 		Immortal<UIMessageProcess>.instance.AddListener(ProcessMessage);
 	}
 
+	private void OnDestroy()
+	{
+		if (Immortal<UIMessageProcess>.CheckInstance())
+		{
+			Immortal<UIMessageProcess>.instance.RemoveListener(ProcessMessage);
+		}
+	}
+
 	public void Open(FindChestList reward, Action finish)
 	{
 		closePopup = finish;
