@@ -41,10 +41,11 @@ public class UICharacterUpgradeInfo : MonoBehaviour
     public void SetInfo( int characterIndex )
     {
         selectCharacterNo = characterIndex;
+        upgradeEnable = false;
 
         UserCharacterInfo userInfo = Immortal< UserDataManager >.instance.GetCharacterInfo( characterIndex );
-        // For a fighter the user does not own, nothing is updated and the last shown state stays
-        // on screen.
+        // For a fighter the user does not own, upgrading is off and the rest of the last shown
+        // state stays on screen.
         if( userInfo != null )
         {
             // 보유 유저 정보.

@@ -135,6 +135,17 @@ public class StartLobbyTests
         User.AddCharacterAmount(1, 2 + 5);
         User.AddGold(100 + 300);
         OpenUpgradePage();
+        // Character 2 is not owned: its upgrade page spends no gold.
+        TestScene.Do("click UILobbyLeft OnBack");
+        TestScene.Do("click UIScrollView_Character OnSelectRight");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UICharacterSelect OnUpgrade");
+        TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
+        Assert.Equal(400, User.GetGold());
+        TestScene.Do("click UILobbyLeft OnBack");
+        TestScene.Do("click UIScrollView_Character OnSelectLeft");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UICharacterSelect OnUpgrade");
 
         TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
         TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
