@@ -23,6 +23,7 @@ public class UIPopup_ChestShop : UIPopup
 	[SerializeField] Color selectTabColor;
 
 	bool startTimer = false;
+	Coroutine waitCo = null;
     float waitTimesecond = 0;
     double pauseTime = 0;
     double pausedTime = 0;
@@ -142,9 +143,12 @@ public class UIPopup_ChestShop : UIPopup
 		// Slot 0 is always marked as the free card, whichever card landed there.
 		itemList2[0].SetFreeItem();
 		// A new countdown starts on every call, including from OnEnable and from the end of
-		// StartWait, so earlier coroutines still running on this object keep updating the same
-		// text.
-		StartCoroutine(StartWait(remainRefreshTime));
+		// StartWait; a countdown still running is stopped first so only one updates the text.
+		if (waitCo != null)
+		{
+			StopCoroutine(waitCo);
+		}
+		waitCo = StartCoroutine(StartWait(remainRefreshTime));
 	}
 
 	/// <summary>

@@ -177,6 +177,9 @@ public class StartShopTests
         Assert.Equal(100 - GameConfig.instance.GetCardRefershGemAmount, User.GetGem());
         Assert.All(User.GetShopCardList(), c => Assert.Equal(0, c.state));
         Assert.False(TestScene.IsOpen<UIPopup_CardRefresh>());
+        // One countdown runs: ten seconds later about six hours less ten seconds are left.
+        TestScene.Do("wait 10");
+        Assert.Matches("cardRefreshRemainTime=Refresh in 05:59:(48|49|50)", TestScene.Shown("UIPopup_ChestShop"));
         Assert.Empty(Engine.Errors);
     }
 
