@@ -716,8 +716,8 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
                 if (adsResult == 1)
                 {
                     MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Ads_Shop_" + adsType.ToString() + "_Finish");
-                    // Only the card path calls SetOpenFreeChest before granting the item. The
-                    // chest path grants the item directly.
+                    // Both paths call SetOpenFreeChest before granting the item, so the chest ad
+                    // stays blocked until the next free open resets it.
                     Immortal<UserDataManager>.instance.SetOpenFreeChest();
                     GetItem();                
                 }
@@ -731,6 +731,7 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
                 if (adsResult == 1)
                 {
                     MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Ads_Shop_" + adsType.ToString() + "_Finish");
+                    Immortal<UserDataManager>.instance.SetOpenFreeChest();
                     GetItem();
                 }
             });

@@ -98,6 +98,11 @@ public class StartShopTests
         TestScene.Do("wait 1");
 
         Assert.True(TestScene.IsOpen<UIPopup_ChestOpen2>());
+        // One ad chest while the timer runs.
+        TestScene.Do("click UIPopup_ChestOpen2 OnClose");
+        TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChestAds");
+        TestScene.Do("wait 1");
+        Assert.False(TestScene.IsOpen<UIPopup_ChestOpen2>());
         Assert.Empty(Engine.Errors);
     }
 
