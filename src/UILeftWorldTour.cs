@@ -279,10 +279,9 @@ public class UILeftWorldTour : MonoBehaviour {
         else if(worldTourTable.ContainsKey(Immortal<UserDataManager>.instance.GetCurrentWorldTourRoundNo()))
         {
             var info = worldTourTable[Immortal<UserDataManager>.instance.GetCurrentWorldTourRoundNo()];
-            // Reads round number minus one without a key check, so the table must hold the round
-            // before any current round it contains.
-            var prevInfo = worldTourTable[Immortal<UserDataManager>.instance.GetCurrentWorldTourRoundNo() - 1];
-            if (info.Location != prevInfo.Location)
+            // The first round has no round before it, so it never counts as a new location.
+            var prevInfo = MonoBehaviourSingleton<TableManager>.instance.GetWorldTourInfo(Immortal<UserDataManager>.instance.GetCurrentWorldTourRoundNo() - 1);
+            if (prevInfo != null && info.Location != prevInfo.Location)
             {
                 res = true;
             }
