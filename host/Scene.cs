@@ -96,7 +96,7 @@ public static class Scene
                 if (parent != null)
                     foreach (string part in line.Skip(1)) go.transform.parent.Find(part)?.SetParent(parent, false);
             }
-            if (go.name.EndsWith("Lv") || go.name.StartsWith("StarTurnOn")) Many<UnityEngine.UI.Image>(go.transform, "Star", 5);
+            if (go.name.EndsWith("Lv") || go.name.StartsWith("StarTurnOn", StringComparison.OrdinalIgnoreCase)) Many<UnityEngine.UI.Image>(go.transform, "Star", 5);
             // Nothing asks the rate popup for its script, so the placeholder would lack it.
             if (go.name == "Popup_Rate") go.AddComponent<UIPopup_Rate>();
             // The clips that the scripts play, with the events that they wait for. The reveal and star clips

@@ -53,6 +53,11 @@ public class UIWeaponInfo : MonoBehaviour
                 currentFillAmount.fillAmount = 1;
                 cardAmount.text = amount.ToString() + "/" + "MAX";
 
+                // Stars follow the level as below, so none stay from an earlier weapon.
+                for (int i = 0; i < starTurnOnAvailableList.Count; i++)
+                {
+                    starTurnOnAvailableList[i].SetActive(i < upgradeLevel - 1);
+                }
                 return;
             }
 

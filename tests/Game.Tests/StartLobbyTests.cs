@@ -230,6 +230,9 @@ public class StartLobbyTests
     {
         TestScene.Lobby();
         User.AddCharacterAmount(2, 0);
+        // Its weapon at level 3, the last.
+        User.UpgradeWeaponLv(2, 0);
+        User.UpgradeWeaponLv(2, 0);
         // A visit to character select leaves its character list behind, hidden.
         TestScene.Do("click UILobbyRight OnGameModeBattle");
         TestScene.Do("wait 1");
@@ -242,6 +245,8 @@ public class StartLobbyTests
 
         Assert.Equal(2, User.GetLobbyTrainingCharacterInfo(0).characterNo);
         Assert.False(TestScene.IsOpen<UIPopup_TrainingCharacterSelect>());
+        // The slot shows two weapon stars for level 3.
+        Assert.Equal(2, Engine.Find<UIWeaponInfo>()[0].GetComponentsInChildren<Image>().Count(star => star.name.StartsWith("Star")));
         Assert.Empty(Engine.Errors);
     }
 
