@@ -311,6 +311,11 @@ public class UICharacterSelect : MonoBehaviour
 		MonoBehaviourSingleton<SoundManager>.instance.PlayButtonClick2();
 		int slotIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
 		int scrollIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
+		// -1 means nothing is highlighted in the scroll view, so there is nothing to pick.
+		if( scrollIndex == -1 )
+		{
+			return;
+		}
 		if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_1on1 )
         {
 			if( isSelectState )
@@ -358,6 +363,11 @@ public class UICharacterSelect : MonoBehaviour
 		MonoBehaviourSingleton<SoundManager>.instance.PlayButtonClick2();
 		int slotIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
 		int scrollIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
+		// -1 means nothing is highlighted in the scroll view, so there is nothing to pick.
+		if( scrollIndex == -1 )
+		{
+			return;
+		}
 		if( GameManager.instance.GetGameMode() == GameManager.GameMode.Mode_1on1 )
         {
 			if( isSelectState )

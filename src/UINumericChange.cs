@@ -46,7 +46,7 @@ public class UINumericChange : MonoBehaviour
 
         while (true)
         {
-            int showNumber = (int)Mathf.Lerp(current, number, time);
+            int showNumber = (int)Mathf.Lerp(current, number, time / 0.2f);
             textField.text = showNumber.ToString();
 
             time += 0.016666f;

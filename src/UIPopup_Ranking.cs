@@ -137,8 +137,7 @@ public class UIPopup_Ranking : UIPopup
             return;
         }
 
-        // The page is advanced before the loading check, so a blocked call still moves currentPage
-        // forward.
+        // The page is advanced before the loading check; a blocked or failed request steps it back.
         currentPage++;
 
         if (currentPage > maxPage)
@@ -149,6 +148,7 @@ public class UIPopup_Ranking : UIPopup
 
         if (loading.activeSelf)
         {
+            currentPage--;
             return;
         }
         loading.SetActive(true);
@@ -166,6 +166,10 @@ public class UIPopup_Ranking : UIPopup
                 itemList.AddRange(resultList.rankUserList);
 
                 scrollViewRank.UpdateRankInfo();
+            }
+            else
+            {
+                currentPage--;
             }
         });
     }

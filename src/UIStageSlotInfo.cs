@@ -245,9 +245,13 @@ public class UIStageSlotInfo : MonoBehaviour
             AddResIcon.sprite = MonoBehaviourSingleton<UIConfig>.instance.goldIcon;
         }
 
-        // Each reward starts its own 3-second timer, so an earlier timer can hide the text shown
-        // by a later reward.
-        StartCoroutine(ShowWait(3.0f, () =>
+        // Each reward starts a new 3-second timer and stops the earlier one, so the text shown by
+        // a later reward stays its full time.
+        if (timer != null)
+        {
+            StopCoroutine(timer);
+        }
+        timer = StartCoroutine(ShowWait(3.0f, () =>
         {
             AddAmountObject.SetActive(false);
         }));

@@ -487,10 +487,10 @@ public class UITutorialManager : MonoBehaviour
                 color.a = 128;
                 Blocker.GetComponent<Image>().color = color;
 
-                // The reward item itself is moved, not cloned, and only its parent is saved.
-                // SiblingIndex still holds the value from an earlier step, so the restore in the
-                // click callback uses that older index.
+                // The reward item itself is moved, not cloned; its parent and place are saved so
+                // the click callback can put it back.
                 GameObject parent = UIManager.instance.GetPopup.GetChestOpen2RewardItem();
+                SiblingIndex = parent.transform.GetSiblingIndex();
                 TransformParent = parent.transform.parent;
                 GameObject objInstantiate = parent;
                 objInstantiate.transform.SetParent(ButtonParent.transform);
