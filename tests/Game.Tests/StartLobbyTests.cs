@@ -135,6 +135,17 @@ public class StartLobbyTests
         User.AddCharacterAmount(1, 2 + 5);
         User.AddGold(100 + 300);
         OpenUpgradePage();
+        // Character 2 is not owned: its upgrade page spends no gold.
+        TestScene.Do("click UILobbyLeft OnBack");
+        TestScene.Do("click UIScrollView_Character OnSelectRight");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UICharacterSelect OnUpgrade");
+        TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
+        Assert.Equal(400, User.GetGold());
+        TestScene.Do("click UILobbyLeft OnBack");
+        TestScene.Do("click UIScrollView_Character OnSelectLeft");
+        TestScene.Do("wait 1");
+        TestScene.Do("click UICharacterSelect OnUpgrade");
 
         TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
         TestScene.Do("click UICharacterUpgradeInfo OnUpgrade");
@@ -226,6 +237,9 @@ public class StartLobbyTests
     {
         TestScene.Lobby();
         User.AddCharacterAmount(2, 0);
+        // Its weapon at level 3, the last.
+        User.UpgradeWeaponLv(2, 0);
+        User.UpgradeWeaponLv(2, 0);
         // A visit to character select leaves its character list behind, hidden.
         TestScene.Do("click UILobbyRight OnGameModeBattle");
         TestScene.Do("wait 1");
@@ -238,6 +252,8 @@ public class StartLobbyTests
 
         Assert.Equal(2, User.GetLobbyTrainingCharacterInfo(0).characterNo);
         Assert.False(TestScene.IsOpen<UIPopup_TrainingCharacterSelect>());
+        // The slot shows two weapon stars for level 3.
+        Assert.Equal(2, Engine.Find<UIWeaponInfo>()[0].GetComponentsInChildren<Image>().Count(star => star.name.StartsWith("Star")));
         Assert.Empty(Engine.Errors);
     }
 

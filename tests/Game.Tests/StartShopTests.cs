@@ -110,6 +110,11 @@ public class StartShopTests
         TestScene.Do("wait 1");
 
         Assert.True(TestScene.IsOpen<UIPopup_ChestOpen2>());
+        // One ad chest while the timer runs.
+        TestScene.Do("click UIPopup_ChestOpen2 OnClose");
+        TestScene.Do("click UIScrollItem_ChestShopItem#0 OnOpenFreeChestAds");
+        TestScene.Do("wait 1");
+        Assert.False(TestScene.IsOpen<UIPopup_ChestOpen2>());
         Assert.Empty(Engine.Errors);
     }
 
@@ -195,6 +200,9 @@ public class StartShopTests
         Assert.Equal(100 - GameConfig.instance.GetCardRefershGemAmount, User.GetGem());
         Assert.All(User.GetShopCardList(), c => Assert.Equal(0, c.state));
         Assert.False(TestScene.IsOpen<UIPopup_CardRefresh>());
+        // One countdown runs: ten seconds later about six hours less ten seconds are left.
+        TestScene.Do("wait 10");
+        Assert.Matches("cardRefreshRemainTime=Refresh in 05:59:(48|49|50)", TestScene.Shown("UIPopup_ChestShop"));
         Assert.Empty(Engine.Errors);
     }
 
