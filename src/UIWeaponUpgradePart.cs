@@ -103,8 +103,7 @@ public class UIWeaponUpgradePart : MonoBehaviour
             upgradeEnable = false;
 
             // weaponData holds one row per level, so weaponLv equal to or past its count means max
-            // level, e.g. 5 rows and weaponLv 5. Returning here leaves icons and stars as they
-            // were.
+            // level, e.g. 5 rows and weaponLv 5.
             if ((weaponLv + 1) > weaponData.Count)
             {
                 WeaponAvailable.SetActive(false);
@@ -112,6 +111,16 @@ public class UIWeaponUpgradePart : MonoBehaviour
 
                 CurrentFillAmount.fillAmount = 1;
                 CurrentCount.text = string.Format("{0}/MAX", currentAmount);
+
+                // Icons and stars follow the weapon and its level as below, so none stay from an
+                // earlier one.
+                WeaponIcon1.sprite = Resources.Load<Sprite>(weaponData[0].UI);
+                WeaponIcon2.sprite = Resources.Load<Sprite>(weaponData[0].UI);
+                for (int i = 0; i < StarTurnOnAvailableList.Count; i++)
+                {
+                    StarTurnOnAvailableList[i].SetActive(i < (weaponLv - 1));
+                    StarTurnOnUnableList[i].SetActive(i < (weaponLv - 1));
+                }
                 return;
             }
             else

@@ -199,6 +199,14 @@ public class StartLobbyTests
         // After the character's popup the weapon's is finished too: the fighter went back to the pool once.
         TestScene.Do("click UIPopup_Upgrade OnFinish");
         Assert.NotSame(NinjaList.instance.GetNinja(1), NinjaList.instance.GetNinja(1));
+        // The last level, 3, lights two stars.
+        User.AddWeaponAmount(1, 5);
+        User.AddGold(300);
+        TestScene.Do("click UILobbyLeft OnBack");
+        TestScene.Do("click UICharacterSelect OnUpgrade");
+        TestScene.Do("click UIWeaponUpgradePart OnUpgrade");
+        Assert.Equal(3, User.GetCharacterInfo(1).weaponLv);
+        Assert.Equal(2, Engine.Find<UIWeaponUpgradePart>()[0].GetComponentsInChildren<Image>().Count(star => star.name.StartsWith("Star")));
         Assert.Empty(Engine.Errors);
     }
 
