@@ -82,10 +82,10 @@ public static class Scene
     };
 
     /// <summary>
-    /// Builds and wakes the scene; GameManager.Start runs on the first frame. Given a play test's settings (the
-    /// serialized fields of PlayTestGameManager as JSON), that manager takes the GameManager's place.
+    /// Gives each blank placeholder what the scene holds under it; Build calls it, and so do tests that make
+    /// their own objects.
     /// </summary>
-    public static List<GameObject> Build(string playTest = null)
+    public static void Hook()
     {
         // Level star rows hold five stars.
         Engine.PlaceholderMade = go =>
@@ -129,6 +129,15 @@ public static class Scene
                     Child(row, "Score").AddComponent<UnityEngine.UI.Text>();
                 }
         };
+    }
+
+    /// <summary>
+    /// Builds and wakes the scene; GameManager.Start runs on the first frame. Given a play test's settings (the
+    /// serialized fields of PlayTestGameManager as JSON), that manager takes the GameManager's place.
+    /// </summary>
+    public static List<GameObject> Build(string playTest = null)
+    {
+        Hook();
         List<GameObject> roots = new List<GameObject>();
         Dictionary<Type, Component> made = new Dictionary<Type, Component>();
         foreach (Type type in Roots)

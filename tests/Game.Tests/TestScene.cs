@@ -15,6 +15,7 @@ public static class TestScene
     {
         PlayerPrefs.Folder = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + System.Environment.ProcessId);
         Engine.Reset();
+        Scene.Hook();
     }
 
     /// <summary>
