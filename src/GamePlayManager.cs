@@ -70,8 +70,8 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 			{
 				// Distance between the two lead characters; the tutorial battle prompt fires on
 				// every frame the gap is strictly between 1 and 2 units.
-				float num = (this.PlayerBlueList[0].transform.position - this.PlayerRedList[0].transform.position).magnitude;
-				if (Mathf.Abs(num) > 1f && Mathf.Abs(num) < 2f)
+				float leadDistance = (this.PlayerBlueList[0].transform.position - this.PlayerRedList[0].transform.position).magnitude;
+				if (Mathf.Abs(leadDistance) > 1f && Mathf.Abs(leadDistance) < 2f)
 				{
 					MonoBehaviourSingleton<UIManager>.instance.GetUITutorialManager.StartBattle();
 				}
@@ -119,10 +119,10 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		// Both match lists must have at least one entry; entry 0 of each supplies the opening
 		// character shown in the UI.
 		MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.InitPlay(matchInfo.winCount, matchInfo.characterListBlue[0], matchInfo.characterListRed[0]);
-		GamePlayCharacterInfo gamePlayCharacterInfo = matchInfo.characterListBlue[0][0];
-		MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.blue, gamePlayCharacterInfo.characterNo, gamePlayCharacterInfo.lv, gamePlayCharacterInfo.weaponNo, gamePlayCharacterInfo.weaponLv, gamePlayCharacterInfo.skillNo, gamePlayCharacterInfo.skillLv);
-		GamePlayCharacterInfo gamePlayCharacterInfo2 = matchInfo.characterListRed[0][0];
-		MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.red, gamePlayCharacterInfo2.characterNo, gamePlayCharacterInfo2.lv, gamePlayCharacterInfo2.weaponNo, gamePlayCharacterInfo2.weaponLv, gamePlayCharacterInfo2.skillNo, gamePlayCharacterInfo2.skillLv);
+		GamePlayCharacterInfo blueCharacterInfo = matchInfo.characterListBlue[0][0];
+		MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.blue, blueCharacterInfo.characterNo, blueCharacterInfo.lv, blueCharacterInfo.weaponNo, blueCharacterInfo.weaponLv, blueCharacterInfo.skillNo, blueCharacterInfo.skillLv);
+		GamePlayCharacterInfo redCharacterInfo = matchInfo.characterListRed[0][0];
+		MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.red, redCharacterInfo.characterNo, redCharacterInfo.lv, redCharacterInfo.weaponNo, redCharacterInfo.weaponLv, redCharacterInfo.skillNo, redCharacterInfo.skillLv);
 		this.startRecording = false;
 		this.lastGameRound = false;
 		if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_WorldTour)
@@ -283,24 +283,24 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		}
 		else if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_WorldTour)
 		{
-			for (int num = 0; num < this.PlayerBlueEnableList.Count; num++)
+			for (int i = 0; i < this.PlayerBlueEnableList.Count; i++)
 			{
-				this.PlayerBlueEnableList[num].SetReady(this.PlayerBluePos, true);
+				this.PlayerBlueEnableList[i].SetReady(this.PlayerBluePos, true);
 			}
-			for (int num2 = 0; num2 < this.PlayerRedEnableList.Count; num2++)
+			for (int j = 0; j < this.PlayerRedEnableList.Count; j++)
 			{
-				this.PlayerRedEnableList[num2].SetReady(this.PlayerRedPos, true);
+				this.PlayerRedEnableList[j].SetReady(this.PlayerRedPos, true);
 			}
 		}
 		else
 		{
-			for (int num3 = 0; num3 < this.PlayerBlueEnableList.Count; num3++)
+			for (int i = 0; i < this.PlayerBlueEnableList.Count; i++)
 			{
-				this.PlayerBlueEnableList[num3].SetReady(this.PlayerBluePos, true);
+				this.PlayerBlueEnableList[i].SetReady(this.PlayerBluePos, true);
 			}
-			for (int num4 = 0; num4 < this.PlayerRedEnableList.Count; num4++)
+			for (int j = 0; j < this.PlayerRedEnableList.Count; j++)
 			{
-				this.PlayerRedEnableList[num4].SetReady(this.PlayerRedPos, true);
+				this.PlayerRedEnableList[j].SetReady(this.PlayerRedPos, true);
 			}
 			// Battle, 1-on-1 and multi-battle choose a new stage every round; tag match and world
 			// tour keep the current stage.
@@ -313,13 +313,13 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 				MonoBehaviourSingleton<SC_StageManager>.instance.SelectStage();
 			}
 		}
-		for (int num5 = 0; num5 < this.PlayerBlueEnableList.Count; num5++)
+		for (int i = 0; i < this.PlayerBlueEnableList.Count; i++)
 		{
-			this.PlayerBlueEnableList[num5].SetStart(this.startSpeed);
+			this.PlayerBlueEnableList[i].SetStart(this.startSpeed);
 		}
-		for (int num6 = 0; num6 < this.PlayerRedEnableList.Count; num6++)
+		for (int j = 0; j < this.PlayerRedEnableList.Count; j++)
 		{
-			this.PlayerRedEnableList[num6].SetStart(this.startSpeed);
+			this.PlayerRedEnableList[j].SetStart(this.startSpeed);
 		}
 		MonoBehaviourSingleton<CameraController>.instance.ResetPosition();
 		MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.ReadyGame();
@@ -504,18 +504,18 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		}
 		else if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_TagMatch)
 		{
-			bool flag = true;
+			bool hasNextCharacter = true;
 			if (this.defeatTeamSide == GamePlayManager.PlayerID.blue)
 			{
 				// ReadyNextCharacter moves the losing side on to its next character and returns
 				// false when none is left.
-				flag = this.PlayerBlueList[0].ReadyNextCharacter();
+				hasNextCharacter = this.PlayerBlueList[0].ReadyNextCharacter();
 			}
 			else if (this.defeatTeamSide == GamePlayManager.PlayerID.red)
 			{
-				flag = this.PlayerRedList[0].ReadyNextCharacter();
+				hasNextCharacter = this.PlayerRedList[0].ReadyNextCharacter();
 			}
-			if (!flag)
+			if (!hasNextCharacter)
 			{
 				this.gameState = GamePlayManager.GameState.end;
 				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.EndGame(this.defeatTeamSide, this.PlayerBlueScore, this.PlayerRedScore);
@@ -523,16 +523,16 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		}
 		else if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_WorldTour)
 		{
-			bool flag2 = true;
+			bool hasNextCharacter = true;
 			if (this.defeatTeamSide == GamePlayManager.PlayerID.blue)
 			{
-				flag2 = this.PlayerBlueList[0].ReadyNextCharacter();
+				hasNextCharacter = this.PlayerBlueList[0].ReadyNextCharacter();
 			}
 			else if (this.defeatTeamSide == GamePlayManager.PlayerID.red)
 			{
-				flag2 = this.PlayerRedList[0].ReadyNextCharacter();
+				hasNextCharacter = this.PlayerRedList[0].ReadyNextCharacter();
 			}
-			if (!flag2)
+			if (!hasNextCharacter)
 			{
 				this.gameState = GamePlayManager.GameState.end;
 				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.EndGame(this.defeatTeamSide, this.PlayerBlueScore, this.PlayerRedScore);
@@ -630,10 +630,10 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 				}
 				// Character info is read from list 0 at each side's used-character count, so that
 				// count must stay below the length of that list.
-				GamePlayCharacterInfo gamePlayCharacterInfo = this.matchInfo.characterListBlue[0][this.PlayerBlueList[0].GetUseCharacterCount()];
-				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.blue, gamePlayCharacterInfo.characterNo, gamePlayCharacterInfo.lv, gamePlayCharacterInfo.weaponNo, gamePlayCharacterInfo.weaponLv, gamePlayCharacterInfo.skillNo, gamePlayCharacterInfo.skillLv);
-				GamePlayCharacterInfo gamePlayCharacterInfo2 = this.matchInfo.characterListRed[0][this.PlayerRedList[0].GetUseCharacterCount()];
-				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.red, gamePlayCharacterInfo2.characterNo, gamePlayCharacterInfo2.lv, gamePlayCharacterInfo2.weaponNo, gamePlayCharacterInfo2.weaponLv, gamePlayCharacterInfo2.skillNo, gamePlayCharacterInfo2.skillLv);
+				GamePlayCharacterInfo blueCharacterInfo = this.matchInfo.characterListBlue[0][this.PlayerBlueList[0].GetUseCharacterCount()];
+				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.blue, blueCharacterInfo.characterNo, blueCharacterInfo.lv, blueCharacterInfo.weaponNo, blueCharacterInfo.weaponLv, blueCharacterInfo.skillNo, blueCharacterInfo.skillLv);
+				GamePlayCharacterInfo redCharacterInfo = this.matchInfo.characterListRed[0][this.PlayerRedList[0].GetUseCharacterCount()];
+				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.red, redCharacterInfo.characterNo, redCharacterInfo.lv, redCharacterInfo.weaponNo, redCharacterInfo.weaponLv, redCharacterInfo.skillNo, redCharacterInfo.skillLv);
 			}
 			else if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_WorldTour)
 			{
@@ -645,10 +645,10 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 				{
 					MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetNextPlayCharacter(GamePlayManager.PlayerID.red, this.PlayerRedList[0].GetUseCharacterCount(), this.matchInfo.characterListRed[0]);
 				}
-				GamePlayCharacterInfo gamePlayCharacterInfo3 = this.matchInfo.characterListBlue[0][this.PlayerBlueList[0].GetUseCharacterCount()];
-				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.blue, gamePlayCharacterInfo3.characterNo, gamePlayCharacterInfo3.lv, gamePlayCharacterInfo3.weaponNo, gamePlayCharacterInfo3.weaponLv, gamePlayCharacterInfo3.skillNo, gamePlayCharacterInfo3.skillLv);
-				GamePlayCharacterInfo gamePlayCharacterInfo4 = this.matchInfo.characterListRed[0][this.PlayerRedList[0].GetUseCharacterCount()];
-				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.red, gamePlayCharacterInfo4.characterNo, gamePlayCharacterInfo4.lv, gamePlayCharacterInfo4.weaponNo, gamePlayCharacterInfo4.weaponLv, gamePlayCharacterInfo4.skillNo, gamePlayCharacterInfo4.skillLv);
+				GamePlayCharacterInfo blueCharacterInfo = this.matchInfo.characterListBlue[0][this.PlayerBlueList[0].GetUseCharacterCount()];
+				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.blue, blueCharacterInfo.characterNo, blueCharacterInfo.lv, blueCharacterInfo.weaponNo, blueCharacterInfo.weaponLv, blueCharacterInfo.skillNo, blueCharacterInfo.skillLv);
+				GamePlayCharacterInfo redCharacterInfo = this.matchInfo.characterListRed[0][this.PlayerRedList[0].GetUseCharacterCount()];
+				MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetCharacterInfo(GamePlayManager.PlayerID.red, redCharacterInfo.characterNo, redCharacterInfo.lv, redCharacterInfo.weaponNo, redCharacterInfo.weaponLv, redCharacterInfo.skillNo, redCharacterInfo.skillLv);
 			}
 			// A recording started during a round that did not end the match is thrown away.
 			if (this.startRecording)
@@ -689,10 +689,10 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 	/// </summary>
 	private void SetGameResult()
 	{
-		GamePlayManager.PlayerID playerID = GamePlayManager.PlayerID.blue;
+		GamePlayManager.PlayerID winTeamSide = GamePlayManager.PlayerID.blue;
 		if (this.defeatTeamSide == GamePlayManager.PlayerID.blue)
 		{
-			playerID = GamePlayManager.PlayerID.red;
+			winTeamSide = GamePlayManager.PlayerID.red;
 		}
 		this.sendRank = false;
 		this.gameResultInfo.result = 0;
@@ -712,7 +712,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		this.gameResultInfo.rankScore = 0;
 		if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_Battle)
 		{
-			if (playerID == GamePlayManager.PlayerID.blue)
+			if (winTeamSide == GamePlayManager.PlayerID.blue)
 			{
 				this.gameResultInfo.result = 1;
 				MonoBehaviourSingleton<GameManager>.instance.SetPlayWin = true;
@@ -722,7 +722,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 			{
 				this.SendRankingScore(false);
 			}
-			GameConfig.GameRewardInfo rewardInfo = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), playerID == GamePlayManager.PlayerID.blue);
+			GameConfig.GameRewardInfo rewardInfo = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), winTeamSide == GamePlayManager.PlayerID.blue);
 			this.gameResultInfo.rewardAmount = rewardInfo.rewardGold;
 			this.gameResultInfo.chestGoods = rewardInfo.chestGoods;
 			this.gameResultInfo.chestNo = rewardInfo.chestNo;
@@ -740,18 +740,18 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		else if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_1on1)
 		{
 			// 1-on-1 always counts as a win and always pays the win reward, whoever lost.
-			GameConfig.GameRewardInfo rewardInfo2 = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), true);
-			this.gameResultInfo.rewardAmount = rewardInfo2.rewardGold;
-			this.gameResultInfo.chestGoods = rewardInfo2.chestGoods;
-			this.gameResultInfo.chestNo = rewardInfo2.chestNo;
-			this.gameResultInfo.chestAmount = rewardInfo2.chestAmount;
+			GameConfig.GameRewardInfo rewardInfo = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), true);
+			this.gameResultInfo.rewardAmount = rewardInfo.rewardGold;
+			this.gameResultInfo.chestGoods = rewardInfo.chestGoods;
+			this.gameResultInfo.chestNo = rewardInfo.chestNo;
+			this.gameResultInfo.chestAmount = rewardInfo.chestAmount;
 			this.gameResultInfo.result = 1;
 			MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Mode_1on1");
 			MonoBehaviourSingleton<GameManager>.instance.SetPlayWin = true;
 		}
 		else if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_TagMatch)
 		{
-			if (playerID == GamePlayManager.PlayerID.blue)
+			if (winTeamSide == GamePlayManager.PlayerID.blue)
 			{
 				// The reward row is chosen by the blue team size, so TagMatchRewardList needs an
 				// entry at that index.
@@ -774,32 +774,32 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 			else
 			{
 				this.gameResultInfo.result = 3;
-				GameConfig.GameRewardInfo rewardInfo3 = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), false);
+				GameConfig.GameRewardInfo rewardInfo = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), false);
 				// The loss reward can be null, and then the chest fields keep their cleared
 				// values.
-				if (rewardInfo3 != null)
+				if (rewardInfo != null)
 				{
-					this.gameResultInfo.chestGoods = rewardInfo3.chestGoods;
-					this.gameResultInfo.chestNo = rewardInfo3.chestNo;
-					this.gameResultInfo.chestAmount = rewardInfo3.chestAmount;
+					this.gameResultInfo.chestGoods = rewardInfo.chestGoods;
+					this.gameResultInfo.chestNo = rewardInfo.chestNo;
+					this.gameResultInfo.chestAmount = rewardInfo.chestAmount;
 				}
 				this.SendRankingScore(false);
 			}
-			int param = 0;
+			int winValue = 0;
 			if (this.gameResultInfo.result == 2)
 			{
 				MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Mode_TagMatch_Win");
-				param = 1;
+				winValue = 1;
 			}
 			else
 			{
 				MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Mode_TagMatch_Lose");
 			}
-			MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GameResult", "Mode_TagMatch", param);
+			MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GameResult", "Mode_TagMatch", winValue);
 		}
 		else if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_WorldTour)
 		{
-			if (playerID == GamePlayManager.PlayerID.blue)
+			if (winTeamSide == GamePlayManager.PlayerID.blue)
 			{
 				TableWorldTourInfo worldTourInfo = MonoBehaviourSingleton<TableManager>.instance.GetWorldTourInfo(this.matchInfo.selectRound);
 				if (worldTourInfo != null)
@@ -877,12 +877,12 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 			else
 			{
 				this.gameResultInfo.result = 3;
-				GameConfig.GameRewardInfo rewardInfo4 = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), false);
-				if (rewardInfo4 != null)
+				GameConfig.GameRewardInfo rewardInfo = MonoBehaviourSingleton<GameConfig>.instance.GetRewardInfo(MonoBehaviourSingleton<GameManager>.instance.GetGameMode(), false);
+				if (rewardInfo != null)
 				{
-					this.gameResultInfo.chestGoods = rewardInfo4.chestGoods;
-					this.gameResultInfo.chestNo = rewardInfo4.chestNo;
-					this.gameResultInfo.chestAmount = rewardInfo4.chestAmount;
+					this.gameResultInfo.chestGoods = rewardInfo.chestGoods;
+					this.gameResultInfo.chestNo = rewardInfo.chestNo;
+					this.gameResultInfo.chestAmount = rewardInfo.chestAmount;
 				}
 				this.SendRankingScore(false);
 			}
@@ -892,17 +892,17 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 			}
 			else
 			{
-				int param2 = 0;
+				int winValue = 0;
 				if (this.gameResultInfo.result == 2)
 				{
 					MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Mode_WorldTour_" + this.matchInfo.selectRound + "_Win");
-					param2 = 1;
+					winValue = 1;
 				}
 				else
 				{
 					MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Mode_WorldTour_" + this.matchInfo.selectRound + "_Lose");
 				}
-				MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GameResult", "Mode_WorldTour", param2);
+				MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("GameResult", "Mode_WorldTour", winValue);
 			}
 		}
 		// Gold or gems are added only here, after every branch has set rewardType and
@@ -970,12 +970,12 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		{
 			MonoBehaviourSingleton<UIManager>.instance.GetUITutorialManager.EndBattle();
 		}
-		GamePlayManager.PlayerID playerID = GamePlayManager.PlayerID.blue;
+		GamePlayManager.PlayerID winTeamSide = GamePlayManager.PlayerID.blue;
 		if (this.defeatTeamSide == GamePlayManager.PlayerID.blue)
 		{
-			playerID = GamePlayManager.PlayerID.red;
+			winTeamSide = GamePlayManager.PlayerID.red;
 		}
-		if (playerID == GamePlayManager.PlayerID.blue)
+		if (winTeamSide == GamePlayManager.PlayerID.blue)
 		{
 			Immortal<UserDataManager>.instance.UpdateDailyMissionRecord(DailyMissionType.battleWin, 1);
 			Immortal<UserDataManager>.instance.UpdateAchievementRecord(AchieveType.BattleWin, 1);
@@ -1101,38 +1101,38 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		// ignored. It returns null if the other team has no one left.
 		if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_MultiBattle)
 		{
-			PlayCharacter result = null;
+			PlayCharacter nearestEnemy = null;
 			if (team == GamePlayManager.PlayerID.blue)
 			{
-				Vector3 position = character.transform.position;
-				float num = 100000f;
+				Vector3 ownPosition = character.transform.position;
+				float nearestDistance = 100000f;
 				for (int i = 0; i < this.PlayerRedActiveList.Count; i++)
 				{
-					Vector3 b = this.PlayerRedActiveList[i].transform.position - position;
-					b.z = 0f;
-					if (b.magnitude < num)
+					Vector3 offset = this.PlayerRedActiveList[i].transform.position - ownPosition;
+					offset.z = 0f;
+					if (offset.magnitude < nearestDistance)
 					{
-						num = b.magnitude;
-						result = this.PlayerRedActiveList[i];
+						nearestDistance = offset.magnitude;
+						nearestEnemy = this.PlayerRedActiveList[i];
 					}
 				}
 			}
 			else if (team == GamePlayManager.PlayerID.red)
 			{
-				Vector3 position2 = character.transform.position;
-				float num2 = 100000f;
+				Vector3 ownPosition = character.transform.position;
+				float nearestDistance = 100000f;
 				for (int j = 0; j < this.PlayerBlueActiveList.Count; j++)
 				{
-					Vector3 b2 = this.PlayerBlueActiveList[j].transform.position - position2;
-					b2.z = 0f;
-					if (b2.magnitude < num2)
+					Vector3 offset = this.PlayerBlueActiveList[j].transform.position - ownPosition;
+					offset.z = 0f;
+					if (offset.magnitude < nearestDistance)
 					{
-						num2 = b2.magnitude;
-						result = this.PlayerBlueActiveList[j];
+						nearestDistance = offset.magnitude;
+						nearestEnemy = this.PlayerBlueActiveList[j];
 					}
 				}
 			}
-			return result;
+			return nearestEnemy;
 		}
 		// Outside multi-battle the first active opponent is returned, or null when none remains.
 		if (team == GamePlayManager.PlayerID.blue)
@@ -1169,29 +1169,29 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 	{
 		if (team == GamePlayManager.PlayerID.blue)
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float teamCurrentHP = 0f;
+			float teamInitHP = 0f;
 			for (int i = 0; i < this.PlayerBlueActiveList.Count; i++)
 			{
-				num += this.PlayerBlueActiveList[i].CurrentHP;
-				num2 += this.PlayerBlueActiveList[i].InitHP;
+				teamCurrentHP += this.PlayerBlueActiveList[i].CurrentHP;
+				teamInitHP += this.PlayerBlueActiveList[i].InitHP;
 			}
-			this.currentBlueHP = num;
-			this.totalBlueHP = num2;
-			MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetPlayerHP(GamePlayManager.PlayerID.blue, num / num2 * 100f);
+			this.currentBlueHP = teamCurrentHP;
+			this.totalBlueHP = teamInitHP;
+			MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetPlayerHP(GamePlayManager.PlayerID.blue, teamCurrentHP / teamInitHP * 100f);
 		}
 		else if (team == GamePlayManager.PlayerID.red)
 		{
-			float num3 = 0f;
-			float num4 = 0f;
+			float teamCurrentHP = 0f;
+			float teamInitHP = 0f;
 			for (int j = 0; j < this.PlayerRedActiveList.Count; j++)
 			{
-				num3 += this.PlayerRedActiveList[j].CurrentHP;
-				num4 += this.PlayerRedActiveList[j].InitHP;
+				teamCurrentHP += this.PlayerRedActiveList[j].CurrentHP;
+				teamInitHP += this.PlayerRedActiveList[j].InitHP;
 			}
-			this.currentRedHP = num3;
-			this.totalRedHP = num4;
-			MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetPlayerHP(GamePlayManager.PlayerID.red, num3 / num4 * 100f);
+			this.currentRedHP = teamCurrentHP;
+			this.totalRedHP = teamInitHP;
+			MonoBehaviourSingleton<UIManager>.instance.GetPlayUI.SetPlayerHP(GamePlayManager.PlayerID.red, teamCurrentHP / teamInitHP * 100f);
 		}
 	}
 
