@@ -88,7 +88,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 	{
 		this.matchInfo = matchInfo;
 		// Resetting here gives every match a fresh allowance of revive offers in StartNextGame.
-		this.reviveChangeCount = 0;
+		this.reviveOfferCount = 0;
 		this.PlayerBlueScore = 0;
 		this.PlayerRedScore = 0;
 		this.PlayerBlueEnableList.Clear();
@@ -430,14 +430,13 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 			// Only tag match and world tour reach this, and only when blue lost, the device has a
 			// network connection and fewer than two revives were offered. The count passed to the
 			// popup is the value before the increment, so the first offer receives 0.
-			if (this.defeatTeamSide == GamePlayManager.PlayerID.blue && this.reviveChangeCount < 2 && Application.internetReachability != NetworkReachability.NotReachable)
+			if (this.defeatTeamSide == GamePlayManager.PlayerID.blue && this.reviveOfferCount < 2 && Application.internetReachability != NetworkReachability.NotReachable)
 			{
 				this.showAdsFlag = false;
 				UIPlay playUI = MonoBehaviourSingleton<UIManager>.instance.GetPlayUI;
-				GamePlayManager gamePlayManager = this;
-				int num = this.reviveChangeCount;
-				gamePlayManager.reviveChangeCount = num + 1;
-				playUI.OpenPopupRevive(num, delegate(int result)
+				int offerIndex = this.reviveOfferCount;
+				this.reviveOfferCount = offerIndex + 1;
+				playUI.OpenPopupRevive(offerIndex, delegate(int result)
 				{
 					this.ContinueGame(result);
 				});
@@ -1268,7 +1267,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 
 	private bool playTestMode;
 
-	private int reviveChangeCount;
+	private int reviveOfferCount;
 
 	private GameResultInfo gameResultInfo;
 
