@@ -354,9 +354,9 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
                 }
                 else
                 {
-                    var enemyLv = GetEnemyCharacterInfo(myInfo.lv, myInfo.weaponLv, playerInfo.skillLv);
+                    var enemyInfo = GetEnemyCharacterInfo(myInfo.lv, myInfo.weaponLv, playerInfo.skillLv);
 
-                    matchInfo.characterListRed[0].Add(enemyLv);
+                    matchInfo.characterListRed[0].Add(enemyInfo);
                 }
             }
         }
@@ -469,22 +469,22 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
                 }
                 matchInfo.characterListBlue[0].Add(playerInfo);
 
-                var enemyLv = GetEnemyCharacterInfo(myInfo.lv, myInfo.weaponLv, playerInfo.skillLv);
+                var enemyInfo = GetEnemyCharacterInfo(myInfo.lv, myInfo.weaponLv, playerInfo.skillLv);
 
                 // Each AI level is taken from the list once. The last opponent always gets AI
                 // level 6.
                 if(i < selectList.Count - 1)
                 {
                     var RandomAILvIndex = UnityEngine.Random.Range(0, selectAILvList.Count);
-                    enemyLv.aiLv = selectAILvList[RandomAILvIndex];
+                    enemyInfo.aiLv = selectAILvList[RandomAILvIndex];
                     selectAILvList.RemoveAt(RandomAILvIndex);
                 }
                 else
                 {
-                    enemyLv.aiLv = 6;
+                    enemyInfo.aiLv = 6;
                 }
 
-                matchInfo.characterListRed[0].Add(enemyLv);
+                matchInfo.characterListRed[0].Add(enemyInfo);
             }
         }
         else if (gameMode == GameMode.Mode_WorldTour)
@@ -833,7 +833,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         
         // Days 0 and 6 are treated as the weekend and get the 12:00 slot (720 min). Other days get
         // the 19:00 slot (1140 min). CurrentTotalSec is the number of seconds since midnight.
-        int weekendNo = (int)TimeManager.instance.GetCurrentDayofWeek();
+        int dayOfWeekNo = (int)TimeManager.instance.GetCurrentDayofWeek();
         int weekendRewardSatTime = 1140 * 60;
         int weekendRewardSunTime = 720 * 60;
         int weekendRewardCount = 5;
@@ -843,7 +843,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 
         for(int i = 0; i < weekendRewardCount; ++i)
         {
-            if((weekendNo + i) % 7 == 0 || (weekendNo + i) % 7 == 6)
+            if((dayOfWeekNo + i) % 7 == 0 || (dayOfWeekNo + i) % 7 == 6)
             {
                 DiffSec = i * 86400 + weekendRewardSunTime - CurrentTotalSec;
             }
@@ -865,33 +865,33 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         }
 
         // 이번주말
-        weekendNo = (int)TimeManager.instance.GetCurrentDayofWeek();
-        int DiffDays = 0;
+        dayOfWeekNo = (int)TimeManager.instance.GetCurrentDayofWeek();
+        int weekendDiffSec = 0;
         
         // These reminders are timed from the next midnight, plus four days (this weekend) or six
         // days (next weekend), plus the slot time for the day that lands on.
-        if ((weekendNo + 5) % 7 == 0 || (weekendNo + 5) % 7 == 6)
+        if ((dayOfWeekNo + 5) % 7 == 0 || (dayOfWeekNo + 5) % 7 == 6)
         {
-            DiffDays = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSunTime + 86400 * 4;
+            weekendDiffSec = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSunTime + 86400 * 4;
         }
         else
         {
-            DiffDays = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSatTime + 86400 * 4;
+            weekendDiffSec = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSatTime + 86400 * 4;
         }
 
-        NotificationManager.Send(TimeSpan.FromSeconds(DiffDays), title, weekendRewardEnd, new Color(0, 0.6f, 1));
+        NotificationManager.Send(TimeSpan.FromSeconds(weekendDiffSec), title, weekendRewardEnd, new Color(0, 0.6f, 1));
 
         // 다음주말
-        if ((weekendNo + 7) % 7 == 0 || (weekendNo + 7) % 7 == 6)
+        if ((dayOfWeekNo + 7) % 7 == 0 || (dayOfWeekNo + 7) % 7 == 6)
         {
-            DiffDays = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSunTime + 86400 * 6;
+            weekendDiffSec = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSunTime + 86400 * 6;
         }
         else
         {
-            DiffDays = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSatTime + 86400 * 6;
+            weekendDiffSec = TimeManager.instance.GetNextDayRemainTime() + weekendRewardSatTime + 86400 * 6;
         }
 
-        NotificationManager.Send(TimeSpan.FromSeconds(DiffDays), title, weekendRewardEnd, new Color(0, 0.6f, 1));
+        NotificationManager.Send(TimeSpan.FromSeconds(weekendDiffSec), title, weekendRewardEnd, new Color(0, 0.6f, 1));
 
 
         // 유휴 보상 시간 체크
@@ -901,11 +901,11 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
             {
                 // The table keys start at 1 and the user's training slots start at 0, so the key
                 // is shifted down by one.
-                var Training = UserDataManager.instance.GetLobbyTrainingCharacterInfo(training.Key - 1);
-                if (Training != null && Training.characterNo > 0)
+                var userTraining = UserDataManager.instance.GetLobbyTrainingCharacterInfo(training.Key - 1);
+                if (userTraining != null && userTraining.characterNo > 0)
                 {
                     var getGoldAmount = Mathf.FloorToInt(CheckLobbyIdleRewardSec * training.Value.IdleGoldPerSec);
-                    if(Training.saveGoldAmount + getGoldAmount >= training.Value.MaxSaveGoldAmount)
+                    if(userTraining.saveGoldAmount + getGoldAmount >= training.Value.MaxSaveGoldAmount)
                     {
                         string challengeReward = "";
                         LanguageInfo wordInfo4 = TableManager.instance.GetLanguageWord(706, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
@@ -987,16 +987,16 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
     void CheckIdleReward()
     {
         // A logout time of 0 means no time was saved, so there is nothing to pay out.
-        var LobbyStateTime = UserDataManager.instance.GetLogoutTime();
-        if (LobbyStateTime > 0)
+        var logoutTime = UserDataManager.instance.GetLogoutTime();
+        if (logoutTime > 0)
         {
             var checkTime = TimeManager.instance.GetCurrentTime() - UserDataManager.instance.GetLogoutTime();
             if (checkTime > 0)
             {
                 foreach (KeyValuePair<int, TableLobbyStageTrainingInfo> training in TableManager.instance.lobbyTraiingInfo)
                 {
-                    var Training = UserDataManager.instance.GetLobbyTrainingCharacterInfo(training.Key - 1);
-                    if (Training != null && Training.characterNo > 0)
+                    var userTraining = UserDataManager.instance.GetLobbyTrainingCharacterInfo(training.Key - 1);
+                    if (userTraining != null && userTraining.characterNo > 0)
                     {
                         // The payout is elapsed seconds × rate per second, rounded down, then
                         // capped at the slot's maximum. For example, 3600 s × 0.5 gold/s adds 1800
@@ -1004,14 +1004,14 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
                         // 2000.
                         var getGoldAmount = Mathf.FloorToInt(checkTime * training.Value.IdleGoldPerSec);
                         var getGemAmount = Mathf.FloorToInt(checkTime * training.Value.IdleGemPerSec);
-                        Training.saveGoldAmount += getGoldAmount;
-                        Training.saveGemAmount += getGemAmount;
+                        userTraining.saveGoldAmount += getGoldAmount;
+                        userTraining.saveGemAmount += getGemAmount;
 
-                        if (Training.saveGoldAmount > training.Value.MaxSaveGoldAmount)
-                            Training.saveGoldAmount = training.Value.MaxSaveGoldAmount;
+                        if (userTraining.saveGoldAmount > training.Value.MaxSaveGoldAmount)
+                            userTraining.saveGoldAmount = training.Value.MaxSaveGoldAmount;
 
-                        if (Training.saveGemAmount > training.Value.MaxSaveGemAmount)
-                            Training.saveGemAmount = training.Value.MaxSaveGemAmount;
+                        if (userTraining.saveGemAmount > training.Value.MaxSaveGemAmount)
+                            userTraining.saveGemAmount = training.Value.MaxSaveGemAmount;
                     }
                 }
 
