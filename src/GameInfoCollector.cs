@@ -38,7 +38,7 @@ public class GameInfoCollector : MonoBehaviourSingleton<GameInfoCollector>
     private IEnumerator RequestGameStateWWW(int type)
     {
         WWWForm www_Form = new WWWForm();
-        www_Form.AddField("type", (int)type);
+        www_Form.AddField("type", type);
 
         // ServerAddress stays empty if Start has not run yet, so the request would go to the bare
         // path "sendState".
