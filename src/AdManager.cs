@@ -27,8 +27,8 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
     /// </summary>
     delegate void ShowAdsFunc2(System.Action<int> result);
 
-    List<ShowAdsFunc> showRewardAdsTypePrioty = new List<ShowAdsFunc>();
-    List<ShowAdsFunc2> showInterstitialAdsTypePrioty = new List<ShowAdsFunc2>();
+    List<ShowAdsFunc> showRewardAdsTypePriority = new List<ShowAdsFunc>();
+    List<ShowAdsFunc2> showInterstitialAdsTypePriority = new List<ShowAdsFunc2>();
 
     // Use this for initialization
     void Start () {
@@ -45,21 +45,21 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
     /// </summary>
     public void Init()
     {
-        showRewardAdsTypePrioty.Add(ShowRewardVideoGoogle);
-        showRewardAdsTypePrioty.Add(ShowRewardVideoUnity);
-        showRewardAdsTypePrioty.Add(ShowRewardVideoFacebook);
+        showRewardAdsTypePriority.Add(ShowRewardVideoGoogle);
+        showRewardAdsTypePriority.Add(ShowRewardVideoUnity);
+        showRewardAdsTypePriority.Add(ShowRewardVideoFacebook);
 
-        showInterstitialAdsTypePrioty.Add(ShowInterstitialGoogle);
-        showInterstitialAdsTypePrioty.Add(ShowInterstitialUnity);
-        showInterstitialAdsTypePrioty.Add(ShowInterstitialFacebook);
+        showInterstitialAdsTypePriority.Add(ShowInterstitialGoogle);
+        showInterstitialAdsTypePriority.Add(ShowInterstitialUnity);
+        showInterstitialAdsTypePriority.Add(ShowInterstitialFacebook);
 
-        Debug.Log("AdManager Init " + showRewardAdsTypePrioty.Count);
+        Debug.Log("AdManager Init " + showRewardAdsTypePriority.Count);
     }
 
     public void ShowInterstitial(System.Action<int> showResult)
     {
         // Before Init the lists are empty, so this reports 0 at once.
-        if (showInterstitialAdsTypePrioty.Count == 0)
+        if (showInterstitialAdsTypePriority.Count == 0)
         {
             if (showResult != null)
             {
@@ -69,7 +69,7 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
         }
 
         int index = 0;
-        var showAdsFunc = showInterstitialAdsTypePrioty[index];
+        var showAdsFunc = showInterstitialAdsTypePriority[index];
         ShowInterstitial(showAdsFunc, index, showResult);
     }
 
@@ -84,9 +84,9 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
             if (adsReady == 0)
             {
                 index++;
-                if (index < showInterstitialAdsTypePrioty.Count)
+                if (index < showInterstitialAdsTypePriority.Count)
                 {
-                    var showAdsFunc = showInterstitialAdsTypePrioty[index];
+                    var showAdsFunc = showInterstitialAdsTypePriority[index];
                     ShowInterstitial(showAdsFunc, index, showResult);
                 }
                 else
@@ -195,7 +195,7 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
     /// </summary>
     public void ShowRewardVideo(AdsType adsType, System.Action<int> showResult)
     {
-        if (showRewardAdsTypePrioty.Count == 0)
+        if (showRewardAdsTypePriority.Count == 0)
         {
             if (showResult != null)
             {
@@ -205,7 +205,7 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
         }
         
         int index = 0;
-        var showAdsFunc = showRewardAdsTypePrioty[index];
+        var showAdsFunc = showRewardAdsTypePriority[index];
         RunShowAds(adsType, showAdsFunc, index, showResult);
     }
 
@@ -219,9 +219,9 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
             if (adsReady == 0)
             {
                 index++;
-                if(index < showRewardAdsTypePrioty.Count)
+                if(index < showRewardAdsTypePriority.Count)
                 {
-                    var showAdsFunc = showRewardAdsTypePrioty[index];
+                    var showAdsFunc = showRewardAdsTypePriority[index];
                     RunShowAds(adsType, showAdsFunc, index, showResult);
                 }
                 else
