@@ -16,7 +16,7 @@ public class WeaponExplosion : MonoBehaviour {
     [SerializeField]
     AudioClip sound;
     Character player;
-    bool destroyed;
+    bool hasHit;
     void Start () {
 		
 	}
@@ -39,7 +39,7 @@ public class WeaponExplosion : MonoBehaviour {
         if (hitEnableTime > 0.0f)
             StartCoroutine(HitDisable(hitEnableTime));
         // Reset after the coroutines start; the explosion hits one player at most.
-        destroyed = false;
+        hasHit = false;
         if(UIManager.instance.GetCurrentPage != UIMain.UIPage.page_Main && sound != null)
         {
             SoundManager.instance.PlayEffectSound(sound);
@@ -55,12 +55,12 @@ public class WeaponExplosion : MonoBehaviour {
             if (collision.gameObject.tag == "PlayerBlue" || collision.gameObject.tag == "PlayerRed")
             {
                 // A second target in the same explosion is ignored.
-                if (destroyed == true)
+                if (hasHit == true)
                 {
-                    Debug.Log("hit 2222 " + destroyed.ToString());
+                    Debug.Log("hit 2222 " + hasHit.ToString());
                     return;
                 }
-                destroyed = true;
+                hasHit = true;
                 PlayAttackInfo attackInfo = new PlayAttackInfo();
                 attackInfo.hitObject = collision.gameObject;
                 attackInfo.hitInfo.hitPoint = gameObject.transform.position;
