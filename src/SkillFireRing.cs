@@ -11,7 +11,7 @@ public class SkillFireRing : Skill, IWeaponCollider
     [SerializeField]
     private WeaponCollider collier;
 
-    Coroutine destoryCoroutine;
+    Coroutine destroyCoroutine;
 
     // Use this for initialization
     void Start()
@@ -49,7 +49,7 @@ public class SkillFireRing : Skill, IWeaponCollider
     /// </summary>
     public void RunSkill()
     {
-        destoryCoroutine = StartCoroutine(SelfDestroy(Duration[skillLv - 1]));
+        destroyCoroutine = StartCoroutine(SelfDestroy(Duration[skillLv - 1]));
     }
 
     public void OnCollisionEvent(Collider2D collision, Vector3 pos)

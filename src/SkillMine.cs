@@ -21,7 +21,7 @@ public class SkillMine : Skill, IWeaponCollider
     [SerializeField]
     private GameObject DestroyEffect;
 
-    Coroutine destoryCoroutine;
+    Coroutine destroyCoroutine;
 
     void Start()
     {
@@ -53,7 +53,7 @@ public class SkillMine : Skill, IWeaponCollider
         DestroyEffect.SetActive(false);
         DamageEffect.gameObject.SetActive(false);
         // skillLv is 1-based here with no range check, so it must lie within 1..Duration.Length.
-        destoryCoroutine = StartCoroutine(SelfDestroy(Duration[skillLv-1]));
+        destroyCoroutine = StartCoroutine(SelfDestroy(Duration[skillLv-1]));
     }
 
     public void OnCollisionEvent(Collider2D collision, Vector3 pos)
@@ -66,9 +66,9 @@ public class SkillMine : Skill, IWeaponCollider
             {
                 DamageEffect.SetActive(true);
                 // Stops the timed expiry so the item is not returned to the pool twice.
-                if (destoryCoroutine != null)
+                if (destroyCoroutine != null)
                 {
-                    StopCoroutine(destoryCoroutine);
+                    StopCoroutine(destroyCoroutine);
                 }
                 StartCoroutine(Destroy(1.0f));
 
