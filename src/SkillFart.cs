@@ -74,7 +74,7 @@ public class SkillFart : Skill, IWeaponCollider
         collider.gameObject.SetActive(false);
         this.skillLv = skillLv;
         setDamage = GetDamage(skillLv);
-        StartCoroutine(RunForce(character, GetDuraion(skillLv)));
+        StartCoroutine(SpawnClouds(character, GetDuraion(skillLv)));
     }
 
     void EnableEffect()
@@ -84,11 +84,11 @@ public class SkillFart : Skill, IWeaponCollider
         StartCoroutine(SelfDestroy(lifeTime));
     }
 
-    IEnumerator RunForce(PlayCharacter character, float time)
+    IEnumerator SpawnClouds(PlayCharacter character, float time)
     {
         // Starting at createTerm makes the first cloud spawn on the first tick after it passes.
         // With term 0.5 and duration 2, about 4 or 5 clouds spawn.
-        float forceTime = createTerm;
+        float cloudTime = createTerm;
         float waitTime = 0.0f;
         float checkTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
         do
@@ -97,17 +97,17 @@ public class SkillFart : Skill, IWeaponCollider
             float elapseTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - checkTime;
             checkTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
             waitTime += elapseTime;
-            forceTime += elapseTime;
+            cloudTime += elapseTime;
 
-            if (forceTime > createTerm)
+            if (cloudTime > createTerm)
             {
-                forceTime -= createTerm;
-                GameObject obj = MonoBehaviourSingleton<SkillManager>.instance.CreateSkillItem(SkillType.FART);
-                obj.transform.SetParent(character.transform.parent);
-                obj.transform.position = character.transform.position;
+                cloudTime -= createTerm;
+                GameObject cloud = MonoBehaviourSingleton<SkillManager>.instance.CreateSkillItem(SkillType.FART);
+                cloud.transform.SetParent(character.transform.parent);
+                cloud.transform.position = character.transform.position;
                 // Each cloud carries the caster and level so hits are credited to the caster.
-                obj.GetComponent<SkillFart>().SetPlayerInfo(character, skillLv);
-                obj.GetComponent<SkillFart>().EnableEffect();
+                cloud.GetComponent<SkillFart>().SetPlayerInfo(character, skillLv);
+                cloud.GetComponent<SkillFart>().EnableEffect();
             }
         } while (waitTime <= time);
         MonoBehaviourSingleton<SkillManager>.instance.ReturnSkillItem(gameObject);
