@@ -53,14 +53,14 @@ public class SkillChainHook : Skill
 
     IEnumerator ThrowChain(PlayCharacter character, PlayCharacter target, float time, Vector3 distance)
     {
-        float time1 = time / 2.0f;
-        float time2 = time / 2.0f;
+        float extendTime = time / 2.0f;
+        float reelTime = time / 2.0f;
         float dis = distance.magnitude;
         float speed = ThrowSpeed;
         float degree = CommonFunc.GetDegree(distance);
         // Turns by the difference so the chain points along the caster-to-target vector.
-        float chk = degree - transform.rotation.eulerAngles.z;
-        transform.rotation = transform.rotation * Quaternion.Euler(0, 0, chk);
+        float turnDegree = degree - transform.rotation.eulerAngles.z;
+        transform.rotation = transform.rotation * Quaternion.Euler(0, 0, turnDegree);
 
         Vector2 size = Vector2.zero;
         float waitTime = 0.0f;
@@ -82,7 +82,7 @@ public class SkillChainHook : Skill
             // Stops extending early once the chain length covers the current gap.
             if (disVec.magnitude < Item.size.x)
                 break;
-        } while (waitTime <= time1);
+        } while (waitTime <= extendTime);
 
         // 상대 타격.
         PlayHitInfo info;
@@ -118,7 +118,7 @@ public class SkillChainHook : Skill
             // Retracting ends when the chain is under 1 unit long or the half time runs out.
             if (Item.size.x < 1.0f)
                 break;
-        } while (waitTime <= time2);
+        } while (waitTime <= reelTime);
 
         MonoBehaviourSingleton<SkillManager>.instance.ReturnSkillItem(gameObject);
     }
