@@ -340,9 +340,9 @@ public class PlayCharacter : Character
 
 	public override void AttackPlayer(PlayAttackInfo attackInfo)
 	{
-		int rt = (int)(Damage + addDamage);
+		int hitDamage = (int)(Damage + addDamage);
 
-		attackInfo.hitObject.GetComponent<Character> ().Attacked (gameObject, rt, attackInfo.hitInfo);
+		attackInfo.hitObject.GetComponent<Character> ().Attacked (gameObject, hitDamage, attackInfo.hitInfo);
 		MonoBehaviourSingleton<GamePlayManager>.instance.AttackPlayer ();
 	}
 
@@ -355,8 +355,8 @@ public class PlayCharacter : Character
 		if (!playEnable)
 			return;
 
-		GameObject hit = MonoBehaviourSingleton<EffectManager>.instance.GetEffect (EffectManager.EffectType.Hit);
-		hit.transform.position = hitInfo.hitPoint;
+		GameObject hitEffect = MonoBehaviourSingleton<EffectManager>.instance.GetEffect (EffectManager.EffectType.Hit);
+		hitEffect.transform.position = hitInfo.hitPoint;
 
 		CurrentHP -= damage * damageRate;
 		if (CurrentHP <= 0f) {
