@@ -233,7 +233,7 @@ public class PlayCharacter : Character
 		PlayerPrefab.transform.localPosition = Vector3.zero;
 		PlayerPrefab.transform.localScale = Vector3.one;
 		PlayerPrefab.GetComponent<NinjaProperty> ().SetTrailEnable (true);
-		PlayerPrefab.GetComponent<NinjaAnimation> ().Play (0);
+		PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.stand);
 
 		weapon = MonoBehaviourSingleton<WeaponManager>.instance.CreateWeapon (info.weaponNo);
 		weapon.transform.SetParent (PlayerPrefab.transform);
@@ -302,7 +302,7 @@ public class PlayCharacter : Character
 	#region virtual
 	protected override void PlayJumpAnim(int dir)
 	{
-		PlayerPrefab.GetComponent<NinjaAnimation> ().Play (1);
+		PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.jump);
 		MonoBehaviourSingleton<SoundManager>.instance.PlayEffectSound (PlayerPrefab.GetComponent<NinjaSound> ().PlayerJumpSND);
 	}
 
@@ -315,7 +315,7 @@ public class PlayCharacter : Character
 	public override void Attack()
 	{
 		if (IsAttackEnable ()) {
-			PlayerPrefab.GetComponent<NinjaAnimation> ().Play (2);
+			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.attack);
 			weapon.SetActive (true);
 
 			// Stopping first restarts the swing from the beginning.
@@ -367,9 +367,9 @@ public class PlayCharacter : Character
 			}
 			// The fallen fighter stays where it was hit.
 			objectRigidobody2d.constraints = RigidbodyConstraints2D.FreezePosition;
-			PlayerPrefab.GetComponent<NinjaAnimation> ().Play (4);
+			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.die);
 		} else {
-			PlayerPrefab.GetComponent<NinjaAnimation> ().Play (3);
+			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.hit);
 
 			Vector2 impactPower = Vector2.zero;
 			if (hitInfo.impactType == Weapon.ImpactType.CollisionReverse) {
