@@ -93,8 +93,7 @@ public class ThrowObject : MonoBehaviour , IWeaponCollider
         // Points the sprite along its velocity, taking the angle from CommonFunc.GetDegree.
         if (rotateGravity && (gameObject.GetComponent<Rigidbody2D>() != null))
         {
-            float z = CommonFunc.GetDegree(gameObject.GetComponent<Rigidbody2D>().velocity);
-            rotTemp.z = z;
+            rotTemp.z = CommonFunc.GetDegree(gameObject.GetComponent<Rigidbody2D>().velocity);
             gameObject.transform.rotation = Quaternion.Euler(rotTemp);
         }
         // No sound in the lobby; the object needs a WeaponSound component.
@@ -147,8 +146,7 @@ public class ThrowObject : MonoBehaviour , IWeaponCollider
 
         if (rotateGravity && (gameObject.GetComponent<Rigidbody2D>() != null))
         {
-            float z = CommonFunc.GetDegree(gameObject.GetComponent<Rigidbody2D>().velocity);
-            rotTemp.z = z;
+            rotTemp.z = CommonFunc.GetDegree(gameObject.GetComponent<Rigidbody2D>().velocity);
             gameObject.transform.rotation = Quaternion.Euler(rotTemp);
         }
     }
