@@ -19,8 +19,8 @@ public class LobbyCharacterStage : MonoBehaviour
 	int stageIndex;
 	TableLobbyStageTrainingInfo trainingInfo;
 
-	int accuireGold;
-	int accuireGem;
+	int pendingGold;
+	int pendingGem;
 
 	List<GameObject> getItemList = new List<GameObject>();
 
@@ -34,8 +34,8 @@ public class LobbyCharacterStage : MonoBehaviour
 	{
 		// Each frame the slot's screen position goes to the UI so the overlay follows the slot
 		// while the list scrolls.
-		Vector3 p = MonoBehaviourSingleton<GameManager>.instance.GetLobbyStageList.GetCamera.WorldToScreenPoint (transform.position);
-		MonoBehaviourSingleton<UIManager>.instance.GetMainUI.GetStageList.UpdateUI (stageIndex, p);
+		Vector3 screenPos = MonoBehaviourSingleton<GameManager>.instance.GetLobbyStageList.GetCamera.WorldToScreenPoint (transform.position);
+		MonoBehaviourSingleton<UIManager>.instance.GetMainUI.GetStageList.UpdateUI (stageIndex, screenPos);
 	}
 
 	#region Event
@@ -58,16 +58,16 @@ public class LobbyCharacterStage : MonoBehaviour
 		}
 		getItemList.Clear ();
 
-		if (accuireGold > 0) {
-			Immortal<UserDataManager>.instance.AddGold (accuireGold);
-			MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.RefreshGold (accuireGold);
-			accuireGold = 0;
+		if (pendingGold > 0) {
+			Immortal<UserDataManager>.instance.AddGold (pendingGold);
+			MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.RefreshGold (pendingGold);
+			pendingGold = 0;
 		}
 
-		if (accuireGem > 0) {
-			Immortal<UserDataManager>.instance.AddGem (accuireGem);
-			MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.RefreshGem (accuireGem);
-			accuireGem = 0;
+		if (pendingGem > 0) {
+			Immortal<UserDataManager>.instance.AddGem (pendingGem);
+			MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.RefreshGem (pendingGem);
+			pendingGem = 0;
 		}
 	}
 	#endregion
@@ -188,17 +188,17 @@ public class LobbyCharacterStage : MonoBehaviour
 
 	public void StartAttach(GameObject target, GameObject item, System.Action finish)
 	{
-		TweenCurvePosition tp = item.GetComponent<TweenCurvePosition>();
-		if (tp == null) {
-			tp = item.AddComponent<TweenCurvePosition>();
-			tp.curveSpeed = 2f;
+		TweenCurvePosition tween = item.GetComponent<TweenCurvePosition>();
+		if (tween == null) {
+			tween = item.AddComponent<TweenCurvePosition>();
+			tween.curveSpeed = 2f;
 		}
-		tp.SetTarget (item.transform);
-		tp.From = item.transform.position;
-		tp.To = target.transform.position;
-		tp.Play(true);
+		tween.SetTarget (item.transform);
+		tween.From = item.transform.position;
+		tween.To = target.transform.position;
+		tween.Play(true);
 
-		tp.SetStopCallback(() => {
+		tween.SetStopCallback(() => {
 			getItemList.Remove(item);
 			Destroy(item);
 			finish();
@@ -234,14 +234,14 @@ public class LobbyCharacterStage : MonoBehaviour
 
 				// The amount is held as pending until the last icon arrives; OnDisable pays it out
 				// if the flight is cut short.
-				accuireGold = amount;
+				pendingGold = amount;
 				AccuireItem (RewardType.gold, attachAmount,
 					MonoBehaviourSingleton<UIManager>.instance.GetMainUI.GetStageList.GetRewardStorageUIPOS(stageIndex),
 					MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetIconGold(), 
 					() => {
 						attachAmount--;
 						if (attachAmount == 0) {
-							accuireGold = 0;
+							pendingGold = 0;
 							Immortal<UserDataManager>.instance.AddGold (amount);
 							MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.RefreshGold (amount);
 						}
@@ -258,14 +258,14 @@ public class LobbyCharacterStage : MonoBehaviour
 				// Gems get one icon per gem.
 				int attachAmount = amount;
 
-				accuireGem = amount;
+				pendingGem = amount;
 				AccuireItem (RewardType.gem, attachAmount,
 					MonoBehaviourSingleton<UIManager>.instance.GetMainUI.GetStageList.GetRewardStorageUIPOS(stageIndex),
 					MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetIconGem(), 
 					() => {
 						attachAmount--;
 						if (attachAmount == 0) {
-							accuireGem = 0;
+							pendingGem = 0;
 							Immortal<UserDataManager>.instance.AddGem (amount);
 							MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.RefreshGem (amount);
 						}
