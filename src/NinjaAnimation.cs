@@ -9,7 +9,7 @@ public class NinjaAnimation : MonoBehaviour
 {
     public AnimationClip[] animation;
     private List<AnimationClip> animList = new List<AnimationClip>();
-    private int currrentAnimIndex;
+    private int currentAnimIndex;
 
     // Use this for initialization
     void Awake()
@@ -75,7 +75,7 @@ public class NinjaAnimation : MonoBehaviour
     /// </summary>
     public void ChangeAnimation(int animIndex, float prevTime)
     {
-        currrentAnimIndex = animIndex;
+        currentAnimIndex = animIndex;
         gameObject.GetComponent<Animation>().clip = animList[animIndex];
         gameObject.GetComponent<Animation>()[animList[animIndex].name].time = prevTime;
         gameObject.GetComponent<Animation>().Play();
@@ -83,10 +83,10 @@ public class NinjaAnimation : MonoBehaviour
 
     /// <summary>
     /// Applies only to the clip last chosen by ChangeAnimation; Play does not update
-    /// currrentAnimIndex.
+    /// currentAnimIndex.
     /// </summary>
     public void SetSpeed(float speed)
     {
-        gameObject.GetComponent<Animation>()[animList[currrentAnimIndex].name].speed = speed;
+        gameObject.GetComponent<Animation>()[animList[currentAnimIndex].name].speed = speed;
     }
 }
