@@ -32,8 +32,8 @@ public class LobbyCharacterStageList : MonoBehaviour
 		// Orthographic size is interpolated linearly from the aspect ratio: x..y are the aspect
 		// bounds and z..w the matching sizes.
 		float cameraAspect = (float)Screen.width / (float)Screen.height;
-		float s = (cameraSize.w - cameraSize.z) / (cameraSize.y - cameraSize.x);
-		camera.orthographicSize = cameraSize.z + ((cameraAspect - cameraSize.x) * s);
+		float sizePerAspect = (cameraSize.w - cameraSize.z) / (cameraSize.y - cameraSize.x);
+		camera.orthographicSize = cameraSize.z + ((cameraAspect - cameraSize.x) * sizePerAspect);
 	}
 
 	// Use this for initialization
@@ -74,10 +74,10 @@ public class LobbyCharacterStageList : MonoBehaviour
 			GameObject slot = Instantiate(CharacterStage);;
 
 			slot.transform.parent = transform;
-			Vector3 p = startPos;
-			p.y += slotNo * height;
+			Vector3 localPos = startPos;
+			localPos.y += slotNo * height;
 			slot.transform.SetParent(StageBase.transform);
-			slot.transform.localPosition = p;
+			slot.transform.localPosition = localPos;
 
 			slot.GetComponent<LobbyCharacterStage>().InitInfo(slotNo);
 			stageList.Add (slot.GetComponent<LobbyCharacterStage> ());
@@ -105,21 +105,21 @@ public class LobbyCharacterStageList : MonoBehaviour
 		}
 
 		if (UISelectStageList) {
-			Vector3 nPos = camera.ScreenToWorldPoint (Input.mousePosition);
+			Vector3 pointerPos = camera.ScreenToWorldPoint (Input.mousePosition);
 
-			Vector2 p = nPos - prevStagePos;
-			if (Mathf.Abs (p.y) > 0f) {
-				Vector3 s = StageBase.transform.position;
+			Vector2 delta = pointerPos - prevStagePos;
+			if (Mathf.Abs (delta.y) > 0f) {
+				Vector3 basePos = StageBase.transform.position;
 				// The list moves only while the first slot stays below minPosY and the last stays
 				// above maxPosY; otherwise the whole step is dropped.
-				if (stageList [0].transform.position.y + p.y < minPosY &&
-				   stageList [stageList.Count - 1].transform.position.y + p.y > maxPosY) {
-					s.y += p.y;
-					StageBase.transform.position = s;
+				if (stageList [0].transform.position.y + delta.y < minPosY &&
+				   stageList [stageList.Count - 1].transform.position.y + delta.y > maxPosY) {
+					basePos.y += delta.y;
+					StageBase.transform.position = basePos;
 				}
 			}
 
-			prevStagePos = nPos;
+			prevStagePos = pointerPos;
 		}
 	}
 	#endregion
@@ -128,11 +128,11 @@ public class LobbyCharacterStageList : MonoBehaviour
 	{
 		if (message.messageID == UIMessageDefine.SelectTrainingCharacter) {
 			int slotIndex = message.param1;
-			int characaterNo = message.param2;
+			int characterNo = message.param2;
 
 			// The message's slot index is used directly as the stageList index, which matches the
 			// slot order from InitStage.
-			stageList [slotIndex].SetCharacter (characaterNo);
+			stageList [slotIndex].SetCharacter (characterNo);
 		} else if (message.messageID == UIMessageDefine.GetTrainingReward) {
 			int slotIndex = message.param1;
 			int isDouble = message.param2;
