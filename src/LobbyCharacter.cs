@@ -92,7 +92,7 @@ public class LobbyCharacter : Character
 	#region virtual
 	protected override void PlayJumpAnim(int dir)
 	{
-		PlayerPrefab.GetComponent<NinjaAnimation>().Play(1);
+		PlayerPrefab.GetComponent<NinjaAnimation>().Play((int)NinjaAnimType.jump);
 	}
 	#endregion
 }

@@ -74,7 +74,7 @@ public class LobbyCharacterEnemy : Character
 				currentHP = initHP;
 
 				GetComponent<Rigidbody2D> ().AddForce (new Vector2(0f, -100f));
-				PlayerPrefab.GetComponent<NinjaAnimation>().Play(0);
+				PlayerPrefab.GetComponent<NinjaAnimation>().Play((int)NinjaAnimType.stand);
 				respawnState = 0;
 			}
 		}
@@ -145,7 +145,7 @@ public class LobbyCharacterEnemy : Character
 	#region virtual
 	protected override void PlayJumpAnim(int dir)
 	{
-		PlayerPrefab.GetComponent<NinjaAnimation>().Play(1);
+		PlayerPrefab.GetComponent<NinjaAnimation>().Play((int)NinjaAnimType.jump);
 	}
 
 	public override void Attacked(GameObject attackPlayer, float damage, PlayHitInfo hitInfo)
@@ -159,14 +159,14 @@ public class LobbyCharacterEnemy : Character
 		hit.transform.position = hitInfo.hitPoint;
 
 		if (damage > 0f) {
-			PlayerPrefab.GetComponent<NinjaAnimation> ().Play (3);
+			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.hit);
 
 			currentHP -= damage;
 			if (currentHP <= 0f) {
 				// Freezing position keeps the corpse in place during the respawn delay.
 				GetComponent<Rigidbody2D> ().constraints = RigidbodyConstraints2D.FreezeRotation | RigidbodyConstraints2D.FreezePositionX | RigidbodyConstraints2D.FreezePositionY;
 
-				PlayerPrefab.GetComponent<NinjaAnimation> ().Play (4);
+				PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.die);
 				die = true;
 				// GetReward runs once per defeat, before the respawn timer starts.
 				stage.GetReward ();

@@ -121,7 +121,7 @@ public class LobbyCharacterPlayer : Character
 	protected override void PlayJumpAnim(int dir)
 	{
 		if (PlayerPrefab != null) {
-			PlayerPrefab.GetComponent<NinjaAnimation> ().Play (1);
+			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.jump);
 		}
 	}
 
@@ -138,7 +138,7 @@ public class LobbyCharacterPlayer : Character
 	public override void Attack()
 	{
 		if (weapon != null && !weapon.GetComponent<Animation> ().isPlaying) {
-			PlayerPrefab.GetComponent<NinjaAnimation> ().Play (2);
+			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.attack);
 			weapon.SetActive (true);
 
 			// Stopping first restarts the swing from the beginning.
