@@ -35,9 +35,9 @@ public class LobbyCharacter : Character
 
 	void InitNinja()
 	{
-		int num = MonoBehaviourSingleton<NinjaList>.instance.TotalNinjaCount();
+		int ninjaCount = MonoBehaviourSingleton<NinjaList>.instance.TotalNinjaCount();
 		// Ninja indices start at 1, so index i is stored at ninjaList[i - 1].
-		for (int i = 1; i <= num; i++) {
+		for (int i = 1; i <= ninjaCount; i++) {
 			GameObject ninja = MonoBehaviourSingleton<NinjaList>.instance.CreateNinja (i);
 
 			ninja.transform.SetParent (gameObject.transform);

@@ -158,9 +158,9 @@ public class LobbyCharacterPlayer : Character
 		float enemySkillFactor = 1f;
 		// Both skill factors are fixed at 1, so the damage sent is the weapon damage truncated to
 		// an int; for example 12.7 becomes 12.
-		int rt = (int)(Damage * skillFactor * enemySkillFactor);
+		int hitDamage = (int)(Damage * skillFactor * enemySkillFactor);
 
-		attackInfo.hitObject.GetComponent<Character> ().Attacked (gameObject, rt, attackInfo.hitInfo);
+		attackInfo.hitObject.GetComponent<Character> ().Attacked (gameObject, hitDamage, attackInfo.hitInfo);
 	}
 
 	public override void Attacked(GameObject attackPlayer, float damage, PlayHitInfo hitInfo)
