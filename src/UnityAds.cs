@@ -31,10 +31,10 @@ public class UnityAds : MonoBehaviourSingleton<UnityAds>
     /// An AdsType not in the switch leaves an empty placement name, which is passed to IsReady
     /// unchanged.
     /// </summary>
-    public bool CheckReady(AdsType placementId)
+    public bool CheckReady(AdsType adsType)
     {
         string placement = "";
-        switch (placementId)
+        switch (adsType)
         {
         case AdsType.shopChest:
             placement = "ShopChest";
@@ -67,14 +67,14 @@ public class UnityAds : MonoBehaviourSingleton<UnityAds>
         
     }
 
-    public void ShowRewardedAd(AdsType placementId, System.Action<int> result)
+    public void ShowRewardedAd(AdsType adsType, System.Action<int> result)
     {
         // Only one callback is kept; a second call before the first ad ends replaces it.
         showAdsEnd = result;
 
         // This mapping repeats CheckReady and must be kept the same.
         string placement = "";
-        switch (placementId)
+        switch (adsType)
         {
         case AdsType.shopChest:
             placement = "ShopChest";
