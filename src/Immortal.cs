@@ -13,9 +13,9 @@ public class Immortal<T> : MonoBehaviour where T : MonoBehaviour
         {
             if (_instance == null)
             {
-                GameObject obj = new GameObject(typeof(T).Name);
-                DontDestroyOnLoad(obj);
-                _instance = obj.AddComponent<T>();
+                GameObject holder = new GameObject(typeof(T).Name);
+                DontDestroyOnLoad(holder);
+                _instance = holder.AddComponent<T>();
             }
             return _instance;
         }

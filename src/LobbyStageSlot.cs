@@ -34,14 +34,14 @@ public class LobbyStageSlot : MonoBehaviour
 
         for (int i = 0; i < characterCount; i++)
         {
-            var temp = Instantiate(StageItem);
+            var slot = Instantiate(StageItem);
             // localPosition and localScale are reset after reparenting so the item sits at the
             // parent's origin at unit scale.
-            temp.transform.parent = ContentsBase.transform;
-            temp.transform.localPosition = Vector3.zero;
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<UIStageSlotInfo>().InitInfo(i);
-            stageSlotList.Add(temp.GetComponent<UIStageSlotInfo>());
+            slot.transform.parent = ContentsBase.transform;
+            slot.transform.localPosition = Vector3.zero;
+            slot.transform.localScale = Vector3.one;
+            slot.GetComponent<UIStageSlotInfo>().InitInfo(i);
+            stageSlotList.Add(slot.GetComponent<UIStageSlotInfo>());
         }
     }
 

@@ -95,9 +95,9 @@ public class NinjaList : MonoBehaviourSingleton<NinjaList>
         }
         else
         {
-            List<GameObject> go = new List<GameObject>();
-            go.Add(ninja);
-            ninjaInstanceList.Add(key, go);
+            List<GameObject> pool = new List<GameObject>();
+            pool.Add(ninja);
+            ninjaInstanceList.Add(key, pool);
         }
     }
 
