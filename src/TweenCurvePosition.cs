@@ -48,9 +48,9 @@ public class TweenCurvePosition : TweenCurve
     {
     }
 
-    public void SetTarget(Transform pos)
+    public void SetTarget(Transform newTarget)
     {
-        target = pos;
+        target = newTarget;
     }
 
     public override void Rollback()

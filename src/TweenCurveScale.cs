@@ -38,9 +38,9 @@ public class TweenCurveScale : TweenCurve
     {
 
     }
-    public void SetTarget(Transform pos)
+    public void SetTarget(Transform newTarget)
     {
-        target = pos;
+        target = newTarget;
     }
 
     public override void Rollback()
