@@ -189,11 +189,11 @@ public class UIPopup_ChestOpen : UIPopup
 	public void OpenChest(FindChestResult ItemInfo, Action finish)
 	{
 		closePopup = finish;
-		GameObject getBGTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
-		getBGTransition.transform.SetParent(base.gameObject.transform);
-		getBGTransition.SetActive(value: true);
-		getBGTransition.transform.SetSiblingIndex(0);
-		getBGTransition.GetComponent<Animation>().Play("UI_BG_Transition_Open_01");
+		GameObject bgTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
+		bgTransition.transform.SetParent(base.gameObject.transform);
+		bgTransition.SetActive(value: true);
+		bgTransition.transform.SetSiblingIndex(0);
+		bgTransition.GetComponent<Animation>().Play("UI_BG_Transition_Open_01");
 		// Only the first child is destroyed, so exactly one previous chest model is expected under
 		// goods.
 		if (goods.transform.childCount > 0)
@@ -207,7 +207,7 @@ public class UIPopup_ChestOpen : UIPopup
 		chestGoods.transform.localScale = Vector3.one;
 		chestGoods.GetComponent<Animation>().Play("UI_Goods_Chest_Free_Open_01");
 		FindChestInfo findChestInfo = ItemInfo.chestList[ItemInfo.findIndex];
-		int num = 0;
+		int fillerIndex = 0;
 		if (findChestInfo.ItemType == GameObjectType.gem || findChestInfo.ItemType == GameObjectType.gold)
 		{
 			// Slot 20 always shows the won item. The roulette animation is expected to stop on
@@ -225,27 +225,27 @@ public class UIPopup_ChestOpen : UIPopup
 		for (int i = 0; i < spinnerList.Count; i++)
 		{
 			// Filler entries repeat cyclically. With 3 remaining entries, slots 0,1,2,3,... get
-			// entries 0,1,2,0,..., and slot 20 is skipped without advancing num.
-			FindChestInfo findChestInfo2 = ItemInfo.chestList[num];
+			// entries 0,1,2,0,..., and slot 20 is skipped without advancing fillerIndex.
+			FindChestInfo fillerInfo = ItemInfo.chestList[fillerIndex];
 			if (i != 20)
 			{
-				if (findChestInfo2.ItemType == GameObjectType.gem || findChestInfo2.ItemType == GameObjectType.gold)
+				if (fillerInfo.ItemType == GameObjectType.gem || fillerInfo.ItemType == GameObjectType.gold)
 				{
-					spinnerList[i].GetComponent<UIRoulettItem>().SetInfoGoldGem(findChestInfo2.Item, findChestInfo2.Amount, findChestInfo2.goods);
+					spinnerList[i].GetComponent<UIRoulettItem>().SetInfoGoldGem(fillerInfo.Item, fillerInfo.Amount, fillerInfo.goods);
 				}
 				else
 				{
-					spinnerList[i].GetComponent<UIRoulettItem>().SetInfoCharacter(findChestInfo2.ItemType, findChestInfo2.Item, findChestInfo2.Amount, false);
+					spinnerList[i].GetComponent<UIRoulettItem>().SetInfoCharacter(fillerInfo.ItemType, fillerInfo.Item, fillerInfo.Amount, false);
 				}
-				num++;
-				if (num >= ItemInfo.chestList.Count)
+				fillerIndex++;
+				if (fillerIndex >= ItemInfo.chestList.Count)
 				{
-					num = 0;
+					fillerIndex = 0;
 				}
 			}
 		}
 		itemTweenTarget = null;
-		int num2 = 0;
+		int characterNo = 0;
 		// Default value. Only the character, new_character and weapon branches and a non-new skill
 		// set itemTweenTarget, so the other kinds never start the fly-in tween.
 		animType = AnimType.character;
@@ -253,28 +253,28 @@ public class UIPopup_ChestOpen : UIPopup
 		{
 			animType = AnimType.character;
 			resultItem.GetComponent<UIRoulettItem>().SetInfoCharacter(findChestInfo.ItemType, findChestInfo.Item, findChestInfo.Amount, false);
-			num2 = findChestInfo.Item;
+			characterNo = findChestInfo.Item;
 			itemTweenTarget = character;
 		}
 		else if (findChestInfo.ItemType == GameObjectType.new_character)
 		{
 			animType = AnimType.new_character;
 			resultItem.GetComponent<UIRoulettItem>().SetInfoCharacter(findChestInfo.ItemType, findChestInfo.Item, findChestInfo.Amount, false);
-			num2 = findChestInfo.Item;
+			characterNo = findChestInfo.Item;
 			itemTweenTarget = character;
 		}
 		else if (findChestInfo.ItemType == GameObjectType.weapon)
 		{
 			animType = AnimType.weapon;
 			resultItem.GetComponent<UIRoulettItem>().SetInfoCharacter(findChestInfo.ItemType, findChestInfo.Item, findChestInfo.Amount, false);
-			num2 = MonoBehaviourSingleton<TableManager>.instance.GetCharacterNoByWeapon((int)findChestInfo.Item);
+			characterNo = MonoBehaviourSingleton<TableManager>.instance.GetCharacterNoByWeapon((int)findChestInfo.Item);
 			itemTweenTarget = weaponIcon.gameObject;
 		}
 		else if (findChestInfo.ItemType == GameObjectType.skill)
 		{
 			resultItem.GetComponent<UIRoulettItem>().SetInfoCharacter(findChestInfo.ItemType, findChestInfo.Item, findChestInfo.Amount, false);
 			// Newly acquired skills get the intro animation. Otherwise the result depends on
-			// whether a character holds the skill: num2 > -1 means attached, so that character's
+			// whether a character holds the skill: characterNo > -1 means attached, so that character's
 			// panel is shown.
 			if (findChestInfo.isNewAccuire)
 			{
@@ -282,8 +282,8 @@ public class UIPopup_ChestOpen : UIPopup
 			}
 			else
 			{
-				num2 = Immortal<UserDataManager>.instance.GetSkillAttachCharacter(findChestInfo.Item);
-				if (num2 > -1)
+				characterNo = Immortal<UserDataManager>.instance.GetSkillAttachCharacter(findChestInfo.Item);
+				if (characterNo > -1)
 				{
 					animType = AnimType.skill;
 					itemTweenTarget = skillIcon.gameObject;
@@ -306,34 +306,34 @@ public class UIPopup_ChestOpen : UIPopup
 			resultItem.GetComponent<UIRoulettItem>().SetInfoGoldGem(findChestInfo.Item, findChestInfo.Amount, findChestInfo.goods);
 		}
 		UnityEngine.Debug.Log("Anim Type " + animType);
-		// These three kinds share the character panel. num2 is the owning character: the item
+		// These three kinds share the character panel. characterNo is the owning character: the item
 		// itself, the weapon's owner, or the skill holder.
 		if (animType == AnimType.character || animType == AnimType.weapon || animType == AnimType.skill)
 		{
 			roullet.GetComponent<Animation>().Play("UI_Chest_Roulette_Ninja_01");
-			UserCharacterInfo characterInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(num2);
+			UserCharacterInfo characterInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(characterNo);
 			if (characterInfo != null)
 			{
-				TableCharacterInfo tableCharacterInfo = MonoBehaviourSingleton<TableManager>.instance.CharacterList[num2];
-				List<TableWeaponInfo> list = MonoBehaviourSingleton<TableManager>.instance.WeaponList[(int)tableCharacterInfo.WeaponNo];
-				List<TableCharacterUpgradeInfo> list2 = MonoBehaviourSingleton<TableManager>.instance.CharacterUpgradeList[num2];
-				int num3 = (int)characterInfo.lv;
-				LanguageInfo characterName = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(num2);
-				if (characterName != null)
+				TableCharacterInfo tableCharacterInfo = MonoBehaviourSingleton<TableManager>.instance.CharacterList[characterNo];
+				List<TableWeaponInfo> weaponTable = MonoBehaviourSingleton<TableManager>.instance.WeaponList[(int)tableCharacterInfo.WeaponNo];
+				List<TableCharacterUpgradeInfo> characterUpgradeTable = MonoBehaviourSingleton<TableManager>.instance.CharacterUpgradeList[characterNo];
+				int characterLevel = (int)characterInfo.lv;
+				LanguageInfo characterNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(characterNo);
+				if (characterNameInfo != null)
 				{
-					this.characterName.text = characterName.Text;
-					this.characterName.fontSize = characterName.FontSize;
+					this.characterName.text = characterNameInfo.Text;
+					this.characterName.fontSize = characterNameInfo.FontSize;
 				}
 				else
 				{
 					this.characterName.text = "no data";
 				}
-				characterHP.text = "HP : " + MonoBehaviourSingleton<NinjaList>.instance.GetNinjaHP(num2, num3).ToString();
+				characterHP.text = "HP : " + MonoBehaviourSingleton<NinjaList>.instance.GetNinjaHP(characterNo, characterLevel).ToString();
 				// Five star slots. Star count is level minus one, so level 1 shows none and level
 				// 6 or above shows all five.
 				for (int j = 0; j < 5; j++)
 				{
-					if (j < num3 - 1)
+					if (j < characterLevel - 1)
 					{
 						characterLvStarList[j].SetActive(value: true);
 					}
@@ -354,7 +354,7 @@ public class UIPopup_ChestOpen : UIPopup
 				}
 				// A level at or past the upgrade table's length counts as maxed. Otherwise the
 				// next level's UpgradeAmount is the target, e.g. 12 of 30 fills 0.4.
-				if (num3 >= list2.Count)
+				if (characterLevel >= characterUpgradeTable.Count)
 				{
 					characterUpgradeAmount.text = characterAmount + "/MAX";
 					characterUpgradeGuage.fillAmount = 1f;
@@ -364,17 +364,17 @@ public class UIPopup_ChestOpen : UIPopup
 				}
 				else
 				{
-					int upgradeAmount = list2[num3].UpgradeAmount;
-					characterUpgradeAmount.text = characterAmount + "/" + upgradeAmount;
-					characterUpgradeGuage.fillAmount = (float)characterAmount / (float)upgradeAmount;
-					characterAmountMax = upgradeAmount.ToString();
+					int characterNeedAmount = characterUpgradeTable[characterLevel].UpgradeAmount;
+					characterUpgradeAmount.text = characterAmount + "/" + characterNeedAmount;
+					characterUpgradeGuage.fillAmount = (float)characterAmount / (float)characterNeedAmount;
+					characterAmountMax = characterNeedAmount.ToString();
 				}
-				int num4 = (int)characterInfo.weaponLv;
-				LanguageInfo weaponName = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName((int)tableCharacterInfo.WeaponNo);
-				if (weaponName != null)
+				int weaponLevel = (int)characterInfo.weaponLv;
+				LanguageInfo weaponNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName((int)tableCharacterInfo.WeaponNo);
+				if (weaponNameInfo != null)
 				{
-					this.weaponName.text = weaponName.Text;
-					this.weaponName.fontSize = weaponName.FontSize;
+					this.weaponName.text = weaponNameInfo.Text;
+					this.weaponName.fontSize = weaponNameInfo.FontSize;
 				}
 				else
 				{
@@ -383,7 +383,7 @@ public class UIPopup_ChestOpen : UIPopup
 				weaponIcon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetWeaponUI((int)tableCharacterInfo.WeaponNo));
 				for (int k = 0; k < 5; k++)
 				{
-					if (k < num4 - 1)
+					if (k < weaponLevel - 1)
 					{
 						weaponLvStarList[k].SetActive(value: true);
 					}
@@ -400,7 +400,7 @@ public class UIPopup_ChestOpen : UIPopup
 				{
 					weaponAmount = (int)characterInfo.weaponAmount;
 				}
-				if (num4 >= list.Count)
+				if (weaponLevel >= weaponTable.Count)
 				{
 					weaponUpgradeAmount.text = weaponAmount + "/MAX";
 					weaponUpgradeGuage.fillAmount = 1f;
@@ -408,10 +408,10 @@ public class UIPopup_ChestOpen : UIPopup
 				}
 				else
 				{
-					int upgradeAmount2 = list[num4].UpgradeAmount;
-					weaponUpgradeAmount.text = weaponAmount + "/" + upgradeAmount2;
-					weaponUpgradeGuage.fillAmount = (float)weaponAmount / (float)upgradeAmount2;
-					weaponAmountMax = upgradeAmount2.ToString();
+					int weaponNeedAmount = weaponTable[weaponLevel].UpgradeAmount;
+					weaponUpgradeAmount.text = weaponAmount + "/" + weaponNeedAmount;
+					weaponUpgradeGuage.fillAmount = (float)weaponAmount / (float)weaponNeedAmount;
+					weaponAmountMax = weaponNeedAmount.ToString();
 				}
 				if ((int)characterInfo.skill01 > 0)
 				{
@@ -419,13 +419,13 @@ public class UIPopup_ChestOpen : UIPopup
 					UserSkillInfo skillInfo = Immortal<UserDataManager>.instance.GetSkillInfo((int)characterInfo.skill01);
 					if (skillInfo != null)
 					{
-						int lv = skillInfo.lv;
-						List<TableSkillInfo> list3 = MonoBehaviourSingleton<TableManager>.instance.SkillList[(int)characterInfo.skill01];
-						LanguageInfo skillName = MonoBehaviourSingleton<TableManager>.instance.GetSkillName((int)characterInfo.skill01);
-						if (skillName != null)
+						int skillLevel = skillInfo.lv;
+						List<TableSkillInfo> skillTable = MonoBehaviourSingleton<TableManager>.instance.SkillList[(int)characterInfo.skill01];
+						LanguageInfo skillNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetSkillName((int)characterInfo.skill01);
+						if (skillNameInfo != null)
 						{
-							this.skillName.text = skillName.Text;
-							this.skillName.fontSize = skillName.FontSize;
+							this.skillName.text = skillNameInfo.Text;
+							this.skillName.fontSize = skillNameInfo.FontSize;
 						}
 						else
 						{
@@ -434,7 +434,7 @@ public class UIPopup_ChestOpen : UIPopup
 						skillIcon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetSkillUI((int)characterInfo.skill01));
 						for (int l = 0; l < 5; l++)
 						{
-							if (l < lv - 1)
+							if (l < skillLevel - 1)
 							{
 								skillLvStarList[l].SetActive(value: true);
 							}
@@ -451,7 +451,7 @@ public class UIPopup_ChestOpen : UIPopup
 						{
 							skillAmount = skillInfo.amount;
 						}
-						if (lv >= list3.Count)
+						if (skillLevel >= skillTable.Count)
 						{
 							skillUpgradeAmount.text = skillAmount + "/MAX";
 							skillUpgradeGuage.fillAmount = 1f;
@@ -459,10 +459,10 @@ public class UIPopup_ChestOpen : UIPopup
 						}
 						else
 						{
-							int upgradeAmount3 = list3[lv].UpgradeAmount;
-							skillUpgradeAmount.text = skillAmount + "/" + upgradeAmount3;
-							skillUpgradeGuage.fillAmount = (float)skillAmount / (float)upgradeAmount3;
-							skillAmountMax = upgradeAmount3.ToString();
+							int skillNeedAmount = skillTable[skillLevel].UpgradeAmount;
+							skillUpgradeAmount.text = skillAmount + "/" + skillNeedAmount;
+							skillUpgradeGuage.fillAmount = (float)skillAmount / (float)skillNeedAmount;
+							skillAmountMax = skillNeedAmount.ToString();
 						}
 					}
 				}
@@ -473,7 +473,7 @@ public class UIPopup_ChestOpen : UIPopup
 			}
 			// The ninja is fetched even if characterInfo was null. It is given back to NinjaList
 			// in OnFinish.
-			createNinja = MonoBehaviourSingleton<NinjaList>.instance.GetNinja(num2);
+			createNinja = MonoBehaviourSingleton<NinjaList>.instance.GetNinja(characterNo);
 			createNinja.transform.SetParent(character.transform);
 			createNinja.transform.localPosition = Vector3.zero;
 			// The sprite-based ninja is scaled into UI space. Its own animation is turned off, and
@@ -481,8 +481,8 @@ public class UIPopup_ChestOpen : UIPopup
 			// popup.
 			createNinja.transform.localScale = new Vector3(150f, 150f, 1f);
 			createNinja.GetComponent<Animation>().enabled = false;
-			SpriteRenderer[] componentsInChildren = createNinja.GetComponentsInChildren<SpriteRenderer>();
-			foreach (SpriteRenderer spriteRenderer in componentsInChildren)
+			SpriteRenderer[] renderers = createNinja.GetComponentsInChildren<SpriteRenderer>();
+			foreach (SpriteRenderer spriteRenderer in renderers)
 			{
 				spriteRenderer.sortingOrder += 10;
 				spriteRenderer.gameObject.layer = LayerMask.NameToLayer("UI");
@@ -492,11 +492,11 @@ public class UIPopup_ChestOpen : UIPopup
 		else if (animType == AnimType.new_character)
 		{
 			roullet.GetComponent<Animation>().Play("UI_Chest_Roulette_NewCharacter_01");
-			LanguageInfo characterName2 = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(findChestInfo.Item);
-			if (characterName2 != null)
+			LanguageInfo newCharacterNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(findChestInfo.Item);
+			if (newCharacterNameInfo != null)
 			{
-				newCharacterName.text = characterName2.Text;
-				newCharacterName.fontSize = characterName2.FontSize;
+				newCharacterName.text = newCharacterNameInfo.Text;
+				newCharacterName.fontSize = newCharacterNameInfo.FontSize;
 			}
 			else
 			{
@@ -506,22 +506,22 @@ public class UIPopup_ChestOpen : UIPopup
 		else if (animType == AnimType.newskill)
 		{
 			roullet.GetComponent<Animation>().Play("UI_Chest_Roulette_NewSkill_01");
-			List<TableSkillInfo> list4 = MonoBehaviourSingleton<TableManager>.instance.SkillList[findChestInfo.Item];
-			LanguageInfo skillName2 = MonoBehaviourSingleton<TableManager>.instance.GetSkillName(findChestInfo.Item);
-			if (skillName2 != null)
+			List<TableSkillInfo> newSkillTable = MonoBehaviourSingleton<TableManager>.instance.SkillList[findChestInfo.Item];
+			LanguageInfo newSkillNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetSkillName(findChestInfo.Item);
+			if (newSkillNameInfo != null)
 			{
-				newSkillName.text = skillName2.Text;
-				newSkillName.fontSize = skillName2.FontSize;
+				newSkillName.text = newSkillNameInfo.Text;
+				newSkillName.fontSize = newSkillNameInfo.FontSize;
 			}
 			else
 			{
 				newSkillName.text = "no data";
 			}
-			LanguageInfo languageWord = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(list4[0].Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-			if (languageWord != null)
+			LanguageInfo newSkillDescInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(newSkillTable[0].Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+			if (newSkillDescInfo != null)
 			{
-				newSkillDesc.text = languageWord.Text;
-				newSkillDesc.fontSize = languageWord.FontSize;
+				newSkillDesc.text = newSkillDescInfo.Text;
+				newSkillDesc.fontSize = newSkillDescInfo.FontSize;
 			}
 			else
 			{
@@ -531,16 +531,16 @@ public class UIPopup_ChestOpen : UIPopup
 		else if (animType == AnimType.onlyskill)
 		{
 			roullet.GetComponent<Animation>().Play("UI_Chest_Roulette_OnlySkill_01");
-			UserSkillInfo skillInfo2 = Immortal<UserDataManager>.instance.GetSkillInfo(findChestInfo.Item);
-			if (skillInfo2 != null)
+			UserSkillInfo onlySkillInfo = Immortal<UserDataManager>.instance.GetSkillInfo(findChestInfo.Item);
+			if (onlySkillInfo != null)
 			{
-				int lv2 = skillInfo2.lv;
-				List<TableSkillInfo> list5 = MonoBehaviourSingleton<TableManager>.instance.SkillList[findChestInfo.Item];
-				LanguageInfo skillName3 = MonoBehaviourSingleton<TableManager>.instance.GetSkillName(findChestInfo.Item);
-				if (skillName3 != null)
+				int onlySkillLevel = onlySkillInfo.lv;
+				List<TableSkillInfo> onlySkillTable = MonoBehaviourSingleton<TableManager>.instance.SkillList[findChestInfo.Item];
+				LanguageInfo onlySkillNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetSkillName(findChestInfo.Item);
+				if (onlySkillNameInfo != null)
 				{
-					onlySkillName.text = skillName3.Text;
-					onlySkillName.fontSize = skillName3.FontSize;
+					onlySkillName.text = onlySkillNameInfo.Text;
+					onlySkillName.fontSize = onlySkillNameInfo.FontSize;
 				}
 				else
 				{
@@ -549,7 +549,7 @@ public class UIPopup_ChestOpen : UIPopup
 				onlySkillIcon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetSkillUI(findChestInfo.Item));
 				for (int n = 0; n < 5; n++)
 				{
-					if (n < lv2 - 1)
+					if (n < onlySkillLevel - 1)
 					{
 						onlySkillLvStarList[n].SetActive(value: true);
 					}
@@ -561,7 +561,7 @@ public class UIPopup_ChestOpen : UIPopup
 				// Sets skillAmount and skillAmountMax, which AttachFinish reads for the onlyskill
 				// bar.
 				skillAmount = findChestInfo.currentAmount;
-				if (lv2 >= list5.Count)
+				if (onlySkillLevel >= onlySkillTable.Count)
 				{
 					onlySkillUpgradeAmount.text = skillAmount + "/MAX";
 					onlySkillUpgradeGuage.fillAmount = 1f;
@@ -569,10 +569,10 @@ public class UIPopup_ChestOpen : UIPopup
 				}
 				else
 				{
-					int upgradeAmount4 = list5[lv2].UpgradeAmount;
-					onlySkillUpgradeAmount.text = skillAmount + "/" + upgradeAmount4;
-					onlySkillUpgradeGuage.fillAmount = (float)skillAmount / (float)upgradeAmount4;
-					skillAmountMax = upgradeAmount4.ToString();
+					int onlySkillNeedAmount = onlySkillTable[onlySkillLevel].UpgradeAmount;
+					onlySkillUpgradeAmount.text = skillAmount + "/" + onlySkillNeedAmount;
+					onlySkillUpgradeGuage.fillAmount = (float)skillAmount / (float)onlySkillNeedAmount;
+					skillAmountMax = onlySkillNeedAmount.ToString();
 				}
 			}
 		}
@@ -617,10 +617,10 @@ public class UIPopup_ChestOpen : UIPopup
 	/// </summary>
 	public void OnFinish()
 	{
-		GameObject getBGTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
-		getBGTransition.transform.SetParent(MonoBehaviourSingleton<UIManager>.instance.transform);
-		getBGTransition.SetActive(value: false);
-		getBGTransition.transform.SetSiblingIndex(0);
+		GameObject bgTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
+		bgTransition.transform.SetParent(MonoBehaviourSingleton<UIManager>.instance.transform);
+		bgTransition.SetActive(value: false);
+		bgTransition.transform.SetSiblingIndex(0);
 		if (createNinja != null)
 		{
 			MonoBehaviourSingleton<NinjaList>.instance.ReturnNinja(createNinja);
