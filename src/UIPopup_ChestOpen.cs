@@ -267,7 +267,7 @@ public class UIPopup_ChestOpen : UIPopup
 		{
 			animType = AnimType.weapon;
 			resultItem.GetComponent<UIRoulettItem>().SetInfoCharacter(findChestInfo.ItemType, findChestInfo.Item, findChestInfo.Amount, false);
-			characterNo = MonoBehaviourSingleton<TableManager>.instance.GetCharacterNoByWeapon((int)findChestInfo.Item);
+			characterNo = MonoBehaviourSingleton<TableManager>.instance.GetCharacterNoByWeapon(findChestInfo.Item);
 			itemTweenTarget = weaponIcon.gameObject;
 		}
 		else if (findChestInfo.ItemType == GameObjectType.skill)
@@ -315,9 +315,9 @@ public class UIPopup_ChestOpen : UIPopup
 			if (characterInfo != null)
 			{
 				TableCharacterInfo tableCharacterInfo = MonoBehaviourSingleton<TableManager>.instance.CharacterList[characterNo];
-				List<TableWeaponInfo> weaponTable = MonoBehaviourSingleton<TableManager>.instance.WeaponList[(int)tableCharacterInfo.WeaponNo];
+				List<TableWeaponInfo> weaponTable = MonoBehaviourSingleton<TableManager>.instance.WeaponList[tableCharacterInfo.WeaponNo];
 				List<TableCharacterUpgradeInfo> characterUpgradeTable = MonoBehaviourSingleton<TableManager>.instance.CharacterUpgradeList[characterNo];
-				int characterLevel = (int)characterInfo.lv;
+				int characterLevel = characterInfo.lv;
 				LanguageInfo characterNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(characterNo);
 				if (characterNameInfo != null)
 				{
@@ -369,8 +369,8 @@ public class UIPopup_ChestOpen : UIPopup
 					characterUpgradeGuage.fillAmount = (float)characterAmount / (float)characterNeedAmount;
 					characterAmountMax = characterNeedAmount.ToString();
 				}
-				int weaponLevel = (int)characterInfo.weaponLv;
-				LanguageInfo weaponNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName((int)tableCharacterInfo.WeaponNo);
+				int weaponLevel = characterInfo.weaponLv;
+				LanguageInfo weaponNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName(tableCharacterInfo.WeaponNo);
 				if (weaponNameInfo != null)
 				{
 					this.weaponName.text = weaponNameInfo.Text;
@@ -380,7 +380,7 @@ public class UIPopup_ChestOpen : UIPopup
 				{
 					this.weaponName.text = "no data";
 				}
-				weaponIcon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetWeaponUI((int)tableCharacterInfo.WeaponNo));
+				weaponIcon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetWeaponUI(tableCharacterInfo.WeaponNo));
 				for (int k = 0; k < 5; k++)
 				{
 					if (k < weaponLevel - 1)
@@ -398,7 +398,7 @@ public class UIPopup_ChestOpen : UIPopup
 				}
 				else
 				{
-					weaponAmount = (int)characterInfo.weaponAmount;
+					weaponAmount = characterInfo.weaponAmount;
 				}
 				if (weaponLevel >= weaponTable.Count)
 				{
@@ -413,15 +413,15 @@ public class UIPopup_ChestOpen : UIPopup
 					weaponUpgradeGuage.fillAmount = (float)weaponAmount / (float)weaponNeedAmount;
 					weaponAmountMax = weaponNeedAmount.ToString();
 				}
-				if ((int)characterInfo.skill01 > 0)
+				if (characterInfo.skill01 > 0)
 				{
 					skillPart.SetActive(value: true);
-					UserSkillInfo skillInfo = Immortal<UserDataManager>.instance.GetSkillInfo((int)characterInfo.skill01);
+					UserSkillInfo skillInfo = Immortal<UserDataManager>.instance.GetSkillInfo(characterInfo.skill01);
 					if (skillInfo != null)
 					{
 						int skillLevel = skillInfo.lv;
-						List<TableSkillInfo> skillTable = MonoBehaviourSingleton<TableManager>.instance.SkillList[(int)characterInfo.skill01];
-						LanguageInfo skillNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetSkillName((int)characterInfo.skill01);
+						List<TableSkillInfo> skillTable = MonoBehaviourSingleton<TableManager>.instance.SkillList[characterInfo.skill01];
+						LanguageInfo skillNameInfo = MonoBehaviourSingleton<TableManager>.instance.GetSkillName(characterInfo.skill01);
 						if (skillNameInfo != null)
 						{
 							this.skillName.text = skillNameInfo.Text;
@@ -431,7 +431,7 @@ public class UIPopup_ChestOpen : UIPopup
 						{
 							this.skillName.text = "no data";
 						}
-						skillIcon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetSkillUI((int)characterInfo.skill01));
+						skillIcon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetSkillUI(characterInfo.skill01));
 						for (int l = 0; l < 5; l++)
 						{
 							if (l < skillLevel - 1)
