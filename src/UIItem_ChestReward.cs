@@ -83,10 +83,10 @@ public class UIItem_ChestReward : MonoBehaviour {
             // Amount held before the grant, read first so the card display can animate from old to
             // new; zero when the user has none yet.
             var prevAmount = 0;
-            var chararcterInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(ItemInfo.Item);
-            if(chararcterInfo != null)
+            var characterInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(ItemInfo.Item);
+            if(characterInfo != null)
             {
-                prevAmount = chararcterInfo.amount;
+                prevAmount = characterInfo.amount;
             }
             Immortal<UserDataManager>.instance.AddCharacterAmount(ItemInfo.Item, ItemInfo.Amount);
 
@@ -95,12 +95,12 @@ public class UIItem_ChestReward : MonoBehaviour {
         else if (ItemInfo.ItemType == GameObjectType.weapon)
         {
             var prevAmount = 0;
-            var chararcterInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(ItemInfo.Item);
-            if (chararcterInfo != null)
+            var characterInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(ItemInfo.Item);
+            if (characterInfo != null)
             {
                 // Weapon counts are kept on the character entry, so the lookup uses the character
                 // info.
-                prevAmount = chararcterInfo.weaponAmount;
+                prevAmount = characterInfo.weaponAmount;
             }
             Immortal<UserDataManager>.instance.AddWeaponAmount(ItemInfo.Item, ItemInfo.Amount);
 
@@ -109,10 +109,10 @@ public class UIItem_ChestReward : MonoBehaviour {
         else if (ItemInfo.ItemType == GameObjectType.skill)
         {
             var prevAmount = 0;
-            var chararcterInfo = Immortal<UserDataManager>.instance.GetSkillInfo(ItemInfo.Item);
-            if (chararcterInfo != null)
+            var skillInfo = Immortal<UserDataManager>.instance.GetSkillInfo(ItemInfo.Item);
+            if (skillInfo != null)
             {
-                prevAmount = chararcterInfo.amount;
+                prevAmount = skillInfo.amount;
             }
             Immortal<UserDataManager>.instance.AddSkillAmount(ItemInfo.Item, ItemInfo.Amount);
 
