@@ -450,17 +450,15 @@ public class UIRoulettItem : MonoBehaviour
             });
     }
 
-    public void AccuireCard(int currentAmount, int addAmount)
+    public void AccuireCard(int prevAmount, int addAmount)
     {
-        int preAmout = currentAmount;
-
         if(!isMaxLv)
         {
-            StartCoroutine(Attach(preAmout, addAmount, UpgradeAmount, false, (finish) => { }));
+            StartCoroutine(Attach(prevAmount, addAmount, UpgradeAmount, false, (finish) => { }));
         }
         else
         {
-            StartCoroutine(Attach(preAmout, addAmount, 0, true, (finish) => { }));
+            StartCoroutine(Attach(prevAmount, addAmount, 0, true, (finish) => { }));
         }
     }
 
