@@ -53,12 +53,12 @@ public class UIPopup_ChestOpen2 : UIPopup
 	{
 		for (int i = 0; i < 10; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(item);
-			gameObject.transform.SetParent(itemParent.transform);
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.SetActive(value: false);
-			itemList.Add(gameObject.GetComponent<UIItem_ChestReward>());
+			GameObject card = UnityEngine.Object.Instantiate(item);
+			card.transform.SetParent(itemParent.transform);
+			card.transform.localPosition = Vector3.zero;
+			card.transform.localScale = Vector3.one;
+			card.SetActive(value: false);
+			itemList.Add(card.GetComponent<UIItem_ChestReward>());
 		}
 		// Selections can also arrive as SelectChestItem messages, for example from the tutorial.
 		Immortal<UIMessageProcess>.instance.AddListener(ProcessMessage);
