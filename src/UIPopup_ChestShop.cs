@@ -17,7 +17,7 @@ public class UIPopup_ChestShop : UIPopup
 	[SerializeField] Text cardRefreshRemainTime;
 
     List<UIScrollItem_ChestShopItem> itemList = new List<UIScrollItem_ChestShopItem>();
-	List<UIScrollItem_ChestShopItem> itemList2 = new List<UIScrollItem_ChestShopItem>();
+	List<UIScrollItem_ChestShopItem> cardItemList = new List<UIScrollItem_ChestShopItem>();
 
 	[SerializeField] Color defaultTabColor;
 	[SerializeField] Color selectTabColor;
@@ -38,19 +38,19 @@ public class UIPopup_ChestShop : UIPopup
 
 	public void InitList()
     {
-		foreach(KeyValuePair<int, TableChestShopInfo> key in MonoBehaviourSingleton<TableManager>.instance.ChestShopProductList)
+		foreach(KeyValuePair<int, TableChestShopInfo> product in MonoBehaviourSingleton<TableManager>.instance.ChestShopProductList)
         {
-			if(key.Value.Category == 1)
+			if(product.Value.Category == 1)
             {
-				Debug.Log(" Remove Ads Check " + Immortal<UserDataManager>.instance.GetBuyRemoveAdsState() + " " + key.Value.ItemType);
+				Debug.Log(" Remove Ads Check " + Immortal<UserDataManager>.instance.GetBuyRemoveAdsState() + " " + product.Value.ItemType);
 				// Once remove-ads has been bought, that product is left out of the chest list.
-				if (Immortal<UserDataManager>.instance.GetBuyRemoveAdsState() == 1 && key.Value.ItemType == GameObjectType.removeAds)
+				if (Immortal<UserDataManager>.instance.GetBuyRemoveAdsState() == 1 && product.Value.ItemType == GameObjectType.removeAds)
                     continue;
 				
 				GameObject create = null;
 				create = GameObject.Instantiate(listItem) as GameObject;
 				create.transform.SetParent(contentsParent.transform);
-				create.GetComponent<UIScrollItem_ChestShopItem>().InitItem(key.Value);
+				create.GetComponent<UIScrollItem_ChestShopItem>().InitItem(product.Value);
 				itemList.Add(create.GetComponent<UIScrollItem_ChestShopItem>());
 				create.transform.localPosition = Vector3.zero;
 				create.transform.localScale = Vector3.one;
@@ -64,7 +64,7 @@ public class UIPopup_ChestShop : UIPopup
 			GameObject create = null;
 			create = GameObject.Instantiate(listItem) as GameObject;
 			create.transform.SetParent(contentsParent2.transform);
-			itemList2.Add(create.GetComponent<UIScrollItem_ChestShopItem>());
+			cardItemList.Add(create.GetComponent<UIScrollItem_ChestShopItem>());
 			create.transform.localPosition = Vector3.zero;
 			create.transform.localScale = Vector3.one;
 			create.SetActive(false);
@@ -135,13 +135,13 @@ public class UIPopup_ChestShop : UIPopup
 			if(chestShopList.ContainsKey(currentList[i].cardNo))
             {
 				TableChestShopInfo info = chestShopList[currentList[i].cardNo];
-				itemList2[i].InitItem(info);
-				itemList2[i].gameObject.SetActive(true);
+				cardItemList[i].InitItem(info);
+				cardItemList[i].gameObject.SetActive(true);
             }
         }
 
 		// Slot 0 is always marked as the free card, whichever card landed there.
-		itemList2[0].SetFreeItem();
+		cardItemList[0].SetFreeItem();
 		// A new countdown starts on every call, including from OnEnable and from the end of
 		// StartWait; a countdown still running is stopped first so only one updates the text.
 		if (waitCo != null)
