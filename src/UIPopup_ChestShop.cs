@@ -48,7 +48,7 @@ public class UIPopup_ChestShop : UIPopup
                     continue;
 				
 				GameObject create = null;
-				create = GameObject.Instantiate(listItem) as GameObject;
+				create = GameObject.Instantiate(listItem);
 				create.transform.SetParent(contentsParent.transform);
 				create.GetComponent<UIScrollItem_ChestShopItem>().InitItem(product.Value);
 				itemList.Add(create.GetComponent<UIScrollItem_ChestShopItem>());
@@ -62,7 +62,7 @@ public class UIPopup_ChestShop : UIPopup
 		for (int i = 0; i < MonoBehaviourSingleton<GameConfig>.instance.GetCardSlotAmount; i++)
         {
 			GameObject create = null;
-			create = GameObject.Instantiate(listItem) as GameObject;
+			create = GameObject.Instantiate(listItem);
 			create.transform.SetParent(contentsParent2.transform);
 			cardItemList.Add(create.GetComponent<UIScrollItem_ChestShopItem>());
 			create.transform.localPosition = Vector3.zero;
