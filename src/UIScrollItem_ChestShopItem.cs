@@ -123,11 +123,11 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
         this.info = info;
         showAdsFlag = false;
 
-        LanguageInfo temp = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-        if(temp != null)
+        LanguageInfo nameInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+        if(nameInfo != null)
         {
-            ItemName.text = temp.Text;
-            ItemName.fontSize = temp.FontSize;
+            ItemName.text = nameInfo.Text;
+            ItemName.fontSize = nameInfo.FontSize;
         }
         else
         {
@@ -254,11 +254,11 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
                 nonconsumableItem.SetActive(true);
                 inventory.SetActive(false);
 
-                LanguageInfo temp2 = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-                if (temp2 != null)
+                LanguageInfo descInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+                if (descInfo != null)
                 {
-                    nonconsumableItemDesc.text = temp2.Text;
-                    nonconsumableItemDesc.fontSize = temp2.FontSize;
+                    nonconsumableItemDesc.text = descInfo.Text;
+                    nonconsumableItemDesc.fontSize = descInfo.FontSize;
                 }
                 else
                 {
@@ -377,11 +377,11 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
     {
         showAdsFlag = false;
         gameObject.transform.localScale = Vector3.one;
-        LanguageInfo temp = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-        if (temp != null)
+        LanguageInfo nameInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+        if (nameInfo != null)
         {
-            ItemName.text = temp.Text;
-            ItemName.fontSize = temp.FontSize;
+            ItemName.text = nameInfo.Text;
+            ItemName.fontSize = nameInfo.FontSize;
         }
         else
         {
@@ -558,11 +558,11 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
                 nonconsumableItem.SetActive(true);
                 inventory.SetActive(false);
 
-                LanguageInfo temp2 = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-                if (temp2 != null)
+                LanguageInfo descInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(info.Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+                if (descInfo != null)
                 {
-                    nonconsumableItemDesc.text = temp2.Text;
-                    nonconsumableItemDesc.fontSize = temp2.FontSize;
+                    nonconsumableItemDesc.text = descInfo.Text;
+                    nonconsumableItemDesc.fontSize = descInfo.FontSize;
                 }
                 else
                 {
@@ -1011,30 +1011,30 @@ public class UIScrollItem_ChestShopItem : MonoBehaviour
     {
         // Records the amount owned before the grant so the popup can show the change. The add
         // follows the read, so currentAmount is the earlier value.
-        FindChestInfo info2 = new FindChestInfo();
-        info2.ItemType = info.ItemType;
-        info2.Item = info.Item;
-        info2.Amount = info.Amount1;
-        info2.probSum = 0;
+        FindChestInfo cardInfo = new FindChestInfo();
+        cardInfo.ItemType = info.ItemType;
+        cardInfo.Item = info.Item;
+        cardInfo.Amount = info.Amount1;
+        cardInfo.probSum = 0;
 
         if (info.ItemType == GameObjectType.character)
         {
             // Character and weapon counts both come from GetCharacterInfo, which must return a
             // record for info.Item or this line fails.
-            info2.currentAmount = Immortal<UserDataManager>.instance.GetCharacterInfo(info.Item).amount;
+            cardInfo.currentAmount = Immortal<UserDataManager>.instance.GetCharacterInfo(info.Item).amount;
             Immortal<UserDataManager>.instance.AddCharacterAmount(info.Item, info.Amount1);
         }
         else if (info.ItemType == GameObjectType.weapon)
         {
-            info2.currentAmount = Immortal<UserDataManager>.instance.GetCharacterInfo(info.Item).weaponAmount;
+            cardInfo.currentAmount = Immortal<UserDataManager>.instance.GetCharacterInfo(info.Item).weaponAmount;
             Immortal<UserDataManager>.instance.AddWeaponAmount(info.Item, info.Amount1);
         }
         else if (info.ItemType == GameObjectType.skill)
         {
-            info2.currentAmount = Immortal<UserDataManager>.instance.GetSkillAmount(info.Item);
+            cardInfo.currentAmount = Immortal<UserDataManager>.instance.GetSkillAmount(info.Item);
             Immortal<UserDataManager>.instance.AddSkillAmount(info.Item, info.Amount1);
         }
-        MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_CardOpen(info2, () =>
+        MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_CardOpen(cardInfo, () =>
         {
 
         });
