@@ -216,8 +216,8 @@ public class UILobbyLeft : UILobby
 				// refresh interval, minus now. For example, refreshed at 1000 with an interval of
 				// 3600, viewed at 2000, gives 2600 seconds left. Zero or less means play is
 				// allowed.
-				int currentTime = Immortal<UserDataManager>.instance.TagMatchRefreshTime + MonoBehaviourSingleton<GameConfig>.instance.GetTagMatchRefreshTime - MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime();
-				if (currentTime <= 0)
+				int coolTimeLeft = Immortal<UserDataManager>.instance.TagMatchRefreshTime + MonoBehaviourSingleton<GameConfig>.instance.GetTagMatchRefreshTime - MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime();
+				if (coolTimeLeft <= 0)
 				{
 					TagMatchRewardInfo.SetActive(true);
 					TagMatchCoolTimeInfo.SetActive(false);
@@ -231,7 +231,7 @@ public class UILobbyLeft : UILobby
 					// This coroutine counts down on screen and sets tagMatchPlayEnable once the
 					// wait ends. While it runs, the select, unselect and start-enable messages are
 					// ignored.
-					StartCoroutine(StartWait(currentTime));
+					StartCoroutine(StartWait(coolTimeLeft));
 				}
 				// The reward panel opens on the 2 vs 2 entry before any character is picked.
 				SetTagMatchRewardInfo(2);
@@ -270,21 +270,21 @@ public class UILobbyLeft : UILobby
 			Button_StartPlayUnable.SetActive(false);
 			SetChestShopInfo();
 			MonoBehaviourSingleton<GameManager>.instance.SetLobbyStage(2);
-			int param = 0;
+			int cityClear = 0;
 			// The clear check runs first. UpdateWorldTourLocationState is called only when the
 			// tour was cleared, and SetPlayWin is reset, so returning to this page again does not
 			// replay the city clear.
 			if (MonoBehaviourSingleton<GameManager>.instance.IsCheckClearWorldTour && Side4.UpdateWorldTourLocationState())
 			{
-				param = 1;
+				cityClear = 1;
 				MonoBehaviourSingleton<GameManager>.instance.SetPlayWin = false;
 			}
-			UIMessage uIMessage = new UIMessage();
-			uIMessage.messageID = UIMessageDefine.WorldTourRoundInfo;
+			UIMessage message = new UIMessage();
+			message.messageID = UIMessageDefine.WorldTourRoundInfo;
 			// A param1 of 1 tells the right panel to play its city clear sequence. A param1 of 0
 			// only moves to the last round.
-			uIMessage.param1 = param;
-			Immortal<UIMessageProcess>.instance.ProcessMessage(uIMessage);
+			message.param1 = cityClear;
+			Immortal<UIMessageProcess>.instance.ProcessMessage(message);
 			if (MonoBehaviourSingleton<BannerManager>.IsInstance())
 			{
 				MonoBehaviourSingleton<BannerManager>.instance.ShowVideoBanner(isOn: false);
@@ -508,10 +508,10 @@ public class UILobbyLeft : UILobby
 			// loaded.
 			MonoBehaviourSingleton<GameManager>.instance.SetSelectRoundNo(selectRound);
 		}
-		UIMessage uIMessage = new UIMessage();
+		UIMessage message = new UIMessage();
 		// Broadcast before StartPlay so listeners can commit the selected characters first.
-		uIMessage.messageID = UIMessageDefine.SetCharacterList;
-		Immortal<UIMessageProcess>.instance.ProcessMessage(uIMessage);
+		message.messageID = UIMessageDefine.SetCharacterList;
+		Immortal<UIMessageProcess>.instance.ProcessMessage(message);
 		MonoBehaviourSingleton<GameManager>.instance.StartPlay();
 	}
 
@@ -523,19 +523,19 @@ public class UILobbyLeft : UILobby
 	{
 		if (enable)
 		{
-			Animation component = Button_StartPlayAvailable.GetComponent<Animation>();
-			component.Stop();
+			Animation buttonAnimation = Button_StartPlayAvailable.GetComponent<Animation>();
+			buttonAnimation.Stop();
 			// The loop animation starts only after the intro clip's full length has passed.
-			float length = component["UI_Button_Available_Play_In_01"].length;
-			component.Play("UI_Button_Available_Play_In_01");
+			float length = buttonAnimation["UI_Button_Available_Play_In_01"].length;
+			buttonAnimation.Play("UI_Button_Available_Play_In_01");
 			yield return new WaitForSeconds(length);
-			component.Play("UI_Button_Available_Play_01");
+			buttonAnimation.Play("UI_Button_Available_Play_01");
 		}
 		else
 		{
-			Animation component2 = Button_StartPlayAvailable.GetComponent<Animation>();
-			component2.Stop();
-			component2.Play("UI_Button_Available_Play_Out_01");
+			Animation buttonAnimation = Button_StartPlayAvailable.GetComponent<Animation>();
+			buttonAnimation.Stop();
+			buttonAnimation.Play("UI_Button_Available_Play_Out_01");
 		}
 	}
 
@@ -547,10 +547,10 @@ public class UILobbyLeft : UILobby
 		{
 			// For example, 3 gives "3 vs 3".
 			TagMatchTitle.text = playerNum.ToString() + " vs " + playerNum;
-			TableTagMatchRewardInfo tableTagMatchRewardInfo = MonoBehaviourSingleton<TableManager>.instance.TagMatchRewardList[playerNum];
-			TagMatchReward.text = tableTagMatchRewardInfo.RewardGold.ToString();
-			MonoBehaviourSingleton<UIGoodsList>.instance.SetGoodsItem(TagMatchRewardChest, tableTagMatchRewardInfo.Goods);
-			TagMatchRewardChestAmount.text = "x" + tableTagMatchRewardInfo.RewardChestAmount;
+			TableTagMatchRewardInfo rewardInfo = MonoBehaviourSingleton<TableManager>.instance.TagMatchRewardList[playerNum];
+			TagMatchReward.text = rewardInfo.RewardGold.ToString();
+			MonoBehaviourSingleton<UIGoodsList>.instance.SetGoodsItem(TagMatchRewardChest, rewardInfo.Goods);
+			TagMatchRewardChestAmount.text = "x" + rewardInfo.RewardChestAmount;
 		}
 	}
 
@@ -560,17 +560,17 @@ public class UILobbyLeft : UILobby
 		// on. A negative result means nothing can be opened: the icon still shows chest 1, but the
 		// badge stays hidden.
 		chestEnableType = 0;
-		int num = Immortal<UserDataManager>.instance.IsEnableOpenChest();
-		if (num >= 0)
+		int enableChestNo = Immortal<UserDataManager>.instance.IsEnableOpenChest();
+		if (enableChestNo >= 0)
 		{
-			if (num == 0)
+			if (enableChestNo == 0)
 			{
 				MonoBehaviourSingleton<UIGoodsList>.instance.SetGoodsItem(Main_ChestShopGoods, MonoBehaviourSingleton<UIConfig>.instance.freeCardGoods.name);
 				chestEnableType = 1;
 			}
 			else
 			{
-				MonoBehaviourSingleton<UIGoodsList>.instance.SetGoodsItem(Main_ChestShopGoods, MonoBehaviourSingleton<TableManager>.instance.ChestGoodsInfo(num));
+				MonoBehaviourSingleton<UIGoodsList>.instance.SetGoodsItem(Main_ChestShopGoods, MonoBehaviourSingleton<TableManager>.instance.ChestGoodsInfo(enableChestNo));
 			}
 			ChestShopEnable.SetActive(true);
 		}
@@ -584,11 +584,11 @@ public class UILobbyLeft : UILobby
 	private IEnumerator StartWait(int waitTime)
 	{
 		// Formatted as hh:mm:ss. For example, 3725 becomes 01:02:05.
-		float waitTimesecond = waitTime;
-		int num = (int)(waitTimesecond / 3600f);
-		int num2 = (int)((waitTimesecond % 3600f) / 60f);
-		int num3 = (int)(waitTimesecond % 60f);
-		TagMatchCoolTime.text = $"{num:D2}" + ":" + $"{num2:D2}" + ":" + $"{num3:D2}";
+		float secondsLeft = waitTime;
+		int hours = (int)(secondsLeft / 3600f);
+		int minutes = (int)((secondsLeft % 3600f) / 60f);
+		int seconds = (int)(secondsLeft % 60f);
+		TagMatchCoolTime.text = $"{hours:D2}" + ":" + $"{minutes:D2}" + ":" + $"{seconds:D2}";
 		int last = waitTime;
 		float time = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
 		do
@@ -597,17 +597,17 @@ public class UILobbyLeft : UILobby
 			// rebuilt only when the whole second changes.
 			yield return new WaitForSeconds(0.0166666f);
 			float gameTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
-			float num4 = gameTime - time;
+			float elapsed = gameTime - time;
 			time = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
-			waitTimesecond -= num4;
-			if ((int)waitTimesecond != last)
+			secondsLeft -= elapsed;
+			if ((int)secondsLeft != last)
 			{
-				num = (int)(waitTimesecond / 3600f);
-				num2 = (int)((waitTimesecond % 3600f) / 60f);
-				num3 = (int)(waitTimesecond % 60f);
-				TagMatchCoolTime.text = $"{num:D2}" + ":" + $"{num2:D2}" + ":" + $"{num3:D2}";
+				hours = (int)(secondsLeft / 3600f);
+				minutes = (int)((secondsLeft % 3600f) / 60f);
+				seconds = (int)(secondsLeft % 60f);
+				TagMatchCoolTime.text = $"{hours:D2}" + ":" + $"{minutes:D2}" + ":" + $"{seconds:D2}";
 			}
-			last = (int)waitTimesecond;
+			last = (int)secondsLeft;
 		}
 		while (last > 0);
 		TagMatchRewardInfo.SetActive(true);
