@@ -181,12 +181,11 @@ public class UICharacterSelect : MonoBehaviour
 	public void OnSelectCharacter()
 	{
 		MonoBehaviourSingleton<SoundManager>.instance.PlayButtonClick2();
-		// The names are crossed: slotIndex takes the character index and scrollIndex takes the
-		// slot index. The list stores scrollIndex, while messages carry slotIndex.
-		int slotIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
-		int scrollIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
+		// The list stores slotIndex, while messages carry characterIndex.
+		int characterIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
+		int slotIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
 		// -1 means nothing is highlighted in the scroll view, so there is nothing to pick.
-		if( scrollIndex == -1 )
+		if( slotIndex == -1 )
 		{
 			return;
 		}
@@ -199,7 +198,7 @@ public class UICharacterSelect : MonoBehaviour
 				{
 					// Picking the fighter already chosen does nothing, so StartPlayEnable is not
 					// posted again.
-					if( selectCharacterList[ 0 ] == scrollIndex )
+					if( selectCharacterList[ 0 ] == slotIndex )
 					{
 						return;
 					}
@@ -210,8 +209,8 @@ public class UICharacterSelect : MonoBehaviour
 					}
 				}
 
-				selectCharacterList.Add( scrollIndex );
-				CharacterScrollView.SelectItemP1( scrollIndex, true, "1P" );
+				selectCharacterList.Add( slotIndex );
+				CharacterScrollView.SelectItemP1( slotIndex, true, "1P" );
 
                 UIMessage message = new UIMessage();
                 message.messageID = UIMessageDefine.StartPlayEnable;
@@ -224,11 +223,11 @@ public class UICharacterSelect : MonoBehaviour
 			{
 				// Tag picks are appended in order, and the marker label is the pick's position in
 				// the list, starting at 1.
-				selectCharacterList.Add( scrollIndex );
+				selectCharacterList.Add( slotIndex );
 
 				UIMessage message = new UIMessage();
                 message.messageID = UIMessageDefine.CharacterSelect;
-                message.param1 = slotIndex;
+                message.param1 = characterIndex;
                 if( selectCharacterList.Count == 2 )
                 {
                     // param2 = 1 tells listeners the second tag fighter is now in, which is enough
@@ -237,7 +236,7 @@ public class UICharacterSelect : MonoBehaviour
                 }
 				Immortal< UIMessageProcess >.instance.ProcessMessage( message );
 
-				CharacterScrollView.SelectItemP1( scrollIndex, true, selectCharacterList.Count.ToString() );
+				CharacterScrollView.SelectItemP1( slotIndex, true, selectCharacterList.Count.ToString() );
 				
 				// After a pick the button turns into "deselect" for that fighter until another one
 				// is highlighted.
@@ -247,12 +246,12 @@ public class UICharacterSelect : MonoBehaviour
 			{
 				// Returns the position the fighter held, or -1 if it was not picked; on -1 nothing
 				// is posted and the state stays as it is.
-				int selectIndex = RemoveSelectCharacter( scrollIndex );
+				int selectIndex = RemoveSelectCharacter( slotIndex );
                 if( selectIndex >= 0 )
                 {
                     UIMessage message = new UIMessage();
                     message.messageID = UIMessageDefine.CharacterUnSelect;
-                    message.param1 = slotIndex;
+                    message.param1 = characterIndex;
                     message.param2 = selectIndex;
                     if( selectCharacterList.Count < 2 )
                     {
@@ -262,7 +261,7 @@ public class UICharacterSelect : MonoBehaviour
                     }
                     Immortal< UIMessageProcess >.instance.ProcessMessage( message );
 
-                    CharacterScrollView.SelectItemP1( scrollIndex, false, "" );
+                    CharacterScrollView.SelectItemP1( slotIndex, false, "" );
 
                     // Removal shifts later picks down one place, so every remaining marker is
                     // relabelled with its new order number.
@@ -281,7 +280,7 @@ public class UICharacterSelect : MonoBehaviour
             {
                 if( selectCharacterList.Count == 1 )
                 {
-                    if( selectCharacterList[ 0 ] == scrollIndex )
+                    if( selectCharacterList[ 0 ] == slotIndex )
                     {
                         return;
                     }
@@ -292,8 +291,8 @@ public class UICharacterSelect : MonoBehaviour
                     }
                 }
 
-                selectCharacterList.Add( scrollIndex );
-                CharacterScrollView.SelectItemP1( scrollIndex, true, "1P" );
+                selectCharacterList.Add( slotIndex );
+                CharacterScrollView.SelectItemP1( slotIndex, true, "1P" );
 
                 UIMessage message = new UIMessage();
                 message.messageID = UIMessageDefine.StartPlayEnable;
@@ -309,10 +308,10 @@ public class UICharacterSelect : MonoBehaviour
 	public void OnSelectCharacterP1()
 	{
 		MonoBehaviourSingleton<SoundManager>.instance.PlayButtonClick2();
-		int slotIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
-		int scrollIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
+		int characterIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
+		int slotIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
 		// -1 means nothing is highlighted in the scroll view, so there is nothing to pick.
-		if( scrollIndex == -1 )
+		if( slotIndex == -1 )
 		{
 			return;
 		}
@@ -322,12 +321,12 @@ public class UICharacterSelect : MonoBehaviour
             {
 				if( selectCharacterList.Count == 0 )
 				{
-					CharacterScrollView.SelectItemP1( scrollIndex, true, "1P" );
-					selectCharacterList.Add( scrollIndex );
+					CharacterScrollView.SelectItemP1( slotIndex, true, "1P" );
+					selectCharacterList.Add( slotIndex );
 				}
 				else
 				{
-					if( selectCharacterList[ 0 ] == scrollIndex )
+					if( selectCharacterList[ 0 ] == slotIndex )
 					{
 						return;
 					}
@@ -338,8 +337,8 @@ public class UICharacterSelect : MonoBehaviour
 						CharacterScrollView.SelectItemP1( selectCharacterList[ 0 ], false, "" );
                     }
 
-					CharacterScrollView.SelectItemP1( scrollIndex, true, "1P" );
-					selectCharacterList[ 0 ] = scrollIndex;
+					CharacterScrollView.SelectItemP1( slotIndex, true, "1P" );
+					selectCharacterList[ 0 ] = slotIndex;
 				}
 
                 if( selectCharacterList.Count == 2
@@ -361,10 +360,10 @@ public class UICharacterSelect : MonoBehaviour
 	public void OnSelectCharacterP2()
 	{
 		MonoBehaviourSingleton<SoundManager>.instance.PlayButtonClick2();
-		int slotIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
-		int scrollIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
+		int characterIndex = CharacterScrollView.GetCurrentSelectCharacterIndex();
+		int slotIndex = CharacterScrollView.GetCurrentSelectSlotIndex();
 		// -1 means nothing is highlighted in the scroll view, so there is nothing to pick.
-		if( scrollIndex == -1 )
+		if( slotIndex == -1 )
 		{
 			return;
 		}
@@ -374,18 +373,18 @@ public class UICharacterSelect : MonoBehaviour
             {
                 if( selectCharacterList.Count == 0 )
 				{
-                    CharacterScrollView.SelectItemP2( scrollIndex, true );
+                    CharacterScrollView.SelectItemP2( slotIndex, true );
 					selectCharacterList.Add( -1 );
-					selectCharacterList.Add( scrollIndex );
+					selectCharacterList.Add( slotIndex );
 				}
                 else if( selectCharacterList.Count == 1 )
 				{
-                    CharacterScrollView.SelectItemP2( scrollIndex, true );
-					selectCharacterList.Add( scrollIndex );
+                    CharacterScrollView.SelectItemP2( slotIndex, true );
+					selectCharacterList.Add( slotIndex );
 				}
 				else if( selectCharacterList.Count == 2 )
 				{
-					if( selectCharacterList[ 1 ] == scrollIndex )
+					if( selectCharacterList[ 1 ] == slotIndex )
 					{
 						return;
 					}
@@ -395,8 +394,8 @@ public class UICharacterSelect : MonoBehaviour
                         CharacterScrollView.SelectItemP2( selectCharacterList[ 1 ], false );
                     }
 
-                    CharacterScrollView.SelectItemP2( scrollIndex, true );
-					selectCharacterList[ 1 ] = scrollIndex;
+                    CharacterScrollView.SelectItemP2( slotIndex, true );
+					selectCharacterList[ 1 ] = slotIndex;
 				}
 
                 if( selectCharacterList.Count == 2
