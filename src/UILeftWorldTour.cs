@@ -237,7 +237,7 @@ public class UILeftWorldTour : MonoBehaviour {
 
         if(message.messageID == UIMessageDefine.WorldTourRoundChange)
         {
-            SetInfo((int)message.param1);
+            SetInfo(message.param1);
         }
     }
 
@@ -247,7 +247,7 @@ public class UILeftWorldTour : MonoBehaviour {
         var tween = WorldMap.GetComponent<TweenCurvePosition>();
         // Offset that brings the location to 30% across and midway up the UI camera view; z is
         // zeroed so the map keeps its depth.
-        var posVec = (Vector3)MonoBehaviourSingleton<UIManager>.instance.GetUICamera.ViewportToWorldPoint(new Vector2(0.3f,0.5f)) - moveLocation.gameObject.transform.position;
+        var posVec = MonoBehaviourSingleton<UIManager>.instance.GetUICamera.ViewportToWorldPoint(new Vector2(0.3f,0.5f)) - moveLocation.gameObject.transform.position;
         posVec.z = 0f;
         tween.From = WorldMap.transform.position;
         tween.To = WorldMap.transform.position + posVec;

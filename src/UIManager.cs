@@ -228,7 +228,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         {
 
             // Upgrade returns to the select page of the mode it came from.
-            if ( (GameManager.GameMode)MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_WorldTour )
+            if ( MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_WorldTour )
             { 
                 MonoBehaviourSingleton<UIManager>.instance.ChangeLobbyPage(UIMain.UIPage.page_WorldTourCharacterSelect);
             }
