@@ -215,16 +215,16 @@ public class UITutorialManager : MonoBehaviour
                 // The round list item is cloned rather than moved, so the scroll view's own item
                 // stays in its layout. The clone is set up with WorldTourList[1], and the click
                 // callback destroys it.
-                GameObject obj = WorldTourRound.GetStartEnableRound();
+                GameObject startRound = WorldTourRound.GetStartEnableRound();
 
-                GameObject newRoundItem = GameObject.Instantiate(obj);
+                GameObject newRoundItem = GameObject.Instantiate(startRound);
                 TableWorldTourInfo worldTourInfo = TableManager.instance.WorldTourList[1];
                 newRoundItem.GetComponent<UIScrollItem_WorldTourRound>().InitItem(worldTourInfo);
                 newRoundItem.GetComponent<UIScrollItem_WorldTourRound>().SetSelect(true);
 
                 newRoundItem.transform.SetParent(ButtonParent.transform);
 
-                newRoundItem.transform.position = obj.transform.position;
+                newRoundItem.transform.position = startRound.transform.position;
                 // The clone gets a fixed scale of 0.8 instead of the source's scale, because
                 // SetParent keeps world scale under the new parent.
                 newRoundItem.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
@@ -407,13 +407,13 @@ public class UITutorialManager : MonoBehaviour
 
                 // The chest button is cloned so the real button stays in place. The clone is
                 // destroyed on click.
-                GameObject obj = GameObject.Instantiate(ButtonOpenChest);
-                obj.transform.SetParent(ButtonParent.transform);
+                GameObject chestButton = GameObject.Instantiate(ButtonOpenChest);
+                chestButton.transform.SetParent(ButtonParent.transform);
 
-                obj.transform.position = ButtonOpenChest.transform.position;
-                obj.transform.localScale = ButtonOpenChest.transform.localScale;
+                chestButton.transform.position = ButtonOpenChest.transform.position;
+                chestButton.transform.localScale = ButtonOpenChest.transform.localScale;
 
-                currentSelectButton = obj.GetComponent<Button>();
+                currentSelectButton = chestButton.GetComponent<Button>();
                 currentSelectButton.onClick.AddListener(OnClickButtonCallback);
 
                 Arrow01.SetActive(true);
@@ -446,13 +446,13 @@ public class UITutorialManager : MonoBehaviour
                 color.a = 128;
                 Blocker.GetComponent<Image>().color = color;
 
-                GameObject obj = GameObject.Instantiate(ButtonOpenChest2);
-                obj.transform.SetParent(ButtonParent.transform);
+                GameObject chestButton = GameObject.Instantiate(ButtonOpenChest2);
+                chestButton.transform.SetParent(ButtonParent.transform);
 
-                obj.transform.position = ButtonOpenChest2.transform.position;
-                obj.transform.localScale = ButtonOpenChest2.transform.localScale;
+                chestButton.transform.position = ButtonOpenChest2.transform.position;
+                chestButton.transform.localScale = ButtonOpenChest2.transform.localScale;
 
-                currentSelectButton = obj.GetComponent<Button>();
+                currentSelectButton = chestButton.GetComponent<Button>();
                 currentSelectButton.onClick.AddListener(OnClickButtonCallback);
 
                 Arrow01.SetActive(true);
@@ -489,19 +489,18 @@ public class UITutorialManager : MonoBehaviour
 
                 // The reward item itself is moved, not cloned; its parent and place are saved so
                 // the click callback can put it back.
-                GameObject parent = UIManager.instance.GetPopup.GetChestOpen2RewardItem();
-                SiblingIndex = parent.transform.GetSiblingIndex();
-                TransformParent = parent.transform.parent;
-                GameObject objInstantiate = parent;
-                objInstantiate.transform.SetParent(ButtonParent.transform);
-                objInstantiate.transform.position = parent.transform.position;
-                objInstantiate.transform.localScale = parent.transform.localScale;
+                GameObject rewardItem = UIManager.instance.GetPopup.GetChestOpen2RewardItem();
+                SiblingIndex = rewardItem.transform.GetSiblingIndex();
+                TransformParent = rewardItem.transform.parent;
+                rewardItem.transform.SetParent(ButtonParent.transform);
+                rewardItem.transform.position = rewardItem.transform.position;
+                rewardItem.transform.localScale = rewardItem.transform.localScale;
 
-                currentSelectButton = objInstantiate.GetComponent<Button>();
+                currentSelectButton = rewardItem.GetComponent<Button>();
                 currentSelectButton.onClick.AddListener(OnClickButtonCallback);
 
                 Arrow01.SetActive(true);
-                Arrow01.transform.position = objInstantiate.gameObject.transform.position;
+                Arrow01.transform.position = rewardItem.gameObject.transform.position;
 
 
             }, 1.0f));
@@ -532,9 +531,9 @@ public class UITutorialManager : MonoBehaviour
                 color.a = 128;
                 Blocker.GetComponent<Image>().color = color;
 
-                GameObject getObj = WorldTourRound.GetStartEnableRound();
+                GameObject startRound = WorldTourRound.GetStartEnableRound();
 
-                GameObject newRoundItem = GameObject.Instantiate(getObj);
+                GameObject newRoundItem = GameObject.Instantiate(startRound);
                 // The second tutorial round uses WorldTourList[2]. Like step 2, the clone is
                 // destroyed on click.
                 TableWorldTourInfo worldTourInfo = TableManager.instance.WorldTourList[2];
@@ -543,7 +542,7 @@ public class UITutorialManager : MonoBehaviour
 
                 newRoundItem.transform.SetParent(ButtonParent.transform);
 
-                newRoundItem.transform.position = getObj.transform.position;
+                newRoundItem.transform.position = startRound.transform.position;
                 newRoundItem.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
 
                 currentSelectButton = newRoundItem.GetComponent<Button>();
