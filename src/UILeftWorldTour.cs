@@ -269,10 +269,10 @@ public class UILeftWorldTour : MonoBehaviour {
     public bool UpdateWorldTourLocationState()
     {
         var worldTourTable = MonoBehaviourSingleton<TableManager>.instance.WorldTourList;
-        var res = false;
+        var isNewLocation = false;
         if(MonoBehaviourSingleton<TableManager>.instance.GetMaxWorldTourRoundNo() < Immortal<UserDataManager>.instance.GetCurrentWorldTourRoundNo())
         {
-            res = true;
+            isNewLocation = true;
             var info = worldTourTable[MonoBehaviourSingleton<TableManager>.instance.GetMaxWorldTourRoundNo()];
 
         }
@@ -283,10 +283,10 @@ public class UILeftWorldTour : MonoBehaviour {
             var prevInfo = MonoBehaviourSingleton<TableManager>.instance.GetWorldTourInfo(Immortal<UserDataManager>.instance.GetCurrentWorldTourRoundNo() - 1);
             if (prevInfo != null && info.Location != prevInfo.Location)
             {
-                res = true;
+                isNewLocation = true;
             }
         }
-        return res;
+        return isNewLocation;
     }
 
     public void SetClearLocation()
