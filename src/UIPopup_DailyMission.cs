@@ -65,17 +65,17 @@ public class UIPopup_DailyMission : UIPopup
 		}
 		else
         {
-			int Progress = 0;
+			int completedCount = 0;
 			for(int i = 0; i < info.missionInfo.Length; i ++)
             {
 				if (info.missionInfo[i].State == (int)UserDailyMissionState.complet)
-					Progress++;
+					completedCount++;
 			}
-			ProgressText.text = Progress + "/3";
+			ProgressText.text = completedCount + "/3";
 			// One third of the gauge per completed mission, for example 2 completed gives 0.667.
-			ProgressGuage.fillAmount = Progress / 3f;
+			ProgressGuage.fillAmount = completedCount / 3f;
 
-			if (Progress == 3)
+			if (completedCount == 3)
 			{
 				completeAllStep = true;
 				ButtonClaim.SetActive(true);
@@ -135,9 +135,9 @@ public class UIPopup_DailyMission : UIPopup
 		ProgressText.text = "0/3";
 		ProgressGuage.fillAmount = 0;
 
-		UIMessage messam = new UIMessage();
-		messam.messageID = UIMessageDefine.DisableMissionNotify;
-		Immortal<UIMessageProcess>.instance.ProcessMessage(messam);
+		UIMessage msg = new UIMessage();
+		msg.messageID = UIMessageDefine.DisableMissionNotify;
+		Immortal<UIMessageProcess>.instance.ProcessMessage(msg);
 	}
 
 	/// <summary>
@@ -146,16 +146,16 @@ public class UIPopup_DailyMission : UIPopup
 	public void CheckAllComplete()
 	{
 		UserDailyMissionInfo info = Immortal<UserDataManager>.instance.GetDailyMissionInfo();
-		int Progress = 0;
+		int completedCount = 0;
 		for (int i = 0; i < info.missionInfo.Length; i++)
 		{
 			if (info.missionInfo[i].State == (int)UserDailyMissionState.complet)
-				Progress++;
+				completedCount++;
 		}
-		ProgressText.text = Progress + "/3";
-		ProgressGuage.fillAmount = Progress / 3f;
+		ProgressText.text = completedCount + "/3";
+		ProgressGuage.fillAmount = completedCount / 3f;
 
-		if (Progress == 3)
+		if (completedCount == 3)
 		{
 			completeAllStep = true;
 			ButtonClaim.SetActive(true);
