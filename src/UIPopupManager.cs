@@ -52,7 +52,7 @@ public class UIPopupManager : MonoBehaviour
 	/// <summary>
 	/// The last element is the top popup; ClosePopup always removes from the end.
 	/// </summary>
-	private List<OpenPopupInfo> currentPopup2 = new List<OpenPopupInfo>();
+	private List<OpenPopupInfo> openPopups = new List<OpenPopupInfo>();
 
 	public void FirstInit()
 	{
@@ -165,7 +165,7 @@ public class UIPopupManager : MonoBehaviour
 		bool shopFlag = false;
 		// When a chest opens from the chest shop, the shop is hidden but stays on the stack, and
 		// it is shown again by the finish callback.
-		if (currentPopup2.Count > 0 && currentPopup2[currentPopup2.Count - 1].popup == Popup_ChestShop)
+		if (openPopups.Count > 0 && openPopups[openPopups.Count - 1].popup == Popup_ChestShop)
 		{
 			Popup_ChestShop.SetActive(false);
 			shopFlag = true;
@@ -206,7 +206,7 @@ public class UIPopupManager : MonoBehaviour
 	{
 		// ChestShop에서 열었을 경우
 		bool shopFlag = false;
-		if (currentPopup2.Count > 0 && currentPopup2[currentPopup2.Count - 1].popup == Popup_ChestShop)
+		if (openPopups.Count > 0 && openPopups[openPopups.Count - 1].popup == Popup_ChestShop)
 		{
 			Popup_ChestShop.SetActive(false);
 			shopFlag = true;
@@ -289,13 +289,13 @@ public class UIPopupManager : MonoBehaviour
 		PopupBG.SetActive(true);
 		popup.SetActive(true);
 
-		OpenPopupInfo boolInfo = new OpenPopupInfo();
-		boolInfo.popup = popup;
-		boolInfo.rankUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(0);
-		boolInfo.gemUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(1);
-		boolInfo.goldUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(2);
-		boolInfo.goldgemEnable = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetEnable();
-		currentPopup2.Add(boolInfo);
+		OpenPopupInfo popupInfo = new OpenPopupInfo();
+		popupInfo.popup = popup;
+		popupInfo.rankUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(0);
+		popupInfo.gemUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(1);
+		popupInfo.goldUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(2);
+		popupInfo.goldgemEnable = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetEnable();
+		openPopups.Add(popupInfo);
 
 		// Both indexes are set to the child count so the background and then the popup move to the
 		// end, with the popup drawn on top.
@@ -322,30 +322,30 @@ public class UIPopupManager : MonoBehaviour
 	/// </summary>
 	public bool ClosePopup(bool backButton = false)
 	{
-		OpenPopupInfo boolInfo = null;
+		OpenPopupInfo popupInfo = null;
 		// 팝업창 닫기
 		bool ret = false;
-		if (currentPopup2.Count > 0)
+		if (openPopups.Count > 0)
 		{
 			if (backButton)
 			{
 				// The back button cannot close chest, card or upgrade results, but it still
 				// returns true so the caller treats the press as handled.
-				if (currentPopup2[currentPopup2.Count - 1].popup == Popup_ChestOpen ||
-				currentPopup2[currentPopup2.Count - 1].popup == Popup_ChestOpen2 ||
-				currentPopup2[currentPopup2.Count - 1].popup == Pop_BuyCardItem ||
-				currentPopup2[currentPopup2.Count - 1].popup == Pop_Upgrade)
+				if (openPopups[openPopups.Count - 1].popup == Popup_ChestOpen ||
+				openPopups[openPopups.Count - 1].popup == Popup_ChestOpen2 ||
+				openPopups[openPopups.Count - 1].popup == Pop_BuyCardItem ||
+				openPopups[openPopups.Count - 1].popup == Pop_Upgrade)
 				{
 					return true;
 				}
 			}
 
-			boolInfo = currentPopup2[currentPopup2.Count - 1];
+			popupInfo = openPopups[openPopups.Count - 1];
 
-			UIPopup popup = currentPopup2[currentPopup2.Count - 1].popup.GetComponent<UIPopup>();
+			UIPopup popup = openPopups[openPopups.Count - 1].popup.GetComponent<UIPopup>();
 			// The entry is removed before popup.ClosePopup runs, so a close handler that opens or
 			// closes another popup sees the updated stack.
-			currentPopup2.RemoveAt(currentPopup2.Count-1);
+			openPopups.RemoveAt(openPopups.Count-1);
 			popup.ClosePopup();
 			popup.gameObject.SetActive(false);
 			ret = true;
@@ -355,19 +355,19 @@ public class UIPopupManager : MonoBehaviour
 			ret = false;
 		}
 
-		if (currentPopup2.Count > 0)
+		if (openPopups.Count > 0)
 		{
 			// The background goes just below the bottom popup of the stack, not the top one, so it
 			// stays behind every popup still open.
-			int index = currentPopup2[0].popup.transform.GetSiblingIndex();
+			int index = openPopups[0].popup.transform.GetSiblingIndex();
 			PopupBG.transform.SetSiblingIndex(index - 1);
 
-			if (boolInfo != null)
+			if (popupInfo != null)
 			{
 				// This applies the closed popup's saved bar state, which is the state from before
 				// it opened.
-				MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(boolInfo.rankUI, boolInfo.gemUI, boolInfo.goldUI);
-				MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(boolInfo.goldgemEnable);
+				MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(popupInfo.rankUI, popupInfo.gemUI, popupInfo.goldUI);
+				MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(popupInfo.goldgemEnable);
 			}
 		}
 		else
@@ -423,8 +423,8 @@ public class UIPopupManager : MonoBehaviour
 	/// </summary>
 	public void OnMessage(UIMessage message)
 	{
-		for(int i = 0; i < currentPopup2.Count; i++)
-			currentPopup2[i].popup.GetComponent<UIPopup>().OnMessage(message);
+		for(int i = 0; i < openPopups.Count; i++)
+			openPopups[i].popup.GetComponent<UIPopup>().OnMessage(message);
 	}
 
 	private IEnumerator ShowWait(float time, Action callback)
