@@ -68,13 +68,13 @@ public class UIPopup_Upgrade : UIPopup
 	public void OpenPopup(int upgradeType, int upgradeItem)
 	{
 		// 배경 팝업 OPEN
-		var BGPopup_Transition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
+		var bgTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
 		// The shared background transition is borrowed from UIManager and moved under this popup
 		// at sibling index 0 so it draws behind the popup content; OnFinish hands it back.
-		BGPopup_Transition.transform.SetParent(gameObject.transform);
-		BGPopup_Transition.SetActive(true);
-		BGPopup_Transition.transform.SetSiblingIndex(0);
-		BGPopup_Transition.GetComponent<Animation>().Play("UI_BG_Transition_Open_01");
+		bgTransition.transform.SetParent(gameObject.transform);
+		bgTransition.SetActive(true);
+		bgTransition.transform.SetSiblingIndex(0);
+		bgTransition.GetComponent<Animation>().Play("UI_BG_Transition_Open_01");
 
 		if (upgradeType == 1)
 		{
@@ -94,11 +94,11 @@ public class UIPopup_Upgrade : UIPopup
 				// lv is the level after the upgrade and is 1-based, so table rows are read with
 				// lv - 1 and NinjaList with lv; lv must be at least 1 or the row lookup goes out of range.
 				var lv = userInfo.lv;
-				var name = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(upgradeItem);
-				if (name != null)
+				var nameWord = MonoBehaviourSingleton<TableManager>.instance.GetCharacterName(upgradeItem);
+				if (nameWord != null)
 				{
-					characterName.text = name.Text;
-					characterName.fontSize = name.FontSize;
+					characterName.text = nameWord.Text;
+					characterName.fontSize = nameWord.FontSize;
 				}
 				else
 					characterName.text = "no data";
@@ -176,13 +176,13 @@ public class UIPopup_Upgrade : UIPopup
 				// character number and the weapon comes from that character's WeaponNo.
 				var lv = userInfo.weaponLv;
 
-				var name = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName(characterInfo.WeaponNo);
-				if (name != null)
+				var nameWord = MonoBehaviourSingleton<TableManager>.instance.GetWeaponName(characterInfo.WeaponNo);
+				if (nameWord != null)
 				{
-					weaponName.text = name.Text;
-					weaponName.fontSize = name.FontSize;
-					weaponName2.text = name.Text;
-					weaponName2.fontSize = name.FontSize;
+					weaponName.text = nameWord.Text;
+					weaponName.fontSize = nameWord.FontSize;
+					weaponName2.text = nameWord.Text;
+					weaponName2.fontSize = nameWord.FontSize;
 				}
 				else
 				{
@@ -234,11 +234,11 @@ public class UIPopup_Upgrade : UIPopup
 				var lv = userInfo.lv;
 				var skillInfo = MonoBehaviourSingleton<TableManager>.instance.SkillList[upgradeItem];
 
-				var name = MonoBehaviourSingleton<TableManager>.instance.GetSkillName(upgradeItem);
-				if (name != null)
+				var nameWord = MonoBehaviourSingleton<TableManager>.instance.GetSkillName(upgradeItem);
+				if (nameWord != null)
 				{
-					skillName.text = name.Text;
-					skillName.fontSize = name.FontSize;
+					skillName.text = nameWord.Text;
+					skillName.fontSize = nameWord.FontSize;
 				}
 				else
 				{
@@ -305,10 +305,10 @@ public class UIPopup_Upgrade : UIPopup
 	/// </summary>
 	public void OnFinish()
 	{
-		GameObject BGPopup_Transition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
-		BGPopup_Transition.transform.SetParent(MonoBehaviourSingleton<UIManager>.instance.transform);
-		BGPopup_Transition.SetActive(false);
-		BGPopup_Transition.transform.SetSiblingIndex(0);
+		GameObject bgTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
+		bgTransition.transform.SetParent(MonoBehaviourSingleton<UIManager>.instance.transform);
+		bgTransition.SetActive(false);
+		bgTransition.transform.SetSiblingIndex(0);
 
 		if (createNinja != null)
 		{
