@@ -30,7 +30,7 @@ public class UIPopup_Shop : UIPopup
     {
 		foreach (KeyValuePair<int, TableShopInfo> info in MonoBehaviourSingleton<TableManager>.instance.ShopProductList)
 		{
-			GameObject listItem = Instantiate(item) as GameObject;
+			GameObject listItem = Instantiate(item);
 			listItem.transform.SetParent(contentsParent.transform);
 			listItem.transform.localPosition = Vector3.zero;
 			listItem.transform.localScale = Vector3.one;

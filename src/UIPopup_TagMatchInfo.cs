@@ -26,7 +26,7 @@ public class UIPopup_TagMatchInfo : UIPopup
     {
 		foreach (KeyValuePair<int, TableTagMatchRewardInfo> info in MonoBehaviourSingleton<TableManager>.instance.TagMatchRewardList)
 		{
-			GameObject listItem = Instantiate(item) as GameObject;
+			GameObject listItem = Instantiate(item);
 			listItem.transform.SetParent(contentsParent.transform);
 			listItem.transform.localPosition = Vector3.zero;
 			listItem.transform.localScale = Vector3.one;
