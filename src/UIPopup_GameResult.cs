@@ -541,7 +541,7 @@ public class UIPopup_GameResult : UIPopup
     private IEnumerator WaitClose()
     {
         // OnClaimChest starts this only when SetInfo showed a chest in chestObject.
-        GameObject Copy = Instantiate(chestObject) as GameObject;
+        GameObject Copy = Instantiate(chestObject);
         Copy.transform.SetParent(gameObject.transform.parent);
 
         Copy.transform.position = chestObject.transform.position;
@@ -626,7 +626,7 @@ public class UIPopup_GameResult : UIPopup
 	/// </summary>
 	public void StartAttach(GameObject target, GameObject item, System.Action finish)
 	{
-		GameObject Copy = Instantiate(item) as GameObject;
+		GameObject Copy = Instantiate(item);
 		Copy.transform.SetParent(gameObject.transform.parent);
 
 		Copy.transform.position = item.transform.position;
