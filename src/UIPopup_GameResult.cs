@@ -587,17 +587,17 @@ public class UIPopup_GameResult : UIPopup
     {
         if (resultInfo.rewardAmount > 0)
         {
-		    GameObject obj = null;
+		    GameObject currencyIcon = null;
 		    if (resultInfo.rewardType == RewardType.gem)
 		    {
-                obj = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetIconGem();
+                currencyIcon = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetIconGem();
 		    }
 		    else if (resultInfo.rewardType == RewardType.gold)
 		    {
-                obj = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetIconGold();
+                currencyIcon = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetIconGold();
 		    }
 
-            StartAttach(obj, iconReward.gameObject, () =>
+            StartAttach(currencyIcon, iconReward.gameObject, () =>
             {
                 if (resultInfo.rewardType == RewardType.gem)
                 {
