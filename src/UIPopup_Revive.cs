@@ -98,7 +98,7 @@ public class UIPopup_Revive : MonoBehaviour
     {
 		float waitTime = 0;
 		float time = 3.0f;
-		float gaguge = 1.0f;
+		float fill = 1.0f;
 
 		gauge.fillAmount = 1.0f;
 		// The tween speed is 1/time, so its colour curve spans the same 3 seconds as the gauge.
@@ -135,9 +135,9 @@ public class UIPopup_Revive : MonoBehaviour
             else
             {
 				waitTime += deltaTime;
-				gaguge = (time - waitTime) / time;
+				fill = (time - waitTime) / time;
 
-				gauge.fillAmount = gaguge;
+				gauge.fillAmount = fill;
 
 				if (waitTime >= time)
 				{
