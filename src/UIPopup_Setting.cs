@@ -210,15 +210,15 @@ public class UIPopup_Setting : UIPopup
 
 		// Cycles through the languages in enum order and wraps to 0 after the last one before
 		// Language_MAX.
-		int lType = (int)Immortal<UserDataManager>.instance.GetLanguageType();
-		lType++;
-		if (lType >= (int)LanguageType.Language_MAX)
+		int languageIndex = (int)Immortal<UserDataManager>.instance.GetLanguageType();
+		languageIndex++;
+		if (languageIndex >= (int)LanguageType.Language_MAX)
 		{
-			lType = 0;
+			languageIndex = 0;
 		}
 
-		MonoBehaviourSingleton<LocalizeManager>.instance.ChangeLanguage((LanguageType)lType);
-		Immortal<UserDataManager>.instance.SetLanguageState((LanguageType)lType);
+		MonoBehaviourSingleton<LocalizeManager>.instance.ChangeLanguage((LanguageType)languageIndex);
+		Immortal<UserDataManager>.instance.SetLanguageState((LanguageType)languageIndex);
 
 		// Every label is rebuilt, because each cached word was in the previous language.
 		SetSound();
