@@ -26,11 +26,11 @@ public class UIPopup_Notice : UIPopup
     /// </summary>
     public void Open(UIPopupOKStype type, int stringCode, System.Action<int> callback = null)
     {
-        LanguageInfo str = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(stringCode, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-        if (str != null)
+        LanguageInfo word = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(stringCode, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+        if (word != null)
         {
-            notice.text = str.Text;
-            notice.fontSize = str.FontSize;
+            notice.text = word.Text;
+            notice.fontSize = word.FontSize;
         }
         else
         {
