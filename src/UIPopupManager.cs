@@ -162,18 +162,18 @@ public class UIPopupManager : MonoBehaviour
 		MonoBehaviourSingleton<UIManager>.instance.SetEnableGoldGemPopup(false);
 
 		// ChestShop에서 열었을 경우
-		bool shopFlag = false;
+		bool shopHidden = false;
 		// When a chest opens from the chest shop, the shop is hidden but stays on the stack, and
 		// it is shown again by the finish callback.
 		if (openPopups.Count > 0 && openPopups[openPopups.Count - 1].popup == Popup_ChestShop)
 		{
 			Popup_ChestShop.SetActive(false);
-			shopFlag = true;
+			shopHidden = true;
 		}
 		OpenPopup(Popup_ChestOpen);
 		Popup_ChestOpen.GetComponent<UIPopup_ChestOpen>().OpenChest(ItemInfo, () =>
 		{
-			if(shopFlag) Popup_ChestShop.SetActive(true);
+			if(shopHidden) Popup_ChestShop.SetActive(true);
 
 			if (finishCallback != null)
 				finishCallback();
@@ -205,16 +205,16 @@ public class UIPopupManager : MonoBehaviour
     public void OpenPopup_CardOpen(FindChestInfo ItemInfo, Action finish)
 	{
 		// ChestShop에서 열었을 경우
-		bool shopFlag = false;
+		bool shopHidden = false;
 		if (openPopups.Count > 0 && openPopups[openPopups.Count - 1].popup == Popup_ChestShop)
 		{
 			Popup_ChestShop.SetActive(false);
-			shopFlag = true;
+			shopHidden = true;
 		}
 		OpenPopup(Pop_BuyCardItem);
 		Pop_BuyCardItem.GetComponent<UIPopup_BuyCardItem>().OpenCard(ItemInfo, () =>
 		{ 
-			if (shopFlag) Popup_ChestShop.SetActive(true);
+			if (shopHidden) Popup_ChestShop.SetActive(true);
 
 			if (finish != null)
 				finish();
