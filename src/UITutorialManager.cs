@@ -493,8 +493,6 @@ public class UITutorialManager : MonoBehaviour
                 SiblingIndex = rewardItem.transform.GetSiblingIndex();
                 TransformParent = rewardItem.transform.parent;
                 rewardItem.transform.SetParent(ButtonParent.transform);
-                rewardItem.transform.position = rewardItem.transform.position;
-                rewardItem.transform.localScale = rewardItem.transform.localScale;
 
                 currentSelectButton = rewardItem.GetComponent<Button>();
                 currentSelectButton.onClick.AddListener(OnClickButtonCallback);
