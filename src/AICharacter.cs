@@ -229,7 +229,7 @@ public class AICharacter : MonoBehaviour
                 {
                     waitSkillTime -= skillCheckTerm;
 
-                    if (myCharacter.IsSkillEanble())
+                    if (myCharacter.IsSkillEnable())
                     {
                         Vector2 attackPos = GetCharacterPos(myCharacter, 0.1f);
                         Character Enemy = null;

@@ -21,7 +21,7 @@ public class Character : MonoBehaviour
         idle,
     }
 
-    protected Rigidbody2D objectRigidobody2d;
+    protected Rigidbody2D objectRigidbody2d;
 
     protected GameObject PlayerPrefab;
     
@@ -48,7 +48,7 @@ public class Character : MonoBehaviour
         // Positions start frozen, so physics cannot move the character until something lifts this
         // constraint.
         GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition;
-        objectRigidobody2d = GetComponent<Rigidbody2D>();
+        objectRigidbody2d = GetComponent<Rigidbody2D>();
     }
 
     protected void Start()
@@ -97,13 +97,13 @@ public class Character : MonoBehaviour
             {
                 var pow = new Vector2(1f, 1f);
                 pow = pow.normalized;
-                objectRigidobody2d.AddForce(pow * 100f);
+                objectRigidbody2d.AddForce(pow * 100f);
             }
             else if (collision.gameObject.tag == "WallRight_Normal")
             {
                 var pow = new Vector2(-1f, 1f);
                 pow = pow.normalized;
-                objectRigidobody2d.AddForce(pow * 100f);
+                objectRigidbody2d.AddForce(pow * 100f);
             }
             else if (collision.gameObject.tag == "Ground_Normal")
             {
@@ -113,13 +113,13 @@ public class Character : MonoBehaviour
                 {
                     var pow = new Vector2(-1f, 1f);
                     pow = pow.normalized;
-                    objectRigidobody2d.AddForce(pow * 100f);
+                    objectRigidbody2d.AddForce(pow * 100f);
                 }
                 else
                 {
                     var pow = new Vector2(1f, 1f);
                     pow = pow.normalized;
-                    objectRigidobody2d.AddForce(pow * 100f);
+                    objectRigidbody2d.AddForce(pow * 100f);
                 }
 
                 PlayJumpAnim(1);
@@ -143,8 +143,8 @@ public class Character : MonoBehaviour
     public virtual int AllocAttackCount() { return 0; }
     public virtual bool IsAttackEnable() { return false; }
     public virtual void Attack() { }
-    public virtual bool IsSkillEanble() { return false; }
+    public virtual bool IsSkillEnable() { return false; }
     public virtual void UseSkill() { }
     public virtual void Attacked(GameObject attackPlayer, float damage, PlayHitInfo hitInfo) { }
-    public virtual void AddWeaonBullet(GameObject bullet) { }
+    public virtual void AddWeaponBullet(GameObject bullet) { }
 }

@@ -1004,10 +1004,10 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 	{
 		if (playerID == GamePlayManager.PlayerID.blue)
 		{
-			return this.PlayerBlueList[0].GetComponent<PlayCharacter>().IsSkillEanble();
+			return this.PlayerBlueList[0].GetComponent<PlayCharacter>().IsSkillEnable();
 		}
 		// Any value other than blue or red returns false.
-		return playerID == GamePlayManager.PlayerID.red && this.PlayerRedList[0].GetComponent<PlayCharacter>().IsSkillEanble();
+		return playerID == GamePlayManager.PlayerID.red && this.PlayerRedList[0].GetComponent<PlayCharacter>().IsSkillEnable();
 	}
 
 	public void UseSkill(GamePlayManager.PlayerID playerID)

@@ -14,7 +14,7 @@ public class LobbyCharacter : Character
 		base.Awake();
 
 		GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
-		objectRigidobody2d = GetComponent<Rigidbody2D>();
+		objectRigidbody2d = GetComponent<Rigidbody2D>();
 	}
 
 	// Use this for initialization

@@ -19,7 +19,7 @@ public class LobbyCharacterEnemy : Character
 		base.Awake();
 
 		GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
-		objectRigidobody2d = GetComponent<Rigidbody2D>();
+		objectRigidbody2d = GetComponent<Rigidbody2D>();
 	}
 
 	// Use this for initialization
@@ -89,23 +89,23 @@ public class LobbyCharacterEnemy : Character
 				Vector3 impactPower = new Vector2 (1f, 1f);
 				impactPower = impactPower.normalized;
 
-				objectRigidobody2d.AddForce (impactPower * 100f);
+				objectRigidbody2d.AddForce (impactPower * 100f);
 			} else if (collision.gameObject.tag == "WallRight_Normal") {
 				Vector3 impactPower = new Vector2 (-1f, 1f);
 				impactPower = impactPower.normalized;
 
-				objectRigidobody2d.AddForce (impactPower * 100f);
+				objectRigidbody2d.AddForce (impactPower * 100f);
 			} else if (collision.gameObject.tag == "Ground_Normal") {
 				if (Direction == -1) {
 					Vector3 impactPower = new Vector2 (-1f, 1f);
 					impactPower = impactPower.normalized;
 
-					objectRigidobody2d.AddForce (impactPower * 100f);
+					objectRigidbody2d.AddForce (impactPower * 100f);
 				} else {
 					Vector3 impactPower = new Vector2 (1f, 1f);
 					impactPower = impactPower.normalized;
 
-					objectRigidobody2d.AddForce (impactPower * 100f);
+					objectRigidbody2d.AddForce (impactPower * 100f);
 				}
 				PlayJumpAnim (1);
 			}
@@ -181,21 +181,21 @@ public class LobbyCharacterEnemy : Character
 				Vector2 impactPower = gameObject.transform.position - hitInfo.hitPoint;
 				impactPower.Normalize ();
 
-				objectRigidobody2d.AddForce (impactPower * hitInfo.impactPower);
+				objectRigidbody2d.AddForce (impactPower * hitInfo.impactPower);
 			} else if (hitInfo.impactType == Weapon.ImpactType.Bottom) {
 				Vector2 impactPower = new Vector2 (0f, -1f);
 
-				objectRigidobody2d.AddForce (impactPower * hitInfo.impactPower);
+				objectRigidbody2d.AddForce (impactPower * hitInfo.impactPower);
 			} else if (hitInfo.impactType == Weapon.ImpactType.Up) {
 				Vector2 impactPower = new Vector2 (0f, 1f);
 
-				objectRigidobody2d.AddForce (impactPower * hitInfo.impactPower);
+				objectRigidbody2d.AddForce (impactPower * hitInfo.impactPower);
 			} else if (hitInfo.impactType == Weapon.ImpactType.Horizontal) {
 				Vector2 impactPower = gameObject.transform.position - hitInfo.hitPoint;
 				impactPower.y = 0f;
 				impactPower.Normalize ();
 
-				objectRigidobody2d.AddForce (impactPower * hitInfo.impactPower);
+				objectRigidbody2d.AddForce (impactPower * hitInfo.impactPower);
 			}
 		}
 	}

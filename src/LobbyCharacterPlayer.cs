@@ -16,7 +16,7 @@ public class LobbyCharacterPlayer : Character
 		base.Awake();
 
 		GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
-		objectRigidobody2d = GetComponent<Rigidbody2D>();
+		objectRigidbody2d = GetComponent<Rigidbody2D>();
 	}
 
 	// Use this for initialization
@@ -37,23 +37,23 @@ public class LobbyCharacterPlayer : Character
 				Vector3 impactPower = new Vector2 (1f, 1f);
 				impactPower = impactPower.normalized;
 
-				objectRigidobody2d.AddForce (impactPower * 100f);
+				objectRigidbody2d.AddForce (impactPower * 100f);
 			} else if (collision.gameObject.tag == "WallRight_Normal") {
 				Vector3 impactPower = new Vector2 (-1f, 1f);
 				impactPower = impactPower.normalized;
 
-				objectRigidobody2d.AddForce (impactPower * 100f);
+				objectRigidbody2d.AddForce (impactPower * 100f);
 			} else if (collision.gameObject.tag == "Ground_Normal") {
 				if (Direction == -1) {
 					Vector3 impactPower = new Vector2 (-1f, 1f);
 					impactPower = impactPower.normalized;
 
-					objectRigidobody2d.AddForce (impactPower * 100f);
+					objectRigidbody2d.AddForce (impactPower * 100f);
 				} else {
 					Vector3 impactPower = new Vector2 (1f, 1f);
 					impactPower = impactPower.normalized;
 
-					objectRigidobody2d.AddForce (impactPower * 100f);
+					objectRigidbody2d.AddForce (impactPower * 100f);
 				}
 				PlayJumpAnim (1);
 			}
@@ -180,7 +180,7 @@ public class LobbyCharacterPlayer : Character
 		bulletList.Clear ();
 	}
 
-	public override void AddWeaonBullet(GameObject bullet)
+	public override void AddWeaponBullet(GameObject bullet)
 	{
 		bulletList.Add (bullet);
 	}

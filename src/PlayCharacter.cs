@@ -51,7 +51,7 @@ public class PlayCharacter : Character
 		if (pauseTime > 0f) {
 			pauseTime -= Time.deltaTime;
 			if (pauseTime <= 0f && playEnable) {
-				objectRigidobody2d.constraints = RigidbodyConstraints2D.None;
+				objectRigidbody2d.constraints = RigidbodyConstraints2D.None;
 			}
 		}
 		skillWait -= Time.deltaTime;
@@ -103,8 +103,8 @@ public class PlayCharacter : Character
 	{
 		gameObject.SetActive (true);
 		transform.position = pos;
-		objectRigidobody2d.constraints = RigidbodyConstraints2D.FreezePosition;
-		objectRigidobody2d.velocity = Vector2.zero;
+		objectRigidbody2d.constraints = RigidbodyConstraints2D.FreezePosition;
+		objectRigidbody2d.velocity = Vector2.zero;
 		playEnable = false;
 		pauseTime = 0f;
 		hitList.Clear ();
@@ -118,9 +118,9 @@ public class PlayCharacter : Character
 
 	public void SetStart(float startSpeed)
 	{
-		objectRigidobody2d.constraints = RigidbodyConstraints2D.None;
+		objectRigidbody2d.constraints = RigidbodyConstraints2D.None;
 		// Blue starts on the left and red on the right, so each sets off toward the other.
-		objectRigidobody2d.velocity = new Vector2 (team == GamePlayManager.PlayerID.blue ? startSpeed : -startSpeed, 0f);
+		objectRigidbody2d.velocity = new Vector2 (team == GamePlayManager.PlayerID.blue ? startSpeed : -startSpeed, 0f);
 		playEnable = true;
 		if (ai != null) {
 			ai.SetEnable (true);
@@ -210,13 +210,13 @@ public class PlayCharacter : Character
 	{
 		pauseTime = time;
 		if (time > 0f) {
-			objectRigidobody2d.constraints = RigidbodyConstraints2D.FreezePosition;
+			objectRigidbody2d.constraints = RigidbodyConstraints2D.FreezePosition;
 		}
 	}
 
 	public void SetForce(Vector3 force)
 	{
-		objectRigidobody2d.AddForce (force);
+		objectRigidbody2d.AddForce (force);
 	}
 	#endregion
 
@@ -366,7 +366,7 @@ public class PlayCharacter : Character
 				ai.SetEnable (false);
 			}
 			// The fallen fighter stays where it was hit.
-			objectRigidobody2d.constraints = RigidbodyConstraints2D.FreezePosition;
+			objectRigidbody2d.constraints = RigidbodyConstraints2D.FreezePosition;
 			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.die);
 		} else {
 			PlayerPrefab.GetComponent<NinjaAnimation> ().Play ((int)NinjaAnimType.hit);
@@ -381,7 +381,7 @@ public class PlayCharacter : Character
 			} else if (hitInfo.impactType == Weapon.ImpactType.Horizontal) {
 				impactPower = new Vector2 (transform.position.x - hitInfo.hitPoint.x, 0f);
 			}
-			objectRigidobody2d.AddForce (impactPower.normalized * hitInfo.impactPower);
+			objectRigidbody2d.AddForce (impactPower.normalized * hitInfo.impactPower);
 		}
 		MonoBehaviourSingleton<GamePlayManager>.instance.SetHPUI (team);
 
@@ -398,7 +398,7 @@ public class PlayCharacter : Character
 		}
 	}
 
-	public override bool IsSkillEanble()
+	public override bool IsSkillEnable()
 	{
 		// Without a skill this stays false, so the AI's zero skill term asks in vain.
 		return playEnable && pauseTime <= 0f && info.skillNo > 0 && skillWait <= 0f;
@@ -444,30 +444,30 @@ public class PlayCharacter : Character
 			break;
 		case SkillType.ATFIELD:
 			// GetReduce is the percent of each hit taken away.
-			SetBuff (skill, ((SkillATField)skill).GetDuraion (lv));
+			SetBuff (skill, ((SkillATField)skill).GetDuration (lv));
 			damageRate = 1f - ((SkillATField)skill).GetReduce (lv) * 0.01f;
 			break;
 		case SkillType.THORNS:
-			SetBuff (skill, ((SkillThorns)skill).GetDuraion (lv));
+			SetBuff (skill, ((SkillThorns)skill).GetDuration (lv));
 			reflectDamage = ((SkillThorns)skill).GetDamage (lv);
 			break;
 		case SkillType.DECOY:
 			// Hits land on the afterimage left behind, which strikes back.
-			SetBuff (skill, ((SkillDecoy)skill).GetDuraion (lv));
+			SetBuff (skill, ((SkillDecoy)skill).GetDuration (lv));
 			damageRate = 0f;
 			reflectDamage = ((SkillDecoy)skill).GetDamage (lv);
 			break;
 		case SkillType.DOUBLEJUMP:
 			// A second jump in the air, with the skill's damage added to each hit while it lasts.
-			SetBuff (skill, ((SkillDoubleJump)skill).GetDuraion (lv));
+			SetBuff (skill, ((SkillDoubleJump)skill).GetDuration (lv));
 			addDamage = ((SkillDoubleJump)skill).GetDamage (lv);
-			objectRigidobody2d.AddForce (new Vector2 (0f, 100f));
+			objectRigidbody2d.AddForce (new Vector2 (0f, 100f));
 			PlayJumpAnim (1);
 			break;
 		}
 	}
 
-	public override void AddWeaonBullet(GameObject bullet)
+	public override void AddWeaponBullet(GameObject bullet)
 	{
 		bulletList.Add (bullet);
 	}

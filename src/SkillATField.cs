@@ -32,7 +32,7 @@ public class SkillATField : Skill
         return DefaultReduce * (ReduceLv[lv - 1] * 0.01f);
     }
 
-    public float GetDuraion(int lv)
+    public float GetDuration(int lv)
     {
         if (lv < 1 || lv > Duration.Length)
         {

@@ -48,7 +48,7 @@ public class SkillDecoy : Skill
     /// <summary>
     /// Levels outside 1..Length fall back to level 1.
     /// </summary>
-    public float GetDuraion(int lv)
+    public float GetDuration(int lv)
     {
         if (lv < 1 || lv > Duration.Length)
         {

@@ -29,7 +29,7 @@ public class SkillDoubleJump : Skill
         return DefaultDamage * (DamageLv[lv - 1] * 0.01f);
     }
 
-    public float GetDuraion(int lv)
+    public float GetDuration(int lv)
     {
         if (lv < 1 || lv > Duration.Length)
             lv = 1;

@@ -26,7 +26,7 @@ public class SkillFart : Skill, IWeaponCollider
     // Use this for initialization
     void Start()
     {
-        collider.eventRecervier = this;
+        collider.eventReceiver = this;
     }
 
     // Update is called once per frame
@@ -43,7 +43,7 @@ public class SkillFart : Skill, IWeaponCollider
         return DefaultDamage * (DamageLv[lv - 1] * 0.01f);
     }
 
-    public float GetDuraion(int lv)
+    public float GetDuration(int lv)
     {
         if (lv < 1 || lv > Duration.Length)
             lv = 1;
@@ -74,7 +74,7 @@ public class SkillFart : Skill, IWeaponCollider
         collider.gameObject.SetActive(false);
         this.skillLv = skillLv;
         setDamage = GetDamage(skillLv);
-        StartCoroutine(SpawnClouds(character, GetDuraion(skillLv)));
+        StartCoroutine(SpawnClouds(character, GetDuration(skillLv)));
     }
 
     void EnableEffect()

@@ -16,7 +16,7 @@ public class SkillFireRing : Skill, IWeaponCollider
     // Use this for initialization
     void Start()
     {
-        collier.eventRecervier = this;
+        collier.eventReceiver = this;
     }
 
     // Update is called once per frame
@@ -33,7 +33,7 @@ public class SkillFireRing : Skill, IWeaponCollider
         return DefaultDamage * (DamageLv[lv - 1] * 0.01f);
     }
 
-    public float GetDuraion(int lv)
+    public float GetDuration(int lv)
     {
         if (lv < 1 || lv > Duration.Length)
         {
@@ -44,7 +44,7 @@ public class SkillFireRing : Skill, IWeaponCollider
     }
 
     /// <summary>
-    /// Requires SetPlayerInfo first with skillLv in 1..Duration.Length; unlike GetDuraion, there is
+    /// Requires SetPlayerInfo first with skillLv in 1..Duration.Length; unlike GetDuration, there is
     /// no level fallback here.
     /// </summary>
     public void RunSkill()

@@ -33,7 +33,7 @@ public class SkillForce : Skill
         return defaultPower * (Power[lv - 1] * 0.01f);
     }
 
-    public float GetDuraion(int lv)
+    public float GetDuration(int lv)
     {
         if (lv < 1 || lv > Duration.Length)
         {
@@ -46,7 +46,7 @@ public class SkillForce : Skill
     public void RunSkill(int skillLv, PlayCharacter character, PlayCharacter target)
     {
         this.skillLv = skillLv;
-        StartCoroutine(RunForce(character, target, GetDuraion(skillLv)));
+        StartCoroutine(RunForce(character, target, GetDuration(skillLv)));
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ public class SkillMine : Skill, IWeaponCollider
 
     void Start()
     {
-        collider.eventRecervier = this;
+        collider.eventReceiver = this;
     }
 
     // Update is called once per frame

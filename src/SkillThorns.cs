@@ -32,7 +32,7 @@ public class SkillThorns : Skill
 	/// <summary>
 	/// Out-of-range levels fall back to the level 1 duration.
 	/// </summary>
-	public float GetDuraion(int lv)
+	public float GetDuration(int lv)
 	{
 		if (lv < 1 || lv > Duration.Length)
 			lv = 1;

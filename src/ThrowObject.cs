@@ -60,7 +60,7 @@ public class ThrowObject : MonoBehaviour , IWeaponCollider
     {
         if (collider != null)
         {
-            collider.eventRecervier = this;
+            collider.eventReceiver = this;
         }
     }
 

@@ -42,7 +42,7 @@ public class Weapon : MonoBehaviour , IWeaponCollider {
     void Start () {
         if (collider != null)
         {
-            collider.eventRecervier = this;
+            collider.eventReceiver = this;
         }
     }
 	

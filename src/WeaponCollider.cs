@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Forwards trigger hits to eventRecervier with a position, using collisionPoint if set and its own
+/// Forwards trigger hits to eventReceiver with a position, using collisionPoint if set and its own
 /// position otherwise.
 /// </summary>
 public class WeaponCollider : MonoBehaviour {
@@ -10,7 +10,7 @@ public class WeaponCollider : MonoBehaviour {
     GameObject collisionPoint;
 
     Vector3 collisionPos = Vector3.zero;
-    public IWeaponCollider eventRecervier;
+    public IWeaponCollider eventReceiver;
 	// Use this for initialization
 	void Start () {
 		
@@ -24,7 +24,7 @@ public class WeaponCollider : MonoBehaviour {
     private void OnTriggerEnter2D(Collider2D collision)
     {
         // Nothing is sent until an owner registers itself as receiver in its Start.
-        if(eventRecervier != null)
+        if(eventReceiver != null)
         {
             if (collisionPoint != null)
             {
@@ -34,7 +34,7 @@ public class WeaponCollider : MonoBehaviour {
             {
                 collisionPos = gameObject.transform.position;
             }
-            eventRecervier.OnCollisionEvent(collision, collisionPos);
+            eventReceiver.OnCollisionEvent(collision, collisionPos);
         }
     }
 }

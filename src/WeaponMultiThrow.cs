@@ -25,7 +25,7 @@ public class WeaponMultiThrow : WeaponThrow {
 				GameObject bulletInstance = GameObjectPool.instance.GetItem(Bullet);
 				bulletInstance.SetActive(true);
 				bulletInstance.transform.position = Muzzle.transform.position;
-				player.AddWeaonBullet(bulletInstance);
+				player.AddWeaponBullet(bulletInstance);
 				Vector3 throwDir = Vector3.zero;
 				if (player.GetDirection == -1)
 				{

@@ -39,7 +39,7 @@ Weapon
             GameObject bulletInstance = GameObjectPool.instance.GetItem(Bullet);
             bulletInstance.SetActive(true);
             bulletInstance.transform.position = Muzzle.transform.position;
-            player.AddWeaonBullet(bulletInstance);
+            player.AddWeaponBullet(bulletInstance);
             Vector3 throwDir = Vector3.zero;
             if (player.GetDirection == -1)
             {
@@ -61,7 +61,7 @@ Weapon
             // The boomerang is not activated here, so the pool item must come back active.
             GameObject bulletInstance = GameObjectPool.instance.GetItem(Bullet);
             bulletInstance.transform.position = Muzzle.transform.position;
-            player.AddWeaonBullet(bulletInstance);
+            player.AddWeaponBullet(bulletInstance);
 
             Vector3 dir = Vector3.zero;
             if (player.GetDirection == -1)
