@@ -274,7 +274,7 @@ public class UIPopupManager : MonoBehaviour
 		Pop_IdleReward.GetComponent<UIPopup_IdleRewardInfo>().Open(slotNo, gold, gem);
 	}
 
-	public void OpenPopup_CardRefersh(Action<int> result)
+	public void OpenPopup_CardRefresh(Action<int> result)
 	{
 		OpenPopup(Pop_CardRefresh);
 		Pop_CardRefresh.GetComponent<UIPopup_CardRefresh>().Open(result);

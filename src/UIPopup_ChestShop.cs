@@ -210,7 +210,7 @@ public class UIPopup_ChestShop : UIPopup
 
 	public void OnRefershCard()
     {
-		MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_CardRefersh(delegate (int result) {
+		MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_CardRefresh(delegate (int result) {
 			if (result == 1)
 			{
 				SetCardList(true);
