@@ -897,7 +897,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         // 유휴 보상 시간 체크
         float CheckLobbyIdleRewardSec = 28800f;
         {
-            foreach (KeyValuePair<int, TableLobbyStageTrainingInfo> training in TableManager.instance.lobbyTraiingInfo)
+            foreach (KeyValuePair<int, TableLobbyStageTrainingInfo> training in TableManager.instance.lobbyTrainingInfo)
             {
                 // The table keys start at 1 and the user's training slots start at 0, so the key
                 // is shifted down by one.
@@ -993,7 +993,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
             var checkTime = TimeManager.instance.GetCurrentTime() - UserDataManager.instance.GetLogoutTime();
             if (checkTime > 0)
             {
-                foreach (KeyValuePair<int, TableLobbyStageTrainingInfo> training in TableManager.instance.lobbyTraiingInfo)
+                foreach (KeyValuePair<int, TableLobbyStageTrainingInfo> training in TableManager.instance.lobbyTrainingInfo)
                 {
                     var userTraining = UserDataManager.instance.GetLobbyTrainingCharacterInfo(training.Key - 1);
                     if (userTraining != null && userTraining.characterNo > 0)

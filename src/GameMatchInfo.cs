@@ -65,7 +65,7 @@ public class FindChestInfo
     /// </summary>
     public int probSum;
     public int currentAmount;
-    public bool isNewAccuire;
+    public bool isNewAcquire;
     public string goods;
     public int getAmount;
 }

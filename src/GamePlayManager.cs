@@ -704,7 +704,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 		this.gameResultInfo.cardNo = 0;
 		this.gameResultInfo.cardAmount = 0;
 		this.gameResultInfo.currentAmount = 0;
-		this.gameResultInfo.newCardAccuire = false;
+		this.gameResultInfo.newCardAcquire = false;
 		// Records the blue character in use when the match ended.
 		this.gameResultInfo.characterNo = this.matchInfo.characterListBlue[0][this.PlayerBlueList[0].GetUseCharacterCount()].characterNo;
 		this.gameResultInfo.rankData = false;
@@ -817,7 +817,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 								UserCharacterInfo characterInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(worldTourInfo.RewardCardNo);
 								if (characterInfo == null)
 								{
-									this.gameResultInfo.newCardAccuire = true;
+									this.gameResultInfo.newCardAcquire = true;
 								}
 								else
 								{
@@ -834,7 +834,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager>
 								}
 								else
 								{
-									this.gameResultInfo.newCardAccuire = true;
+									this.gameResultInfo.newCardAcquire = true;
 								}
 								Immortal<UserDataManager>.instance.AddSkillAmount(worldTourInfo.RewardCardNo, worldTourInfo.RewardCardAmount);
 							}

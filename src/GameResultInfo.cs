@@ -15,7 +15,7 @@ public struct GameResultInfo
     public int cardNo;
     public int cardAmount;
     public int currentAmount;
-    public bool newCardAccuire;
+    public bool newCardAcquire;
     public int characterNo;
     public bool rankData;
     public int rankScore;

@@ -23,7 +23,7 @@ public class TableManager : MonoBehaviourSingleton<TableManager>
     /// Holds the step missions (Category 1) and the complete-all rewards (Category 2).
     /// </summary>
     public Dictionary<int, TableDailyMissionInfo> DailyStepMissionList;
-    public Dictionary<int, TableLobbyStageTrainingInfo> lobbyTraiingInfo;
+    public Dictionary<int, TableLobbyStageTrainingInfo> lobbyTrainingInfo;
     public TableChestShopInfo RemoveAdsProductInfo;
 
     Dictionary<int, TableChestInfo> chestList;
@@ -57,7 +57,7 @@ public class TableManager : MonoBehaviourSingleton<TableManager>
         ShopProductList = Load<TableShopInfo>("Shop").ToDictionary(r => r.ProductNo);
         RotationAdRewardList = Load<TableRotationAdRewardInfo>("RotationAdReward").ToDictionary(r => r.RewardNo);
         DailyStepMissionList = Load<TableDailyMissionInfo>("DailyMission").ToDictionary(r => r.MissionNo);
-        lobbyTraiingInfo = Load<TableLobbyStageTrainingInfo>("LobbyStageTraining").ToDictionary(r => r.StageNo);
+        lobbyTrainingInfo = Load<TableLobbyStageTrainingInfo>("LobbyStageTraining").ToDictionary(r => r.StageNo);
         RemoveAdsProductInfo = ChestShopProductList.Values.FirstOrDefault(r => r.ItemType == GameObjectType.removeAds);
         chestList = Load<TableChestInfo>("Chest").ToDictionary(r => r.chestNo);
         chestRewardList = Load<TableChestRewardInfo>("ChestReward");
@@ -150,7 +150,7 @@ public class TableManager : MonoBehaviourSingleton<TableManager>
     public TableLobbyStageTrainingInfo GetLobbyStageTrainingInfo(int slotIndex)
     {
         TableLobbyStageTrainingInfo info;
-        return lobbyTraiingInfo.TryGetValue(slotIndex + 1, out info) ? info : null;
+        return lobbyTrainingInfo.TryGetValue(slotIndex + 1, out info) ? info : null;
     }
 
     public TableChestInfo GetChestInfo(int chestNo)
@@ -188,9 +188,9 @@ public class TableManager : MonoBehaviourSingleton<TableManager>
             info.probSum = probSum;
             info.goods = row.Goods;
             if (row.ItemType == GameObjectType.skill)
-                info.isNewAccuire = Immortal<UserDataManager>.instance.GetSkillInfo(row.Item) == null;
+                info.isNewAcquire = Immortal<UserDataManager>.instance.GetSkillInfo(row.Item) == null;
             else if (row.ItemType == GameObjectType.character)
-                info.isNewAccuire = Immortal<UserDataManager>.instance.GetCharacterInfo(row.Item) == null;
+                info.isNewAcquire = Immortal<UserDataManager>.instance.GetCharacterInfo(row.Item) == null;
             result.Add(info);
         }
         return result;

@@ -54,7 +54,7 @@ public class UIItem_ChestReward : MonoBehaviour {
         else if(ItemInfo.ItemType == GameObjectType.skill)
         {
             roullettItem.SetInfoCharacter(ItemInfo.ItemType, ItemInfo.Item, ItemInfo.Amount, true);
-            if (ItemInfo.isNewAccuire == false)
+            if (ItemInfo.isNewAcquire == false)
             {
 
                 Immortal<UserDataManager>.instance.GetSkillAttachCharacter(ItemInfo.Item);

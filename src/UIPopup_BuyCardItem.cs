@@ -155,7 +155,7 @@ public class UIPopup_BuyCardItem : UIPopup
 			resultItem.GetComponent<UIRoulettItem> ().SetInfoCharacter (ItemInfo.ItemType, ItemInfo.Item, ItemInfo.Amount, false);
 			characterNo = ItemInfo.Item;
 
-			if (ItemInfo.isNewAccuire) {
+			if (ItemInfo.isNewAcquire) {
 				animType = AnimType.new_character;
 			} else {
 				animType = AnimType.character;
@@ -177,7 +177,7 @@ public class UIPopup_BuyCardItem : UIPopup
 		{			
 			resultItem.GetComponent<UIRoulettItem> ().SetInfoCharacter (ItemInfo.ItemType, ItemInfo.Item, ItemInfo.Amount, false);
 
-			if (ItemInfo.isNewAccuire) {
+			if (ItemInfo.isNewAcquire) {
 				animType = AnimType.newskill; //new
 			} else {
 				// A value of -1 or below means no character holds the skill, so the skill-only

@@ -276,7 +276,7 @@ public class UIPopup_ChestOpen : UIPopup
 			// Newly acquired skills get the intro animation. Otherwise the result depends on
 			// whether a character holds the skill: characterNo > -1 means attached, so that character's
 			// panel is shown.
-			if (findChestInfo.isNewAccuire)
+			if (findChestInfo.isNewAcquire)
 			{
 				animType = AnimType.newskill;
 			}

@@ -437,7 +437,7 @@ public class UIPopup_GameResult : UIPopup
         findChestInfo.Amount = resultInfo.cardAmount;
         findChestInfo.probSum = 0;
         findChestInfo.currentAmount = resultInfo.currentAmount;
-        findChestInfo.isNewAccuire = resultInfo.newCardAccuire;
+        findChestInfo.isNewAcquire = resultInfo.newCardAcquire;
 
         gameObject.SetActive(false);
         MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_CardOpen(findChestInfo, () =>
