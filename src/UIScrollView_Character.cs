@@ -21,7 +21,7 @@ public class UIScrollView_Character : UIScrollViewBase
     {
         foreach (KeyValuePair<int, TableCharacterInfo> info in MonoBehaviourSingleton<TableManager>.instance.CharacterList)
         {
-            GameObject listItem = Instantiate(item) as GameObject;
+            GameObject listItem = Instantiate(item);
             listItem.SetActive(true);
             listItem.GetComponent<UIScrollItem_Character>().InitItem(itemList.Count, info.Value);
             listItem.transform.SetParent(contentsParent.transform);

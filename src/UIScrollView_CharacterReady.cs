@@ -20,7 +20,7 @@ public class UIScrollView_CharacterReady : MonoBehaviour
 
     public void AddItem(int characterNo)
     {
-        GameObject listItem = Instantiate(item) as GameObject;
+        GameObject listItem = Instantiate(item);
         listItem.SetActive(true);
         listItem.GetComponent<UICardCharacter>().SetInfo(characterNo);
         listItem.transform.SetParent(contentsParent.transform);

@@ -43,7 +43,7 @@ public class UIScrollView_Rank : UIScrollViewBase
         {
             if (i == itemList.Count)
             {
-                GameObject listItem = Instantiate(item) as GameObject;
+                GameObject listItem = Instantiate(item);
                 listItem.SetActive(true);
                 listItem.transform.SetParent(contentsParent.transform);
                 listItem.transform.localPosition = new Vector3(0f, -i * itemSpace, 0f);

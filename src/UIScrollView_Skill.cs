@@ -19,7 +19,7 @@ public class UIScrollView_Skill : UIScrollViewBase
     {
         foreach (KeyValuePair<int, List<TableSkillInfo>> info in MonoBehaviourSingleton<TableManager>.instance.SkillList)
         {
-            GameObject listItem = Instantiate(item) as GameObject;
+            GameObject listItem = Instantiate(item);
             listItem.SetActive(true);
             listItem.GetComponent<UICardSkill>().SetInfo(info.Key);
             listItem.transform.SetParent(contentsParent.transform);

@@ -17,7 +17,7 @@ public class UIScrollView_WorldTourRound : UIScrollViewBase
     {
         foreach (KeyValuePair<int, TableWorldTourInfo> info in MonoBehaviourSingleton<TableManager>.instance.WorldTourList)
         {
-            GameObject listItem = Instantiate(item) as GameObject;
+            GameObject listItem = Instantiate(item);
             listItem.SetActive(true);
             listItem.GetComponent<UIScrollItem_WorldTourRound>().InitItem(info.Value);
             listItem.transform.SetParent(contentsParent.transform);
