@@ -98,15 +98,15 @@ public class UIStageSlotInfo : MonoBehaviour
 
             // An unlocked slot with no character shows the empty state, which invites equipping
             // one.
-            var characterInfo = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
-            if(characterInfo == null)
+            var trainingCharacter = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
+            if(trainingCharacter == null)
             {
                 UnLock.SetActive(true);
                 Equip.SetActive(false);
             }
             else
             {
-                SetTraining(characterInfo.characterNo);
+                SetTraining(trainingCharacter.characterNo);
             }
         }
     }
@@ -151,14 +151,14 @@ public class UIStageSlotInfo : MonoBehaviour
 
     void SetCurrentAmount()
     {
-        var t = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
-        if(t != null)
+        var trainingCharacter = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
+        if(trainingCharacter != null)
         {
-            Amount.text = t.saveGoldAmount + "/" + trainingInfo.MaxSaveGoldAmount;
+            Amount.text = trainingCharacter.saveGoldAmount + "/" + trainingInfo.MaxSaveGoldAmount;
 
             // Max replaces the number only on exact equality, so an amount above the cap still
             // shows as a number.
-            if(t.saveGoldAmount == trainingInfo.MaxSaveGoldAmount)
+            if(trainingCharacter.saveGoldAmount == trainingInfo.MaxSaveGoldAmount)
             {
                 Max.SetActive(true);
                 Amount.gameObject.SetActive(false);
@@ -172,9 +172,9 @@ public class UIStageSlotInfo : MonoBehaviour
             // The gauge slides up over 85% of its height. Example: with a height of 100 and the
             // store half full, y = 0.5 * 85 - 85 = -42.5, and a full store reaches 0.
             var size = GoldGauge.GetComponent<RectTransform>().rect.height * 0.85f;
-            var tPos = GoldGauge.transform.localPosition;
-            tPos.y = (float)t.saveGoldAmount/(float)trainingInfo.MaxSaveGoldAmount * size - size;
-            GoldGauge.transform.localPosition = tPos;
+            var gaugePos = GoldGauge.transform.localPosition;
+            gaugePos.y = (float)trainingCharacter.saveGoldAmount/(float)trainingInfo.MaxSaveGoldAmount * size - size;
+            GoldGauge.transform.localPosition = gaugePos;
         }
     }
 
@@ -195,10 +195,10 @@ public class UIStageSlotInfo : MonoBehaviour
             {
                 // Equip is active only after SetTraining, which is reached when a character info
                 // exists for this slot.
-                var characterInfo = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
+                var trainingCharacter = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
                 UIMessage message = new UIMessage();
                 message.messageID = UIMessageDefine.SelectCharacterFromTraining;
-                message.param1 = characterInfo.characterNo;
+                message.param1 = trainingCharacter.characterNo;
 
                 Immortal<UIMessageProcess>.instance.ProcessMessage(message);
 
@@ -216,13 +216,13 @@ public class UIStageSlotInfo : MonoBehaviour
     public void OnHarvest()
     {
         // 수확
-        var characterInfo = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
-        if(characterInfo != null)
+        var trainingCharacter = Immortal<UserDataManager>.instance.GetLobbyTrainingCharacterInfo(slotNo);
+        if(trainingCharacter != null)
         {
             // The reward popup opens only when some gold or gem has been stored.
-            if (characterInfo.saveGoldAmount > 0 || characterInfo.saveGemAmount > 0)
+            if (trainingCharacter.saveGoldAmount > 0 || trainingCharacter.saveGemAmount > 0)
             {
-                MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_TrainingRewardInfo(slotNo, characterInfo.saveGoldAmount, characterInfo.saveGemAmount);
+                MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_TrainingRewardInfo(slotNo, trainingCharacter.saveGoldAmount, trainingCharacter.saveGemAmount);
             }
         }
     }
