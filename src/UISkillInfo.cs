@@ -61,21 +61,21 @@ public class UISkillInfo : MonoBehaviour
 
             // Each skill has one row per level; row 0 holds the icon, and row lv holds the cost of
             // the next upgrade.
-            var t = MonoBehaviourSingleton<TableManager>.instance.SkillList[skillNo];
-            skillicon.sprite = Resources.Load<Sprite>(t[0].UI);
+            var skillRows = MonoBehaviourSingleton<TableManager>.instance.SkillList[skillNo];
+            skillicon.sprite = Resources.Load<Sprite>(skillRows[0].UI);
 
             // 최대 레벨 체크
             upgradeEnable = false;
             // Example: with 5 rows, level 5 or higher shows MAX and a full bar, while level 4
             // reads row 4 for its requirement.
-            if(lv+1 > t.Count)
+            if(lv+1 > skillRows.Count)
             {
                 CurrentFillAmount.fillAmount = 1.0f;
                 CardAmount.text = amount.ToString() + "/MAX";
             }
             else
             {
-                var currentSkill = t[lv];
+                var currentSkill = skillRows[lv];
 
                 upgradeNeedAmount = currentSkill.UpgradeAmount;
                 upgradeResAmount = currentSkill.Price;

@@ -62,26 +62,26 @@ public class UISkillPart : MonoBehaviour
             // button state on screen.
             if(MonoBehaviourSingleton<TableManager>.instance.SkillList.ContainsKey(skillNo))
             {
-                List<TableSkillInfo> sinfo = MonoBehaviourSingleton<TableManager>.instance.SkillList[skillNo];
+                List<TableSkillInfo> skillRows = MonoBehaviourSingleton<TableManager>.instance.SkillList[skillNo];
 
                 // Name and description come from the level-0 row, and the font size follows the
                 // localized entry.
-                var t1 = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(sinfo[0].Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-                if(t1 != null)
+                var nameWord = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(skillRows[0].Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+                if(nameWord != null)
                 {
-                    skillName.text = t1.Text;
-                    skillName.fontSize = t1.FontSize;
+                    skillName.text = nameWord.Text;
+                    skillName.fontSize = nameWord.FontSize;
                 }
                 else
                 {
                     skillName.text = "no data";
                 }
 
-                var t2 = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(sinfo[0].Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
-                if (t2 != null)
+                var descWord = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(skillRows[0].Desc, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
+                if (descWord != null)
                 {
-                    skillDesc.text = t2.Text;
-                    skillDesc.fontSize = t2.FontSize;
+                    skillDesc.text = descWord.Text;
+                    skillDesc.fontSize = descWord.FontSize;
                 }
                 else
                 {
