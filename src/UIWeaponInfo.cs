@@ -30,17 +30,17 @@ public class UIWeaponInfo : MonoBehaviour
     }
 
     // 셋팅
-    public void SetInfo(int weaponNo)
+    public void SetInfo(int characterNo)
     {
-        UserCharacterInfo characterInfo = UserDataManager.instance.GetCharacterInfo(weaponNo);
+        UserCharacterInfo characterInfo = UserDataManager.instance.GetCharacterInfo(characterNo);
         if (characterInfo != null)
         {
             int upgradeLevel = characterInfo.weaponLv;
             int amount = characterInfo.weaponAmount;
 
-            TableCharacterInfo table = TableManager.instance.CharacterList[weaponNo];
+            TableCharacterInfo tableCharacter = TableManager.instance.CharacterList[characterNo];
 
-            List<TableWeaponInfo> weaponInfos = TableManager.instance.WeaponList[table.WeaponNo];
+            List<TableWeaponInfo> weaponInfos = TableManager.instance.WeaponList[tableCharacter.WeaponNo];
 
             upgradeEnable = false;
 
