@@ -186,7 +186,7 @@ public class UIWeaponUpgradePart : MonoBehaviour
         {
             if (Immortal<UserDataManager>.instance.GetGold() < upgradeResAmount)
             {
-                MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_Shop(12);
+                MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_Shop((int)ItemPriceType.gold);
                 return;
             }
 
