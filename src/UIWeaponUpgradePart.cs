@@ -84,8 +84,8 @@ public class UIWeaponUpgradePart : MonoBehaviour
             int weaponLv = characterInfo.weaponLv;
             int currentAmount = characterInfo.weaponAmount;
 
-            TableCharacterInfo data = MonoBehaviourSingleton<TableManager>.instance.CharacterList[characterNo];
-            List<TableWeaponInfo> weaponData = MonoBehaviourSingleton<TableManager>.instance.WeaponList[data.WeaponNo];
+            TableCharacterInfo tableCharacter = MonoBehaviourSingleton<TableManager>.instance.CharacterList[characterNo];
+            List<TableWeaponInfo> weaponData = MonoBehaviourSingleton<TableManager>.instance.WeaponList[tableCharacter.WeaponNo];
 
             LanguageInfo languageInfo = MonoBehaviourSingleton<TableManager>.instance.GetLanguageWord(weaponData[0].Name, MonoBehaviourSingleton<GameManager>.instance.GetLanguageType);
             if (languageInfo != null)
