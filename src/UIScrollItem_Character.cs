@@ -71,16 +71,16 @@ public class UIScrollItem_Character : MonoBehaviour
         }
         else
         {
-            UserCharacterInfo info = Immortal<UserDataManager>.instance.GetCharacterInfo(this.info.No);
-            if (info != null)
+            UserCharacterInfo userInfo = Immortal<UserDataManager>.instance.GetCharacterInfo(this.info.No);
+            if (userInfo != null)
             {
                 character.material = MonoBehaviourSingleton<UIManager>.instance.GetUIMaterial(0);
 
                 // A skill01 of 0 or less means no skill, so the icon stays hidden.
-                if (info.skill01 > 0)
+                if (userInfo.skill01 > 0)
                 {
                     skill.SetActive(true);
-                    skill_Icon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetSkillUI(info.skill01));
+                    skill_Icon.sprite = Resources.Load<Sprite>(MonoBehaviourSingleton<TableManager>.instance.GetSkillUI(userInfo.skill01));
                 }
             }
             else
