@@ -188,47 +188,47 @@ public class UIScrollViewBase : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 
         // Items farther than 100 units from this object are never selected; if none is closer, the
         // current selection is left unchanged.
-        var distance = 100.0f;
-        var select = -1;
+        var nearestDistance = 100.0f;
+        var nearestIndex = -1;
         for (var i = 0; i < totalItemCount; i++)
         {
-            var tempItem = GetSelectItem(i);
+            var candidate = GetSelectItem(i);
             // Missing or inactive items are skipped, so pooled or hidden entries cannot win
             // selection.
-            if (tempItem == null || tempItem.activeSelf == false)
+            if (candidate == null || candidate.activeSelf == false)
             {
                 continue;
             }
 
-            var tempDistance = 0.0f;
+            var candidateDistance = 0.0f;
 
             if (scrollType == scrollDir.horizontal)
             {
-                tempDistance = Mathf.Abs(myPos - tempItem.transform.position.x);
+                candidateDistance = Mathf.Abs(myPos - candidate.transform.position.x);
             }
             else if (scrollType == scrollDir.vertical)
             {
-                tempDistance = Mathf.Abs(myPos - tempItem.transform.position.y);
+                candidateDistance = Mathf.Abs(myPos - candidate.transform.position.y);
             }
 
-            if (tempDistance < distance)
+            if (candidateDistance < nearestDistance)
             {
-                select = i;
-                distance = tempDistance;
+                nearestIndex = i;
+                nearestDistance = candidateDistance;
             }
         }
 
-        if (select < 0)
+        if (nearestIndex < 0)
         {
             return;
         }
 
-        var t = GetSelectItem(select);
+        var nearestItem = GetSelectItem(nearestIndex);
         // Compares by object identity against selectItem, which this base never assigns; the
         // subclass is expected to keep it in step within ChangeSelectItem.
-        if (t != selectItem)
+        if (nearestItem != selectItem)
         {
-            ChangeSelectItem(select);
+            ChangeSelectItem(nearestIndex);
         }
     }
 
