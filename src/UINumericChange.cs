@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class UINumericChange : MonoBehaviour
 {
     Text textField;
-    Coroutine ShowTotalScore;
+    Coroutine countCoroutine;
 
     void Awake()
     {
@@ -30,17 +30,17 @@ public class UINumericChange : MonoBehaviour
         if (current == number)
             return;
 
-        if (ShowTotalScore != null)
-            StopCoroutine(ShowTotalScore);
+        if (countCoroutine != null)
+            StopCoroutine(countCoroutine);
 
-        ShowTotalScore = StartCoroutine(ShowScore(current, number));
+        countCoroutine = StartCoroutine(CountNumber(current, number));
     }
 
     /// <summary>
     /// Counts from current to number over about 0.2 seconds in 1/60 steps, then writes the exact
     /// target so truncation cannot leave it short.
     /// </summary>
-    IEnumerator ShowScore(int current, int number)
+    IEnumerator CountNumber(int current, int number)
     {
         float time = 0.0f;
 
