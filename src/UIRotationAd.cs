@@ -70,11 +70,11 @@ public class UIRotationAd : MonoBehaviour
 
         // Seconds left until claimable: start time plus the table wait minus now. Example: start
         // 1000, wait 3600, now 2000 gives 2600 seconds.
-        int time = info.startTime + rInfo.WaitTime - MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime();
+        int remainSeconds = info.startTime + rInfo.WaitTime - MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime();
 
         Amount.text = "x" + rInfo.Amount.ToString();
 
-        if(time <= 0)
+        if(remainSeconds <= 0)
         {
             ButtonClaim.SetActive(true);
             Disable.SetActive(false);
@@ -89,7 +89,7 @@ public class UIRotationAd : MonoBehaviour
             if (timer != null)
                 StopCoroutine(timer);
 
-            timer = StartCoroutine(StartWait(time));
+            timer = StartCoroutine(StartWait(remainSeconds));
         }
 
         showAdsFlag = false;
@@ -186,9 +186,9 @@ public class UIRotationAd : MonoBehaviour
 
         RemainTime.text = string.Format("{0:D2}", hour) + ":" + string.Format("{0:D2}", min) + ":" + string.Format("{0:D2}", sec);
 
-        int currentTime = waitTime;
+        int shownSeconds = waitTime;
 
-        float time = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
+        float lastGameTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
 
         do
         {
@@ -196,12 +196,12 @@ public class UIRotationAd : MonoBehaviour
 
             // Game time is sampled each tick, so the countdown follows the TimeManager clock
             // rather than the wait interval.
-            float deltaTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - time;
-            time = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
+            float deltaTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime() - lastGameTime;
+            lastGameTime = MonoBehaviourSingleton<TimeManager>.instance.GetGameTime();
 
             waitTimesecond -= deltaTime;
 
-            if ((int)waitTimesecond != currentTime)
+            if ((int)waitTimesecond != shownSeconds)
             {
                 hour = (int)(waitTimesecond / 3600);
                 min = (int)((waitTimesecond % 3600) / 60);
@@ -212,9 +212,9 @@ public class UIRotationAd : MonoBehaviour
 
             // The loop ends once the truncated remainder reaches 0, so up to one second of
             // fractional time may be left when claiming opens.
-            currentTime = (int)waitTimesecond;
+            shownSeconds = (int)waitTimesecond;
         }
-        while (currentTime > 0);
+        while (shownSeconds > 0);
 
         yield return new WaitForSeconds(0.1f);
 
