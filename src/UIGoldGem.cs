@@ -246,10 +246,10 @@ public class UIGoldGem : MonoBehaviour
     /// Every call starts its own timer, so a quick second change can be hidden by the first timer
     /// before its five seconds are up.
     /// </summary>
-    private IEnumerator WaitDisableEffect( GameObject obj, GameObject effect )
+    private IEnumerator WaitDisableEffect( GameObject popup, GameObject effect )
     {
         yield return new WaitForSeconds( 5.0f );
-        obj.SetActive( false );
+        popup.SetActive( false );
         effect.SetActive( false );
     }
 
