@@ -124,9 +124,9 @@ public class UIGoodsList : MonoBehaviourSingleton<UIGoodsList> {
         }
         else
         {
-            var go = new List<GameObject>();
-            go.Add(goods);
-            goodsList.Add(goodsName, go);
+            var pool = new List<GameObject>();
+            pool.Add(goods);
+            goodsList.Add(goodsName, pool);
         }
     }
 }
