@@ -59,7 +59,7 @@ public class UIMissionInfo : MonoBehaviour
        
         TableDailyMissionInfo info = MonoBehaviourSingleton<TableManager>.instance.DailyStepMissionList[missionInfo.MissionNo];
         int record = missionInfo.MissionRecord;
-        int successCondi = info.SuccessCondition;
+        int successCondition = info.SuccessCondition;
 
         // A completed mission shows only the waiting panel and skips all reward and progress
         // setup.
@@ -101,7 +101,7 @@ public class UIMissionInfo : MonoBehaviour
 
         // Once the record meets the condition the claim button replaces the progress bar; a record
         // above the condition is still claimable.
-        if (record >= successCondi )
+        if (record >= successCondition )
         {
             ButtonClaim.SetActive(true);
             Progress.SetActive(false);
