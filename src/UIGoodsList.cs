@@ -18,7 +18,7 @@ public class UIGoodsList : MonoBehaviourSingleton<UIGoodsList> {
     public GameObject SetGoodsItem(GameObject Goods, string goodsName)
     {
         GameObject Item = null;
-        var render = true;
+        var needNewItem = true;
         if(Goods.transform.childCount > 0)
         {
             Item = Goods.transform.GetChild(0).gameObject;
@@ -29,10 +29,10 @@ public class UIGoodsList : MonoBehaviourSingleton<UIGoodsList> {
             }
             else
             {
-                render = false;
+                needNewItem = false;
             }
         }
-        if(render)
+        if(needNewItem)
         {
             Item = GetGoodsItem(goodsName);
             Item.SetActive(true);
@@ -52,7 +52,7 @@ public class UIGoodsList : MonoBehaviourSingleton<UIGoodsList> {
     public GameObject SetGoodsItem(GameObject Goods, GameObject createGoods)
     {
         GameObject Item = null;
-        var render = true;
+        var needNewItem = true;
         if(Goods.transform.childCount > 0)
         {
             Item = Goods.transform.GetChild(0).gameObject;
@@ -62,10 +62,10 @@ public class UIGoodsList : MonoBehaviourSingleton<UIGoodsList> {
             }
             else
             {
-                render = false;
+                needNewItem = false;
             }
         }
-        if(render)
+        if(needNewItem)
         {
             Item = GetGoodsItem(createGoods.name);
             Item.SetActive(true);
