@@ -42,7 +42,7 @@ public class UIPopup_CardRefresh : UIPopup {
 		// With too few gems the shop opens instead, and nothing is spent or reported.
 		if (Immortal<UserDataManager> .instance.GetGem() < gemAmount)
 		{
-			MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_Shop(11);
+			MonoBehaviourSingleton<UIManager>.instance.GetPopup.OpenPopup_Shop((int)ItemPriceType.gem);
 			return;
 		}
 
