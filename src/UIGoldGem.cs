@@ -116,9 +116,9 @@ public class UIGoldGem : MonoBehaviour
         }
     }
 
-    public void SetEnable( bool flag )
+    public void SetEnable( bool isEnable )
     {
-        enable = flag;
+        enable = isEnable;
     }
 
     public bool GetEnable()

@@ -105,7 +105,7 @@ public class UIPopup_ChestOpen2 : UIPopup
 		createGoods.transform.localScale = Vector3.one;
 		createGoods.GetComponent<Animation>().Play("UI_Goods_Chest_Free_Open_01");
 		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(rank: false, gold: true, gem: true);
-		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(flag: false);
+		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(isEnable: false);
 		// In the tutorial, the reward pick is handed to the tutorial manager once the chest-open
 		// animation has finished.
 		if (MonoBehaviourSingleton<GameManager>.instance.IsTutorialState)
