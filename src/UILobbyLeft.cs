@@ -176,7 +176,7 @@ public class UILobbyLeft : UILobby
 			MonoBehaviourSingleton<GameManager>.instance.SetLobbyStage(1);
 			if (MonoBehaviourSingleton<BannerManager>.IsInstance())
 			{
-				MonoBehaviourSingleton<BannerManager>.instance.ShowVideoBanner(isOn: true);
+				MonoBehaviourSingleton<BannerManager>.instance.ShowVideoBanner(true);
 			}
 			break;
 		case UIMain.UIPage.page_CharacterSelect:
@@ -238,7 +238,7 @@ public class UILobbyLeft : UILobby
 			}
 			if (MonoBehaviourSingleton<BannerManager>.IsInstance())
 			{
-				MonoBehaviourSingleton<BannerManager>.instance.ShowVideoBanner(isOn: false);
+				MonoBehaviourSingleton<BannerManager>.instance.ShowVideoBanner(false);
 			}
 			break;
 		case UIMain.UIPage.page_CharacterUpgrade:
@@ -287,7 +287,7 @@ public class UILobbyLeft : UILobby
 			Immortal<UIMessageProcess>.instance.ProcessMessage(message);
 			if (MonoBehaviourSingleton<BannerManager>.IsInstance())
 			{
-				MonoBehaviourSingleton<BannerManager>.instance.ShowVideoBanner(isOn: false);
+				MonoBehaviourSingleton<BannerManager>.instance.ShowVideoBanner(false);
 			}
 			break;
 		}
@@ -381,7 +381,7 @@ public class UILobbyLeft : UILobby
 				{
 					StopCoroutine(startButtonEnableCo);
 				}
-				startButtonEnableCo = StartCoroutine(ButtonStartPlayAnim(enable: true));
+				startButtonEnableCo = StartCoroutine(ButtonStartPlayAnim(true));
 				playReady = true;
 			}
 			CharacterReadyList.AddItem(message.param1);
@@ -405,7 +405,7 @@ public class UILobbyLeft : UILobby
 				{
 					StopCoroutine(startButtonEnableCo);
 				}
-				startButtonEnableCo = StartCoroutine(ButtonStartPlayAnim(enable: false));
+				startButtonEnableCo = StartCoroutine(ButtonStartPlayAnim(false));
 				playReady = false;
 			}
 			if (MonoBehaviourSingleton<GameManager>.instance.GetGameMode() == GameManager.GameMode.Mode_TagMatch)
@@ -445,7 +445,7 @@ public class UILobbyLeft : UILobby
 				{
 					StopCoroutine(startButtonEnableCo);
 				}
-				startButtonEnableCo = StartCoroutine(ButtonStartPlayAnim(enable: true));
+				startButtonEnableCo = StartCoroutine(ButtonStartPlayAnim(true));
 				playReady = true;
 			}
 		}

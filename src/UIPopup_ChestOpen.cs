@@ -191,7 +191,7 @@ public class UIPopup_ChestOpen : UIPopup
 		closePopup = finish;
 		GameObject bgTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
 		bgTransition.transform.SetParent(base.gameObject.transform);
-		bgTransition.SetActive(value: true);
+		bgTransition.SetActive(true);
 		bgTransition.transform.SetSiblingIndex(0);
 		bgTransition.GetComponent<Animation>().Play("UI_BG_Transition_Open_01");
 		// Only the first child is destroyed, so exactly one previous chest model is expected under
@@ -201,7 +201,7 @@ public class UIPopup_ChestOpen : UIPopup
 			UnityEngine.Object.Destroy(goods.transform.GetChild(0).gameObject);
 		}
 		chestGoods = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab\\UI\\Goods\\" + ItemInfo.goods.name));
-		chestGoods.SetActive(value: true);
+		chestGoods.SetActive(true);
 		chestGoods.transform.SetParent(goods.transform);
 		chestGoods.transform.localPosition = Vector3.zero;
 		chestGoods.transform.localScale = Vector3.one;
@@ -335,11 +335,11 @@ public class UIPopup_ChestOpen : UIPopup
 				{
 					if (j < characterLevel - 1)
 					{
-						characterLvStarList[j].SetActive(value: true);
+						characterLvStarList[j].SetActive(true);
 					}
 					else
 					{
-						characterLvStarList[j].SetActive(value: false);
+						characterLvStarList[j].SetActive(false);
 					}
 				}
 				// Only the kind that was won uses the chest's currentAmount. The other bars show
@@ -385,11 +385,11 @@ public class UIPopup_ChestOpen : UIPopup
 				{
 					if (k < weaponLevel - 1)
 					{
-						weaponLvStarList[k].SetActive(value: true);
+						weaponLvStarList[k].SetActive(true);
 					}
 					else
 					{
-						weaponLvStarList[k].SetActive(value: false);
+						weaponLvStarList[k].SetActive(false);
 					}
 				}
 				if (animType == AnimType.weapon)
@@ -415,7 +415,7 @@ public class UIPopup_ChestOpen : UIPopup
 				}
 				if (characterInfo.skill01 > 0)
 				{
-					skillPart.SetActive(value: true);
+					skillPart.SetActive(true);
 					UserSkillInfo skillInfo = Immortal<UserDataManager>.instance.GetSkillInfo(characterInfo.skill01);
 					if (skillInfo != null)
 					{
@@ -436,11 +436,11 @@ public class UIPopup_ChestOpen : UIPopup
 						{
 							if (l < skillLevel - 1)
 							{
-								skillLvStarList[l].SetActive(value: true);
+								skillLvStarList[l].SetActive(true);
 							}
 							else
 							{
-								skillLvStarList[l].SetActive(value: false);
+								skillLvStarList[l].SetActive(false);
 							}
 						}
 						if (animType == AnimType.skill)
@@ -468,7 +468,7 @@ public class UIPopup_ChestOpen : UIPopup
 				}
 				else
 				{
-					skillPart.SetActive(value: false);
+					skillPart.SetActive(false);
 				}
 			}
 			// The ninja is fetched even if characterInfo was null. It is given back to NinjaList
@@ -551,11 +551,11 @@ public class UIPopup_ChestOpen : UIPopup
 				{
 					if (n < onlySkillLevel - 1)
 					{
-						onlySkillLvStarList[n].SetActive(value: true);
+						onlySkillLvStarList[n].SetActive(true);
 					}
 					else
 					{
-						onlySkillLvStarList[n].SetActive(value: false);
+						onlySkillLvStarList[n].SetActive(false);
 					}
 				}
 				// Sets skillAmount and skillAmountMax, which AttachFinish reads for the onlyskill
@@ -619,7 +619,7 @@ public class UIPopup_ChestOpen : UIPopup
 	{
 		GameObject bgTransition = MonoBehaviourSingleton<UIManager>.instance.GetBGTransition;
 		bgTransition.transform.SetParent(MonoBehaviourSingleton<UIManager>.instance.transform);
-		bgTransition.SetActive(value: false);
+		bgTransition.SetActive(false);
 		bgTransition.transform.SetSiblingIndex(0);
 		if (createNinja != null)
 		{

@@ -57,7 +57,7 @@ public class UIPopup_ChestOpen2 : UIPopup
 			card.transform.SetParent(itemParent.transform);
 			card.transform.localPosition = Vector3.zero;
 			card.transform.localScale = Vector3.one;
-			card.SetActive(value: false);
+			card.SetActive(false);
 			itemList.Add(card.GetComponent<UIItem_ChestReward>());
 		}
 		// Selections can also arrive as SelectChestItem messages, for example from the tutorial.
@@ -77,35 +77,35 @@ public class UIPopup_ChestOpen2 : UIPopup
 		closePopup = finish;
 		for (int i = 0; i < itemList.Count; i++)
 		{
-			itemList[i].gameObject.SetActive(value: false);
+			itemList[i].gameObject.SetActive(false);
 		}
 		for (int j = 0; j < Mathf.Min(10, reward.list.Count); j++)
 		{
-			itemList[j].gameObject.SetActive(value: true);
+			itemList[j].gameObject.SetActive(true);
 			itemList[j].SetInfo(j, reward.list[j]);
 		}
 		pickCount = 0;
 		pickEnableCount = reward.pickCount;
 		adsPickCount = reward.adsPickCount;
 		showAdsMode = false;
-		buttonSkip.SetActive(value: false);
-		buttonAds.SetActive(value: false);
+		buttonSkip.SetActive(false);
+		buttonAds.SetActive(false);
 		// The counter starts at zero out of the allowed picks.
 		textOpenCount.text = "0/" + pickEnableCount;
-		bonusText.SetActive(value: false);
+		bonusText.SetActive(false);
 		if (createGoods != null)
 		{
 			UnityEngine.Object.Destroy(createGoods);
 			createGoods = null;
 		}
 		createGoods = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(MonoBehaviourSingleton<UIGoodsList>.instance.goodsPath + reward.goods));
-		createGoods.SetActive(value: true);
+		createGoods.SetActive(true);
 		createGoods.transform.SetParent(goods.transform);
 		createGoods.transform.localPosition = Vector3.zero;
 		createGoods.transform.localScale = Vector3.one;
 		createGoods.GetComponent<Animation>().Play("UI_Goods_Chest_Free_Open_01");
-		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(rank: false, gold: true, gem: true);
-		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(isEnable: false);
+		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(false, true, true);
+		MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(false);
 		// In the tutorial, the reward pick is handed to the tutorial manager once the chest-open
 		// animation has finished.
 		if (MonoBehaviourSingleton<GameManager>.instance.IsTutorialState)
@@ -152,16 +152,16 @@ public class UIPopup_ChestOpen2 : UIPopup
 			{
 				if (adsPickCount > 0)
 				{
-					buttonAds.SetActive(value: true);
+					buttonAds.SetActive(true);
 				}
 				else
 				{
-					buttonAds.SetActive(value: false);
+					buttonAds.SetActive(false);
 				}
-				buttonSkip.SetActive(value: true);
+				buttonSkip.SetActive(true);
 				for (int i = 0; i < itemList.Count; i++)
 				{
-					itemList[i].ShowSelect(enable: false);
+					itemList[i].ShowSelect(false);
 				}
 			}
 		}
@@ -176,10 +176,10 @@ public class UIPopup_ChestOpen2 : UIPopup
 			return;
 		}
 		MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Ads_OpenChestMore");
-		MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(enable: true);
+		MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(true);
 		MonoBehaviourSingleton<AdManager>.instance.ShowRewardVideo(AdsType.shopChest, delegate(int adsResult)
 		{
-			MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(enable: false);
+			MonoBehaviourSingleton<UIManager>.instance.GetPopup.ShowLoadingUI(false);
 			// A result of 1 means the ad finished. It switches to bonus mode: highlights come back
 			// and the next SelectItem closes the popup. On any other result the button stays
 			// available for a retry.
@@ -187,18 +187,18 @@ public class UIPopup_ChestOpen2 : UIPopup
 			{
 				MonoBehaviourSingleton<FireBaseHighscore>.instance.LogEvent("Ads_OpenChestMoreFinish");
 				textOpenCount.text = "";
-				buttonAds.SetActive(value: false);
-				bonusText.SetActive(value: true);
-				buttonSkip.SetActive(value: false);
+				buttonAds.SetActive(false);
+				bonusText.SetActive(true);
+				buttonSkip.SetActive(false);
 				for (int i = 0; i < itemList.Count; i++)
 				{
-					itemList[i].ShowSelect(enable: true);
+					itemList[i].ShowSelect(true);
 				}
 				showAdsMode = true;
 			}
 			else
 			{
-				buttonAds.SetActive(value: true);
+				buttonAds.SetActive(true);
 			}
 		});
 	}
