@@ -292,8 +292,8 @@ public class UIPopupManager : MonoBehaviour
 		OpenPopupInfo popupInfo = new OpenPopupInfo();
 		popupInfo.popup = popup;
 		popupInfo.rankUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(0);
-		popupInfo.gemUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(1);
-		popupInfo.goldUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(2);
+		popupInfo.goldUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(1);
+		popupInfo.gemUI = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetShowState(2);
 		popupInfo.goldgemEnable = MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.GetEnable();
 		openPopups.Add(popupInfo);
 
@@ -366,7 +366,7 @@ public class UIPopupManager : MonoBehaviour
 			{
 				// This applies the closed popup's saved bar state, which is the state from before
 				// it opened.
-				MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(popupInfo.rankUI, popupInfo.gemUI, popupInfo.goldUI);
+				MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.Show(popupInfo.rankUI, popupInfo.goldUI, popupInfo.gemUI);
 				MonoBehaviourSingleton<UIManager>.instance.GetGoldGem.SetEnable(popupInfo.goldgemEnable);
 			}
 		}
